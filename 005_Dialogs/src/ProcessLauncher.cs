@@ -1,0 +1,32 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Dialogs
+{
+	public class ProcessLauncher
+	{
+        [DllImport("Coredll.dll")]
+        private static extern IntPtr CreateProcess(string imageName, string cmdLine, IntPtr lpProcessAttributes, IntPtr lpThreadAttributes, int boolInheritHandles, int dwCreationFlags, IntPtr lpEnvironment, IntPtr lpszCurrentDir, IntPtr si, ProcessLauncher.ProcessInfo pi);
+
+        /// <summary>
+        /// Returns whatever CreateProcess yields; the process and thread fields of the info block
+        /// are never read here.
+        /// </summary>
+        public static IntPtr Launch(string Commandline, string Arguments)
+        {
+            ProcessLauncher.ProcessInfo pi = new ProcessLauncher.ProcessInfo();
+            return ProcessLauncher.CreateProcess(Commandline, Arguments, IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, pi);
+        }
+
+		/// <summary>
+		/// Field order matches the native process-information layout that CreateProcess fills.
+		/// </summary>
+		private class ProcessInfo
+		{
+			public IntPtr ProcessHandle;
+			public IntPtr ThreadHandle;
+			public int ProcessId;
+			public int ThreadId;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+namespace Dialogs
+{
+	/// <summary>
+	/// Space figures for one card; UsedBytes counts the music folders only, not the whole card.
+	/// </summary>
+	public class StorageInfo
+	{
+		public int TotalBytes;
+		public int FreeBytes;
+		public double UsedBytes;
+
+		public StorageInfo()
+		{
+		}
+	}
+}
