@@ -72,8 +72,8 @@ namespace CustomInstaller
 			string ceappmgr = regkey == null ? null : regkey.GetValue("") as string;
 			if (ceappmgr != null)
 				System.Diagnostics.Process.Start(
-					// Surround the path to the .exe with quotes, especially if it has spaces.
-					String.Format("\"{0}\"", ceappmgr),
+					// The file name is passed as it is: quotes would become part of the name.
+					ceappmgr,
 					// Add the user-supplied argument, if present.
 					arg == null ? "" : String.Format("\"{0}\"", arg));
 			else
