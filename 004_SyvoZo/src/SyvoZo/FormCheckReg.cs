@@ -383,10 +383,10 @@ namespace SyvoZo
             string fileName = key == null ? null : key.GetValue("") as string;
             if (fileName != null)
             {
-                // The exe and the .ini path are quoted, since either can contain spaces, for
-                // example "Tortavo Remote\Setup.ini". With a null arg the manager is started with
-                // no arguments.
-                Process.Start(string.Format("\"{0}\"", fileName), arg == null ? "" : string.Format("\"{0}\"", arg));
+                // The .ini path is quoted, since it can contain spaces, for example
+                // "Tortavo Remote\Setup.ini"; the file name is passed as it is. With a null arg the
+                // manager is started with no arguments.
+                Process.Start(fileName, arg == null ? "" : string.Format("\"{0}\"", arg));
             }
             else
             {

@@ -17,6 +17,7 @@ using WRAPWMPLib;
 using TortavoUtils;
 using TortavoUtils.Log;
 using TortavoUtils.Sockets;
+using LanleVo.Sockets;
 using TortavoUtils.SpecialServices;
 using TortavoUtils.Online;
 using TortavoUtils.BackGroundWorker;
@@ -445,7 +446,7 @@ namespace SyvoZo
 			if (socketMgr!= null) socketMgr.SendText(data);
 		}
 
-		private void OnConnectImageChange(object sender,TortavoUtils.Sockets.SocketEventArgs e)
+		private void OnConnectImageChange(object sender,LanleVo.Sockets.SocketEventArgs e)
 		{
 			try
 			{
@@ -457,7 +458,7 @@ namespace SyvoZo
 			}
 		}
 
-		private void OnSockMessage(object sender,TortavoUtils.Sockets.SocketEventArgs e)
+		private void OnSockMessage(object sender,LanleVo.Sockets.SocketEventArgs e)
 		{
 			statusBarPanel3.Text=e.SocketMsg;
 			if (! e.SocketMsg.StartsWith("Connected"))
@@ -465,7 +466,7 @@ namespace SyvoZo
 		}
 
 		private int iconPos=0;
-		private void OnMessageReceived(object sender, TortavoUtils.Sockets.SocketEventArgs e)
+		private void OnMessageReceived(object sender, LanleVo.Sockets.SocketEventArgs e)
 		{
 			//used for animating the icon
 			iconPos++;
@@ -756,8 +757,8 @@ namespace SyvoZo
 				VersionCheckComplete = new VersionEventHandler(OnVersionCheckComplete);
 				versioninfo.Check();
 				//Directory not existing means FormConfig.Check returned not valid...
-				if (!Directory.Exists(Logger.FilePath(@"\XML")))
-					Directory.CreateDirectory(Logger.FilePath(@"\XML"));
+				if (!Directory.Exists(Logger.FilePath(@"\xml")))
+					Directory.CreateDirectory(Logger.FilePath(@"\xml"));
 
 				//setup Event Handlers for Windows Events
 				this.Load +=new EventHandler(Form2_Load);
@@ -829,7 +830,8 @@ namespace SyvoZo
 			{
 				oConnectionPoint.Unadvise(eventsCookie);
 				wrapper.OnDestroy();
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(wrapper);
+				if (System.Runtime.InteropServices.Marshal.IsComObject(wrapper))
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(wrapper);
 				wrapper = null;
 			}
 		}
@@ -868,7 +870,7 @@ namespace SyvoZo
 
 				if (e.Percentage > prev_percentValue)
 				{
-					SendText("percentPlaylist@" + prev_percentValue);
+					SendText("percentPlaylist@" + e.Percentage);
 					prev_percentValue = e.Percentage + 5;
 				}
 			}
@@ -943,7 +945,7 @@ namespace SyvoZo
 				Application.DoEvents();
 				if (e.Percentage > prev_percentValue)
 				{
-					SendText("percent@" + prev_percentValue);
+					SendText("percent@" + e.Percentage);
 					prev_percentValue = e.Percentage + 5;
 				}
 			}
@@ -1624,17 +1626,17 @@ namespace SyvoZo
 					case WMPPlayState.wmppsMediaEnded:
 						//move the selector for occasions when next doesn work
 						i = CurrentPlayList.SelectedIndex + 1;
-						if (i > wrapper.player.currentPlaylist.count)
+						if (i >= wrapper.player.currentPlaylist.count)
 						{
 							if (!wrapper.player.settings.getMode("loop"))
 								wrapper.player.controls.stop();
 						}
-						SendText("playstate" + WMPPlayState.wmppsMediaEnded);
+						SendText("playstate@" + WMPPlayState.wmppsMediaEnded);
 						break;
 					
 					
 					case WMPPlayState.wmppsPlaying:
-					for(int i1 = 0; i1 <= wrapper.player.currentPlaylist.count; i1++)
+					for(int i1 = 0; i1 < wrapper.player.currentPlaylist.count; i1++)
 						if (wrapper.player.currentMedia.get_isIdentical(wrapper.player.currentPlaylist.get_item(i1)))
 						{
 							CurrentPlayList.SelectedIndex=i1;

@@ -261,6 +261,8 @@ namespace SyvoZo
 		    {
 
                 this.name = name;
+                if (plc == null)
+                    plc = player.playlistCollection;
 
 			    if (pl == null)
 				    pl_saved = plc.newPlaylist(name);		

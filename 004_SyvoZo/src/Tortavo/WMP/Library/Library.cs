@@ -455,7 +455,7 @@ namespace Tortavo.WMP.Library
             AddSong_Genre(e, myTag);
 
             lastnodeGenreArtist_Genre = e;
-            lastArtistID_Genre = myTag.Genre.ToLower();
+            lastArtistID_Genre = myTag.Artist.ToLower();
         }
         private void AddGenre_Genre(XmlNode myNode, Media myTag)
         {
@@ -604,9 +604,11 @@ namespace Tortavo.WMP.Library
             e.SetAttribute("n", myTag.Album);
             myNode.AppendChild(e);
             AddSong(e, myTag);
-            // lastArtist is set by AddArtist after this returns, so an album added to an existing
-            // artist updates only the album cache.
+            // The artist cache follows the album's artist, so the album cache never pairs with
+            // another artist.
             lastnodeArtistAlbum = e;
+            lastArtist = myNode;
+            lastArtistID = myTag.Artist.ToLower();
 
             lastAlbumID = myTag.Album.ToLower();
         }
