@@ -58,7 +58,7 @@ namespace DraroZa
 		}
 		public static string filePath ( string filename )
 		{
-			string sPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string sPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			return sPath+filename;
 		}
 	}

@@ -1783,8 +1783,8 @@ namespace TalvaTia
 				// Check for existence of XML local folder
 				if(!(Directory.Exists(DraroZa.Logger.filePath("\\Config")))) 
 					Directory.CreateDirectory(DraroZa.Logger.filePath("\\Config"));
-				if(!(Directory.Exists(DraroZa.Logger.filePath("\\XML")))) 
-					Directory.CreateDirectory(DraroZa.Logger.filePath("\\XML"));
+				if(!(Directory.Exists(DraroZa.Logger.filePath("\\xml")))) 
+					Directory.CreateDirectory(DraroZa.Logger.filePath("\\xml"));
 
 				where_was_i +=" Init 2";
 				// Creates event handling
@@ -2877,7 +2877,6 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 									myformInfo.textBoxLyrics.Text = "How do I add Lyrics to Windows Media Player? \r";
 
 								counter++;
-								counter++;
 							}
 							else
 								myformInfo.listBoxInfo.Items.Add(result[counter]);
@@ -2891,8 +2890,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 					#region case 2 messageReturnMap["MyformInfoImage"]
 					case 2 : 
 						if (myformInfo == null) myformInfo = new FormInfo();
-						// An empty image field clears the art on the main form, not on the info
-						// form.
+						// An empty image field clears the art on the info form.
 						if (tmp2[1] != "") 
 						{
 							decodedBytes = System.Convert.FromBase64String(tmp2[1]);
@@ -2900,7 +2898,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 						}
 						else
 						{
-							p_AlbumArt.Image = null;
+							myformInfo.p_AlbumArt.Image = null;
 						} 
 						// The dialog is modal, so message handling on the UI thread pauses until
 						// it is closed.
@@ -2967,7 +2965,6 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 								textBoxLyrics.Text = result[i+1].Replace("\t\t","\r");
 
 								i++;
-								i++;
 							}
 							else
 								listBoxInfo.Items.Add(result[i]);
@@ -2994,12 +2991,12 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 						else 
 							if (File.Exists(DraroZa.Logger.filePath("\\xml\\music.xml"))) File.Delete(DraroZa.Logger.filePath("\\xml\\music.xml"));
 						if (Tortavo.AppConfig.Current.Album) 
-							GetPCFile("\\xml\\album.xml");
+							GetPCFile("\\xml\\Album.xml");
 						else
-							if (File.Exists(DraroZa.Logger.filePath("\\xml\\album.xml"))) File.Delete(DraroZa.Logger.filePath("\\xml\\album.xml"));
+							if (File.Exists(DraroZa.Logger.filePath("\\xml\\Album.xml"))) File.Delete(DraroZa.Logger.filePath("\\xml\\Album.xml"));
 						if (Tortavo.AppConfig.Current.Genre) 
-							GetPCFile("\\xml\\genre.xml");
-						else if (File.Exists(DraroZa.Logger.filePath("\\xml\\genre.xml"))) File.Delete(DraroZa.Logger.filePath("\\xml\\genre.xml"));
+							GetPCFile("\\xml\\Genre.xml");
+						else if (File.Exists(DraroZa.Logger.filePath("\\xml\\Genre.xml"))) File.Delete(DraroZa.Logger.filePath("\\xml\\Genre.xml"));
 						if (Tortavo.AppConfig.Current.Video) 
 							GetPCFile("\\xml\\video.xml");
 						else if (File.Exists(DraroZa.Logger.filePath("\\xml\\video.xml"))) File.Delete(DraroZa.Logger.filePath("\\xml\\video.xml"));
@@ -3131,8 +3128,8 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 				panelCreateAndDownload.Visible = false;
 				if (formLibrary!=null)
 				{
-					formLibrary.menuItemAlbumSong.Enabled = DraroZa.Logger.findLocalfile("\\xml\\album.xml");
-					formLibrary.menuItemGenreSong.Enabled = DraroZa.Logger.findLocalfile("\\xml\\genre.xml");
+					formLibrary.menuItemAlbumSong.Enabled = DraroZa.Logger.findLocalfile("\\xml\\Album.xml");
+					formLibrary.menuItemGenreSong.Enabled = DraroZa.Logger.findLocalfile("\\xml\\Genre.xml");
 					formLibrary.menuItemArtistAlbumSong.Enabled = DraroZa.Logger.findLocalfile("\\xml\\music.xml");
 					formLibrary.menuItemVideo.Enabled =  DraroZa.Logger.findLocalfile("\\xml\\video.xml");
 					formLibrary.menuItemRadio.Enabled =  DraroZa.Logger.findLocalfile("\\xml\\radio.xml");
@@ -3480,22 +3477,18 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 			}
 		}
 
-		/// <summary>
-		/// Flips both items, so selecting Off while already off turns the marquee items back on,
-		/// although scrolling still stops.
-		/// </summary>
 		private void menuItemMarqueeOff_Click(object sender, System.EventArgs e)
 		{
-			menuItemMarqueeOn.Checked = !(menuItemMarqueeOn.Checked);
-			menuItemMarqueeOff.Checked = !(menuItemMarqueeOff.Checked);
+			menuItemMarqueeOn.Checked = false;
+			menuItemMarqueeOff.Checked = true;
 			textBoxSong.StartStop(false);
 			saveAppData();
 		}
 
 		private void menuItemMarqueeOn_Click(object sender, System.EventArgs e)
 		{
-			menuItemMarqueeOn.Checked = !(menuItemMarqueeOn.Checked);
-			menuItemMarqueeOff.Checked = !(menuItemMarqueeOn.Checked);
+			menuItemMarqueeOn.Checked = true;
+			menuItemMarqueeOff.Checked = false;
 			textBoxSong.StartStop(true);
 			saveAppData();
 		}

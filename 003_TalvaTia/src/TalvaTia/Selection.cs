@@ -8,12 +8,6 @@ using System.Xml;
 
 namespace TalvaTia
 {
-	#region delegates
-  	public delegate void selectedNodeDelegate(Object beatEvents, System.EventArgs e);
-  	public delegate void PlaylistInfoChangeDelegate(Object sender, System.EventArgs e);
-
-	#endregion delegates
-
 	/// <summary>
 	/// FormLibrary use to select 
 	/// and load track
@@ -140,8 +134,8 @@ namespace TalvaTia
 
 			// Each library menu entry is enabled only if its file exists under the path resolved
 			// by DraroZa.Logger.filePath.
-			this.menuItemAlbumSong.Enabled = findLocalfile(platformPath +  @"\album.xml");
-			this.menuItemGenreSong.Enabled = findLocalfile(platformPath + @"\genre.xml");
+			this.menuItemAlbumSong.Enabled = findLocalfile(platformPath +  @"\Album.xml");
+			this.menuItemGenreSong.Enabled = findLocalfile(platformPath + @"\Genre.xml");
 			this.menuItemArtistAlbumSong.Enabled = findLocalfile(platformPath + @"\music.xml");
 			
 			this.menuItemVideo.Enabled = findLocalfile(platformPath + @"\video.xml");
@@ -734,9 +728,9 @@ namespace TalvaTia
 		private void loadDefaultLibrary()
 		{
 			if (Tortavo.AppConfig.Current.DefaultLibrary == 2)
-				loadTreeData(platformPath + @"\album.xml", "Album/Song");
+				loadTreeData(platformPath + @"\Album.xml", "Album/Song");
 			else if (Tortavo.AppConfig.Current.DefaultLibrary == 3)
-				loadTreeData(platformPath + @"\genre.xml", "Genre/Artist/Song");
+				loadTreeData(platformPath + @"\Genre.xml", "Genre/Artist/Song");
 			else if (Tortavo.AppConfig.Current.DefaultLibrary == 4)
 				loadTreeData(platformPath + @"\video.xml", "Video");
 			else if (Tortavo.AppConfig.Current.DefaultLibrary == 5)
@@ -748,9 +742,9 @@ namespace TalvaTia
 		private string defaultLibraryPath()
 		{
 			if (Tortavo.AppConfig.Current.DefaultLibrary == 2)
-				return platformPath + @"\album.xml";
+				return platformPath + @"\Album.xml";
 			else if (Tortavo.AppConfig.Current.DefaultLibrary == 3)
-				return platformPath + @"\genre.xml";
+				return platformPath + @"\Genre.xml";
 			else if (Tortavo.AppConfig.Current.DefaultLibrary == 4)
 				return platformPath + @"\video.xml";
 			else if (Tortavo.AppConfig.Current.DefaultLibrary == 5)
@@ -1437,6 +1431,10 @@ namespace TalvaTia
 			// sets in CheckAllChildNodes from re-entering this handler for every node.
 			if (e.Action != TreeViewAction.Unknown)
 			{
+				// A node whose children were never built gets them now, so checking it checks its
+				// songs instead of handing on its raw XML.
+				if (e.Node.Tag != null && e.Node.Tag.ToString().StartsWith("<"))
+					treeMusicExpandeSelected(e.Node);
 				if (e.Node.Nodes.Count > 0)
 				{
 					/* Calls the CheckAllChildNodes method, passing in the current 

@@ -3,59 +3,75 @@ using System.Data;
 using System.IO;
 using System.Xml;
 using DraroZa;
+using InTheHand.WindowsCE;
 
-namespace TalvaTia
+namespace Tortavo
 {
     /// <summary>
-    /// Settings kept in Tortavo.xml, loaded when the object is constructed.
+    /// The remote's settings, kept in Tortavo.xml and loaded once, when Current is first used.
     /// </summary>
-    public class AppData
+    public class AppConfig
     {
+        private static readonly AppConfig _current = new AppConfig();
+
+        public static AppConfig Current
+        {
+            get { return _current; }
+        }
+
         /// <summary>
         /// The 4462 default stays only if loadData never reaches the Port read. A missing Port
         /// value falls back to "", not 4462.
         /// </summary>
         private string _port = "4462";
-        private string _serverName;
+        private string _serverName = "";
         private string _path;
-        private string _regCode;
+        private string _regCode = "";
         private bool _loop;
         private bool _shuffle;
         private bool _marquee = true;
         private bool _connect = false;
+        private bool _debugger = false;
+        private bool _artistAlbum = true;
+        private bool _album = false;
+        private bool _genre = false;
+        private bool _video = false;
+        private bool _radio = false;
+        private bool _autoLoad = false;
+        private int _defaultLibrary = (int)AUTOLOAD.ARTISTALBUM;
 
-        public bool connect
+        public bool Connect
         {
             get { return _connect; }
             set { _connect = value; }
         }
 
 
-        public bool loop
+        public bool Loop
         {
             get { return _loop; }
             set { _loop = value; }
         }
 
-        public bool shuffle
+        public bool Shuffle
         {
             get { return _shuffle; }
             set { _shuffle = value; }
         }
 
-        public bool marquee
+        public bool Marquee
         {
             get { return _marquee; }
             set { _marquee = value; }
         }
 
-        public string serverName
+        public string ServerName
         {
             get { return _serverName; }
             set { _serverName = value; }
         }
 
-        public string port
+        public string Port
         {
             get { return _port; }
             set { _port = value; }
@@ -67,14 +83,68 @@ namespace TalvaTia
             set { _path = value; }
         }
 
-        public string regCode
+        public bool Debugger
+        {
+            get { return _debugger; }
+            set { _debugger = value; }
+        }
+
+        /// <summary>The device owner's name.</summary>
+        public string OwnerName
+        {
+            get { return new Owner().Name.Trim(); }
+        }
+
+        public bool ArtistAlbum
+        {
+            get { return _artistAlbum; }
+            set { _artistAlbum = value; }
+        }
+
+        public bool Album
+        {
+            get { return _album; }
+            set { _album = value; }
+        }
+
+        public bool Genre
+        {
+            get { return _genre; }
+            set { _genre = value; }
+        }
+
+        public bool Video
+        {
+            get { return _video; }
+            set { _video = value; }
+        }
+
+        public bool Radio
+        {
+            get { return _radio; }
+            set { _radio = value; }
+        }
+
+        public bool AutoLoad
+        {
+            get { return _autoLoad; }
+            set { _autoLoad = value; }
+        }
+
+        /// <summary>The library view shown first, one of AUTOLOAD.</summary>
+        public int DefaultLibrary
+        {
+            get { return _defaultLibrary; }
+            set { _defaultLibrary = value; }
+        }
+
+        public string RegCode
         {
             get { return _regCode; }
             set { _regCode = value; }
         }
 
-        // Constructor
-        public AppData()
+        private AppConfig()
         {
             loadData();
         }
@@ -97,22 +167,31 @@ namespace TalvaTia
                 // Each field is read on its own, so a missing or malformed value falls back to its
                 // own default without affecting the others. Strings fall back to "", flags to
                 // false, Marquee to true.
-                try {serverName = (string) MyDataSet.Tables["Tortavo"].Rows[0]["ServerName"];}
-                catch (Exception ) {serverName = "";}
-                try {port = (string) MyDataSet.Tables["Tortavo"].Rows[0]["Port"];}
-                catch (Exception ) {port = "";}
-                try {regCode = (string) MyDataSet.Tables["Tortavo"].Rows[0]["RegCode"];}
-                catch (Exception ) {regCode = "";}
+                try {ServerName = (string) MyDataSet.Tables["Tortavo"].Rows[0]["ServerName"];}
+                catch (Exception ) {ServerName = "";}
+                try {Port = (string) MyDataSet.Tables["Tortavo"].Rows[0]["Port"];}
+                catch (Exception ) {Port = "";}
+                try {RegCode = (string) MyDataSet.Tables["Tortavo"].Rows[0]["RegCode"];}
+                catch (Exception ) {RegCode = "";}
                 // Flags are stored as text. Convert.ToBoolean accepts "True" and "False" in any
                 // case, and anything else gives the default.
-                try {shuffle = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Shuffle"]);}
-                catch (Exception ) {shuffle = false;}
-                try {loop = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Loop"]);}
-                catch (Exception ) {loop = false;}
-                try {marquee = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Marquee"]);}
-                catch (Exception ) {marquee = true;}
-                try {connect = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Connect"]);}
-                catch (Exception ) {connect = false;}
+                try {Shuffle = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Shuffle"]);}
+                catch (Exception ) {Shuffle = false;}
+                try {Loop = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Loop"]);}
+                catch (Exception ) {Loop = false;}
+                try {Marquee = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Marquee"]);}
+                catch (Exception ) {Marquee = true;}
+                try {Connect = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Connect"]);}
+                catch (Exception ) {Connect = false;}
+                try {Debugger = ReadFlag(MyDataSet, "Debugger", false);
+                    ArtistAlbum = ReadFlag(MyDataSet, "ArtistAlbum", true);
+                    Album = ReadFlag(MyDataSet, "Album", false);
+                    Genre = ReadFlag(MyDataSet, "Genre", false);
+                    Video = ReadFlag(MyDataSet, "Video", false);
+                    Radio = ReadFlag(MyDataSet, "Radio", false);
+                    AutoLoad = ReadFlag(MyDataSet, "AutoLoad", false);
+                    DefaultLibrary = System.Convert.ToInt32((string) MyDataSet.Tables["Tortavo"].Rows[0]["DefaultLibrary"]);}
+                catch (Exception ) {}
             } 
             catch (System.IO.FileNotFoundException) 
 				{
@@ -139,11 +218,20 @@ namespace TalvaTia
             return true;
         }
 
+        /// <summary>A flag stored as text; a missing column gives the default.</summary>
+        private static bool ReadFlag(DataSet set, string name, bool fallback)
+        {
+            DataTable table = set.Tables["Tortavo"];
+            if (!table.Columns.Contains(name))
+                return fallback;
+            return System.Convert.ToBoolean((string) table.Rows[0][name]);
+        }
+
         /// <summary>
         /// Rewrites the whole file as one row of table "Tortavo" in DataSet "Config", in UTF-16.
         /// Column names must match those loadData reads.
         /// </summary>
-        public void save()
+        public void Save()
         {
             FileStream myStream = null;
             XmlTextWriter objWriter = null;
@@ -186,17 +274,28 @@ namespace TalvaTia
                 MyDataColumn = new DataColumn("Connect", 
 					typeof(System.String), "", System.Data.MappingType.Element);
                 MyDataTable.Columns.Add(MyDataColumn);
+
+                foreach (string name in new string[] { "Debugger", "ArtistAlbum", "Album", "Genre", "Video", "Radio", "AutoLoad", "DefaultLibrary" })
+                    MyDataTable.Columns.Add(new DataColumn(name, typeof(System.String), "", System.Data.MappingType.Element));
 								
                 DataRow MyDataRow = MyDataTable.NewRow();
-                MyDataRow["ServerName"] = serverName;
-                MyDataRow["Port"] = port;
-                MyDataRow["RegCode"] = regCode;
+                MyDataRow["ServerName"] = ServerName;
+                MyDataRow["Port"] = Port;
+                MyDataRow["RegCode"] = RegCode;
                 // Booleans go into string columns as "True" or "False", which loadData converts
                 // back.
-                MyDataRow["Shuffle"] = shuffle;
-                MyDataRow["Loop"] = loop;
-                MyDataRow["Marquee"] = marquee;
-                MyDataRow["Connect"] = connect;
+                MyDataRow["Shuffle"] = Shuffle;
+                MyDataRow["Loop"] = Loop;
+                MyDataRow["Marquee"] = Marquee;
+                MyDataRow["Connect"] = Connect;
+                MyDataRow["Debugger"] = Debugger;
+                MyDataRow["ArtistAlbum"] = ArtistAlbum;
+                MyDataRow["Album"] = Album;
+                MyDataRow["Genre"] = Genre;
+                MyDataRow["Video"] = Video;
+                MyDataRow["Radio"] = Radio;
+                MyDataRow["AutoLoad"] = AutoLoad;
+                MyDataRow["DefaultLibrary"] = DefaultLibrary;
                 MyDataTable.Rows.Add(MyDataRow);
 
                 // The inline schema lets ReadXml rebuild the columns as strings, so the (string)
