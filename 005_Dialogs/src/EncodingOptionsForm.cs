@@ -17,12 +17,12 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 		private System.Windows.Forms.CheckBox twoPassCheckBox;
 		private System.Windows.Forms.Panel separatorPanel;
 		private System.Windows.Forms.Label titleLabel;
-		private StorageStats config;
+		private PelreVia.AppConfig config;
 	/// <summary>
 	/// The passed settings object is kept, not copied: every control handler below writes into it
 	/// as soon as the control changes.
 	/// </summary>
-	public EncodingOptionsForm(StorageStats appconfig)
+	public EncodingOptionsForm(PelreVia.AppConfig appconfig)
 		{
 			//
 			// Required for Windows Form Designer support
@@ -161,7 +161,7 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 		{			
 			// Any value other than 0 must lie within the track bar's range of 1 to 5, or assigning
 			// it to the track bar fails.
-			if (config.qu == 0)
+			if (config.Encode == 0)
 			{
 				noEncodeRadioButton.Checked = true;
 				qualityTrackBar.Value = 1;
@@ -170,11 +170,11 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 			else
 			{
 				selectQualityRadioButton.Checked = true;
-				qualityTrackBar.Value = config.qu;
+				qualityTrackBar.Value = config.Encode;
 				SetQualityControlsEnabled(true);
 			}
 			// Convert.ToBoolean treats any nonzero value as checked.
-			twoPassCheckBox.Checked = Convert.ToBoolean(config.qv);
+			twoPassCheckBox.Checked = Convert.ToBoolean(config.TwoPass);
 		}
 		/// <summary>
 		/// Stores 0 on every change of this button, checked or unchecked. The select-quality
@@ -183,7 +183,7 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 		private void noEncodeRadioButton_CheckedChanged(object sender, EventArgs e)
 		{
 			SetQualityControlsEnabled (!noEncodeRadioButton.Checked);
-			config.qu =0;
+			config.Encode =0;
 		}
 
 		private void SetQualityControlsEnabled(bool _status)
@@ -200,7 +200,7 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 		private void selectQualityRadioButton_CheckedChanged(object sender, EventArgs e)
 		{
 			SetQualityControlsEnabled (selectQualityRadioButton.Checked);
-			config.qu = qualityTrackBar.Value;
+			config.Encode = qualityTrackBar.Value;
 		}
 		/// <summary>
 		/// The settings object already holds the edits. Save only calls sq and reports OK, and
@@ -208,7 +208,7 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 		/// </summary>
 		private void saveButton_Click(object sender, EventArgs e)
 		{
-			config.sq ();
+			config.save();
 			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}
@@ -262,13 +262,13 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 					sizeInfoLabel.Text = "Uses about 56 MB per CD( 128 kps)";
 					break;
 			}
-			config.qu = qualityTrackBar.Value;
+			config.Encode = qualityTrackBar.Value;
 		}
 
 		private void twoPassCheckBox_CheckStateChanged(object sender, EventArgs e)
 		{
 			// Stores true as 1 and false as 0.
-			config.qv  = Convert.ToInt16 (twoPassCheckBox.Checked);
+			config.TwoPass  = Convert.ToInt16 (twoPassCheckBox.Checked);
 		}
 	}
 }

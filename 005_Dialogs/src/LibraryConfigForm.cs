@@ -25,8 +25,8 @@ namespace Dialogs
 		private System.Windows.Forms.RadioButton artistAlbumSongRadioButton;
 		private System.Windows.Forms.Panel topSeparatorPanel;
 		private System.Windows.Forms.Label titleLabel;
-		private StorageStats config;
-		public LibraryConfigForm(StorageStats appconfig)
+		private PelreVia.AppConfig config;
+		public LibraryConfigForm(PelreVia.AppConfig appconfig)
 		{
 		
 			InitializeComponent();
@@ -212,25 +212,25 @@ namespace Dialogs
 		{
 			if (ValidateSelection ())
 			{
-				config.qp = artistAlbumSongCheckBox.Checked;
-				config.qq = albumSongCheckBox.Checked;
-				config.qr = genreArtistSongCheckBox.Checked;
-				config.qs = autoLoadCheckBox.Checked;
+				config.ArtistAlbum = artistAlbumSongCheckBox.Checked;
+				config.Album = albumSongCheckBox.Checked;
+				config.Genre = genreArtistSongCheckBox.Checked;
+				config.AutoLoad = autoLoadCheckBox.Checked;
 				// If no radio button is checked, the stored default stays unchanged.
 				if (albumSongRadioButton.Checked)
 				{
-					config.qt = 2;
+					config.DefaultLibrary = 2;
 				}
 				if (artistAlbumSongRadioButton.Checked)
 				{
-					config.qt =1;
+					config.DefaultLibrary =1;
 				}
 				if (genreArtistSongRadioButton.Checked)
 				{
-					config.qt =3;
+					config.DefaultLibrary =3;
 				}
 				// The form closes without setting DialogResult.
-				config.sq ();
+				config.save();
 				
 				base.Close ();
 			}
@@ -296,15 +296,15 @@ namespace Dialogs
 		/// </summary>
 		private void LibraryConfigForm_Load(object sender, EventArgs e)
 		{
-			artistAlbumSongCheckBox.Checked = config.qp;
-			albumSongCheckBox.Checked = config.qq;
-			genreArtistSongCheckBox.Checked = config.qr;
-			autoLoadCheckBox.Checked = config.qs;
-			if (config.qt == 2)
+			artistAlbumSongCheckBox.Checked = config.ArtistAlbum;
+			albumSongCheckBox.Checked = config.Album;
+			genreArtistSongCheckBox.Checked = config.Genre;
+			autoLoadCheckBox.Checked = config.AutoLoad;
+			if (config.DefaultLibrary == 2)
 				albumSongRadioButton.Checked = true ;
-			if (config.qt == 1)
+			if (config.DefaultLibrary == 1)
 				artistAlbumSongRadioButton.Checked = true ;
-			if (config.qt == 3)
+			if (config.DefaultLibrary == 3)
 				genreArtistSongRadioButton.Checked = true ;
 
 		}

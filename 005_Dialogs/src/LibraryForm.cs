@@ -13,7 +13,7 @@ namespace Dialogs
 {
     public class LibraryForm : System.Windows.Forms.Form
     {
-        public LibraryForm(StorageStats _appconfig)
+        public LibraryForm(PelreVia.AppConfig _appconfig)
         {//constructor begin
 
             InitializeComponent();
@@ -60,23 +60,23 @@ namespace Dialogs
             mniReadAlbum.Click += new System.EventHandler(mniReadAlbum_Click);
             mniReadGenre.Click += new System.EventHandler(mniReadGenre_Click);
 
-            this.mniReadAlbum.Enabled = FileExists(this.libraryFolder + "\\album.xml");
-            this.mniReadGenre.Enabled = FileExists(this.libraryFolder + "\\genre.xml");
+            this.mniReadAlbum.Enabled = FileExists(this.libraryFolder + "\\Album.xml");
+            this.mniReadGenre.Enabled = FileExists(this.libraryFolder + "\\Genre.xml");
             this.mniReadMusic.Enabled = FileExists(this.libraryFolder + "\\music.xml");
 
-            if (this.appconfig.LibraryMode == 1)
+            if (this.appconfig.DefaultLibrary == 1)
             {
                 // Convert.ToInt16 of the existence flag picks image 1 when the mode's file exists
                 // and image 0 when it does not.
                 this.pcbLoadOption.Image = this.lvcMediaTypes.Images[System.Convert.ToInt16(FileExists(this.libraryFolder + "\\music.xml"))];
             }
-            if (this.appconfig.LibraryMode == 2)
+            if (this.appconfig.DefaultLibrary == 2)
             {
-                this.pcbLoadOption.Image = this.lvcMediaTypes.Images[System.Convert.ToInt16(FileExists(this.libraryFolder + "\\album.xml"))];
+                this.pcbLoadOption.Image = this.lvcMediaTypes.Images[System.Convert.ToInt16(FileExists(this.libraryFolder + "\\Album.xml"))];
             }
-            if (this.appconfig.LibraryMode == 3)
+            if (this.appconfig.DefaultLibrary == 3)
             {
-                this.pcbLoadOption.Image = this.lvcMediaTypes.Images[System.Convert.ToInt16(FileExists(this.libraryFolder + "\\genre.xml"))];
+                this.pcbLoadOption.Image = this.lvcMediaTypes.Images[System.Convert.ToInt16(FileExists(this.libraryFolder + "\\Genre.xml"))];
             }
 
             this.tvList.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(checkOnPlayList);
@@ -423,17 +423,17 @@ namespace Dialogs
 
         private void LoadLibraryByMode()
         {
-            if (appconfig.LibraryMode == 1)
+            if (appconfig.DefaultLibrary == 1)
             {
                 openAndPopulateTree(this.libraryFolder + "\\music.xml", "Artist/Album/Song");
             }
-            if (appconfig.LibraryMode == 2)
+            if (appconfig.DefaultLibrary == 2)
             {
-                openAndPopulateTree(this.libraryFolder + "\\album.xml", "Album/Song");
+                openAndPopulateTree(this.libraryFolder + "\\Album.xml", "Album/Song");
             }
-            if (appconfig.LibraryMode == 3)
+            if (appconfig.DefaultLibrary == 3)
             {
-                openAndPopulateTree(this.libraryFolder + "\\genre.xml", "Genre/Artist/Song");
+                openAndPopulateTree(this.libraryFolder + "\\Genre.xml", "Genre/Artist/Song");
             }
         }
 
@@ -765,9 +765,8 @@ namespace Dialogs
             }
 
             //see if archive is found, so access can be denied
-            FileInfo fi = new FileInfo(Logger.ResolveAppPath("\\music.xml"));
-
-            // The check uses \music.xml whatever the library mode.
+            // The check uses the default library's file.
+            FileInfo fi = new FileInfo(Logger.ResolveAppPath(this.libraryFolder + (appconfig.DefaultLibrary == 2 ? "\\Album.xml" : appconfig.DefaultLibrary == 3 ? "\\Genre.xml" : "\\music.xml")));
             if (fi.Exists && addArchive == true)
             {
                 this.pcbLoadOption.Enabled = true;
@@ -1208,7 +1207,7 @@ namespace Dialogs
         void formRead_Load(object sender, System.EventArgs e)
         {
             // The library loads here only when indexing is on and the tree is still empty.
-            if (appconfig.CreateIndex == true && this.tvList.Nodes.Count == 0)
+            if (appconfig.AutoLoad == true && this.tvList.Nodes.Count == 0)
             {
                 LoadLibraryByMode();
             }
@@ -1232,11 +1231,14 @@ namespace Dialogs
         {//a check made by the user is passed on to all children of the node
             // Setting Checked from code raises AfterCheck with action Unknown. The nested sets in
             // checkExchange and the unchecking on load therefore don't come back through here, and
-            // checkExchange does its own recursion. A node not yet expanded has no children, so
-            // its check stays on it alone.
-            if (e.Action != System.Windows.Forms.TreeViewAction.Unknown && e.Node.Nodes.Count > 0)
+            // checkExchange does its own recursion. A node not yet expanded is selected first,
+            // which builds its children, so the check reaches its songs.
+            if (e.Action != System.Windows.Forms.TreeViewAction.Unknown)
             {
-                checkExchange(e.Node, e.Node.Checked);
+                if (e.Node.Tag != null && e.Node.Tag.ToString().StartsWith("<"))
+                    this.tvList.SelectedNode = e.Node;
+                if (e.Node.Nodes.Count > 0)
+                    checkExchange(e.Node, e.Node.Checked);
             }
         }
 
@@ -1391,8 +1393,7 @@ namespace Dialogs
 
         /// <summary>
         /// The walk is depth-first, each parent before its children. It submits each checked node
-        /// whose Tag is not empty, including a node whose Tag still holds unexpanded XML. Checks
-        /// are left as they are.
+        /// whose Tag is not empty. Checks are left as they are.
         /// </summary>
         private void saveTreeUnCheck(TreeNode tn)
         {//hands the checked child nodes on
@@ -1601,6 +1602,6 @@ namespace Dialogs
         private string nameAttribute = "n";
         private string idAttribute = "id";
         private string tagAttribute = "sz";
-        private StorageStats appconfig;
+        private PelreVia.AppConfig appconfig;
     }
 }

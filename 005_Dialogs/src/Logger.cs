@@ -49,7 +49,7 @@ namespace Dialogs
 		/// </summary>
 		public static string ResolveAppPath (string _relativePath)
 		{
-			return Path.GetDirectoryName (Assembly.GetExecutingAssembly().GetName().CodeBase) + _relativePath;
+			return Path.GetDirectoryName (Assembly.GetExecutingAssembly().Location) + _relativePath;
 		}
 	}
 }

@@ -115,7 +115,7 @@ namespace Dialogs {
         private string attrTrack = "t";
         private string mediaElement = "media";
         private string attrOrder = "o";
-        private StorageStats storage;
+        private PelreVia.AppConfig storage;
 
         private string musicFolder;
 
@@ -125,7 +125,7 @@ namespace Dialogs {
 
         private PlaylistManagerForm playlistManager;
 
-        private LibraryBrowser libraryBrowser;
+        private LibraryForm libraryBrowser;
 
         private string registrationState;
 
@@ -809,6 +809,10 @@ namespace Dialogs {
         private static void RunApplication() {
             Application.Run(new MainForm());
         }
+        [STAThread]
+        private static void Main() {
+            RunApplication();
+        }
 
         /// <summary>
         /// Sets up culture, storage figures, the copy limit, app folders, the playlist view and
@@ -824,21 +828,22 @@ namespace Dialogs {
                 LoadToolBarIcons();
                 LoadStorageInfo();
                 var scanner = new StorageScanner();
-                scanner.RootPath = storage.StoragePath + "\\Tortavo Music";
-                scanner.MusicPath = storage.StoragePath + "\\Tortavo Music\\Music";
+                scanner.RootPath = storage.StorageLocation + "\\Tortavo Music";
+                scanner.MusicPath = storage.StorageLocation + "\\Tortavo Music\\Music";
                 var storageInfo = scanner.GetStorageInfo();
                 if(storageInfo != null) {
                     // Card figures are converted from bytes to MB by dividing by 1048576.
-                    storage.TotalMb = Convert.ToDouble(storageInfo.TotalBytes) / 1048576.0;
-                    storage.FreeMb = Convert.ToDouble(storageInfo.FreeBytes) / 1048576.0;
-                    storage.UsedMb = Convert.ToDouble(storageInfo.UsedBytes) / 1048576.0;
-                    storage.Save();
+                    storage.StorageLocationTotalSpace = Convert.ToDouble(storageInfo.TotalBytes) / 1048576.0;
+                    storage.StorageLocationAvailableSpace = Convert.ToDouble(storageInfo.FreeBytes) / 1048576.0;
+                    storage.TortavoBytes = Convert.ToDouble(storageInfo.UsedBytes) / 1048576.0;
+                    storage.save();
                 }
 
                 // A registered copy may fill the card's free space plus the space already used by
                 // music. An unregistered copy is capped at 10 MB.
-                if(Registration.Check(productKey,storage.RegistrationKey)) {
-                    maxCopyMb = storage.FreeMb + storage.UsedMb;
+                isRegistered = Registration.Check(productKey,storage.regCode);
+                if(isRegistered) {
+                    maxCopyMb = storage.StorageLocationAvailableSpace + storage.TortavoBytes;
                     unregisteredLabel.Text = "";
                 }
 
@@ -905,7 +910,7 @@ namespace Dialogs {
                 clearAllMenuItem.Click += ClearAllClick;
                 aboutMenuItem.Click += AboutClick;
                 // Must be set before ReloadPlaylists, which builds each entry's .asx path from it.
-                musicFolder = storage.StoragePath + "\\Tortavo Music\\";
+                musicFolder = storage.StorageLocation + "\\Tortavo Music\\";
                 ReloadPlaylists();
                 UpdateButtons();
             }
@@ -952,7 +957,7 @@ namespace Dialogs {
             var step = "playshow";
             try {
                 if(playlistManager == null) {
-                    playlistManager = new PlaylistManagerForm(Registration.Check(productKey,storage.RegistrationKey));
+                    playlistManager = new PlaylistManagerForm(Registration.Check(productKey,storage.regCode));
                 }
 
                 playlistManager.ShowDialog();
@@ -1919,28 +1924,28 @@ namespace Dialogs {
                 progress += "6";
                 // In-use space is whatever is neither free nor used by this app's music: Total −
                 // (Free + Used).
-                inUseLabel.Text = (storage.TotalMb - (storage.FreeMb + storage.UsedMb)).ToString("#0.00");
+                inUseLabel.Text = (storage.StorageLocationTotalSpace - (storage.StorageLocationAvailableSpace + storage.TortavoBytes)).ToString("#0.00");
                 // Estimated free space is Total − (download + in use). For example, 1000 − (300 +
                 // 50) = 650.
                 estFreeLabel.Text =
-                    (storage.TotalMb - (Convert.ToDouble(estDownloadLabel.Text) + Convert.ToDouble(inUseLabel.Text))).ToString("#0.00");
-                downloadedLabel.Text = downloadedLabel.Text = storage.UsedMb.ToString("#0.00");
+                    (storage.StorageLocationTotalSpace - (Convert.ToDouble(estDownloadLabel.Text) + Convert.ToDouble(inUseLabel.Text))).ToString("#0.00");
+                downloadedLabel.Text = downloadedLabel.Text = storage.TortavoBytes.ToString("#0.00");
                 // The bars are drawn only when the in-use text is not "0.00".
                 if(inUseLabel.Text != "0.00") {
-                    freeSpaceLabel.Text = storage.FreeMb.ToString("#0.00");
+                    freeSpaceLabel.Text = storage.StorageLocationAvailableSpace.ToString("#0.00");
                     // Each bar's width is its share of the card times the bar width. For example,
                     // 250 MB free of 1000 MB on a 218-pixel bar gives 54.5, which Convert rounds
                     // to 54.
-                    freeBarPanel.Width = (int)Convert.ToInt16(storage.FreeMb / storage.TotalMb * barPanel.Width);
-                    var freeLeft = (int)Convert.ToInt16((storage.TotalMb - storage.FreeMb) / storage.TotalMb * barPanel.Width);
+                    freeBarPanel.Width = (int)Convert.ToInt16(storage.StorageLocationAvailableSpace / storage.StorageLocationTotalSpace * barPanel.Width);
+                    var freeLeft = (int)Convert.ToInt16((storage.StorageLocationTotalSpace - storage.StorageLocationAvailableSpace) / storage.StorageLocationTotalSpace * barPanel.Width);
                     freeBarPanel.Left = freeLeft;
                     inUseBarPanel.Width =
-                        (int)Convert.ToInt16(Convert.ToDouble(inUseLabel.Text) / storage.TotalMb * barPanel.Width);
+                        (int)Convert.ToInt16(Convert.ToDouble(inUseLabel.Text) / storage.StorageLocationTotalSpace * barPanel.Width);
                     // The downloaded and download bars start at the right edge of the in-use bar,
                     // so the in-use width must be set first.
                     downloadedBarPanel.Bounds = new Rectangle(inUseBarPanel.Right, downloadedBarPanel.Bounds.Top, barPanel.Width, downloadedBarPanel.Height);
                     var downloadWidth = (int)Convert.ToInt16(
-                        Convert.ToDouble(estDownloadLabel.Text) / storage.TotalMb * barPanel.Width);
+                        Convert.ToDouble(estDownloadLabel.Text) / storage.StorageLocationTotalSpace * barPanel.Width);
 
                     downloadBarPanel.Bounds = new Rectangle(
                         inUseBarPanel.Left + inUseBarPanel.Width,
@@ -2022,10 +2027,10 @@ namespace Dialogs {
                 Cursor.Current = Cursors.WaitCursor;
 
                 if(libraryBrowser == null) {
-                    libraryBrowser = new LibraryBrowser(storage);
-                    libraryBrowser.ItemSelected += LibraryItemSelected;
-                    libraryBrowser.ItemsAdded += LibraryItemsAdded;
-                    libraryBrowser.CommandIssued += LibraryCommand;
+                    libraryBrowser = new LibraryForm(storage);
+                    libraryBrowser.CheckedNodesSubmitted += LibraryItemSelected;
+                    libraryBrowser.SelectionConfirmed += LibraryItemsAdded;
+                    libraryBrowser.PlaylistRequested += LibraryCommand;
                 }
                 libraryBrowser.BringToFront();
                 libraryBrowser.ShowDialog();
@@ -2139,8 +2144,8 @@ namespace Dialogs {
         }
 
         public void LoadStorageInfo() {
-            storage = new StorageStats();
-            totalMbLabel.Text = storage.TotalMb.ToString(
+            storage = new PelreVia.AppConfig();
+            totalMbLabel.Text = storage.StorageLocationTotalSpace.ToString(
                 "N");
         }
 
@@ -2216,13 +2221,13 @@ namespace Dialogs {
         private void DownloadSizeChanged(object sender,EventArgs e) {
             var step = "textdelta";
             try {
-                if(storage.TotalMb != 0.0) {
+                if(storage.StorageLocationTotalSpace != 0.0) {
                     estFreeLabel.Text =
                         (Convert.ToDouble(totalMbLabel.Text) - Convert.ToDouble(inUseLabel.Text) - Convert.ToDouble(estDownloadLabel.Text)).ToString("#0.00");
                     // The download bar width is download/total × bar width. For example, 300/1000
                     // × 218 = 65.4, which rounds to 65.
                     var downloadWidth = (int)Convert.ToInt16(
-                        Convert.ToDouble(estDownloadLabel.Text) / storage.TotalMb * barPanel.Width);
+                        Convert.ToDouble(estDownloadLabel.Text) / storage.StorageLocationTotalSpace * barPanel.Width);
 
                     downloadBarPanel.Bounds = new Rectangle(
                         inUseBarPanel.Left + inUseBarPanel.Width,
@@ -2262,8 +2267,8 @@ namespace Dialogs {
                 if(registrationForm.DialogResult != DialogResult.Cancel) {
                     if(registrationForm.IsRegistered) {
                         registrationKey = registrationForm.Key;
-                        storage.RegistrationKey = registrationForm.Key;
-                        storage.Save();
+                        storage.regCode = registrationForm.Key;
+                        storage.save();
                         MessageBox.Show(
                             "Thank you for registering. The Tortavo Togo will automatically shutdown, please restart to use the registered features.");
 
@@ -2336,7 +2341,7 @@ namespace Dialogs {
         }
 
         private void AboutClick(object sender,EventArgs e) {
-            var aboutForm = new AboutForm(storage.RegistrationKey,productKey);
+            var aboutForm = new AboutForm(storage.regCode,productKey);
             aboutForm.ShowDialog();
         }
     }

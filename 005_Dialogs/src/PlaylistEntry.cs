@@ -13,7 +13,7 @@ namespace Dialogs
 		/// <summary>
 		/// New entries start in the New state and are drawn yellow until the flags change.
 		/// </summary>
-		private ItemState flags=ItemState.New;
+		private ItemState flags=ItemState.Modified;
 		private string name="";
 		/// <summary>
 		/// -1 means "no icon". Both draw methods skip the icon for it.

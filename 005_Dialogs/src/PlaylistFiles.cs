@@ -17,9 +17,9 @@ namespace Dialogs
 
 		public void DeleteFiles(string VideoFileName)
 		{
-            // Description files live under the application's in folder as Name.xml. Files that are
+            // Description files live under the application's In folder as Name.xml. Files that are
             // absent are skipped without error.
-            string strMetaSaveName = Logger.ResolveAppPath("\\in\\" + VideoFileName + ".xml");
+            string strMetaSaveName = Logger.ResolveAppPath("\\In\\" + VideoFileName + ".xml");
 		    if(File.Exists(strMetaSaveName)==true)
 		        File.Delete(strMetaSaveName);
 

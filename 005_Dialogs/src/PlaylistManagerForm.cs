@@ -133,6 +133,13 @@ namespace Dialogs
 			
 			playlistFolder = "";
 			this.newButton.Enabled = true;
+			// Stands in for the Pocket PC title-bar OK, which picks the selected playlist.
+			Button okButton = new Button();
+			okButton.Text = "OK";
+			okButton.Location = new System.Drawing.Point(86, 34);
+			okButton.Size = new System.Drawing.Size(66, 22);
+			okButton.DialogResult = DialogResult.OK;
+			this.Controls.Add(okButton);
 			inputPanel= new InputPanel();
 			this.newButton.Click += new EventHandler (newButton_Click);
 			this.Closing += new CancelEventHandler (PlaylistManagerForm_Closing);

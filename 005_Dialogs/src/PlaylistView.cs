@@ -101,23 +101,23 @@ namespace Dialogs
 			
 			
 			// Selected is tested first, so a selected row gets the selection background whatever
-			// its sync state. Any state not listed falls through to lime.
+			// its sync state. Any state not listed (None, synced) falls through to lime.
 			if(e.State == ItemState.Selected)
 			{ 
 				e.FillBackground();
 				obtTxtBrush=new SolidBrush(System.Drawing.SystemColors.HighlightText);
 			}
-			else if (e.State == ItemState.Deleted)
+			else if (e.State == ItemState.Delete)
 			{
 				e.FillWithColor(System.Drawing.Color.Red);
 				obtTxtBrush=new SolidBrush(System.Drawing.SystemColors.HighlightText);
 			}
-			else if (e.State == ItemState.New)
+			else if (e.State == ItemState.Modified)
 			{
 				e.FillWithColor(System.Drawing.Color.Yellow);
 				obtTxtBrush=new SolidBrush(ForeColor);
 			}
-			else if (e.State == ItemState.Added)
+			else if (e.State == ItemState.Error)
 			{
 				e.FillWithColor(System.Drawing.Color.Orange);
 				obtTxtBrush=new SolidBrush(ForeColor);
@@ -161,9 +161,9 @@ namespace Dialogs
 			// row.
 			Rectangle sizedesc=new Rectangle(obtEntry.X,obtEntry.Y + (obtEntry.Height/2) - 3, obtEntry.Width,obtEntry.Height);
 
-			if (e.State == ItemState.Added)
+			if (e.State == ItemState.Error)
 				e.Graphics.DrawString(obtVideo.InfoText,e.Font,obtTxtBrush,sizedesc);
-			else if(e.State == ItemState.Deleted)
+			else if(e.State == ItemState.Delete)
                 e.Graphics.DrawString("Deleted on Next Sync. ", e.Font, obtTxtBrush, sizedesc);
 
 			// A navy separator is drawn along the bottom edge of every row.
@@ -174,7 +174,7 @@ namespace Dialogs
 		
 		/// <summary>
 		/// Playlist variant of DrawOwnerItem. It adds a right-aligned marker and a size line, and
-		/// uses a three-line layout for Added rows.
+		/// uses a three-line layout for Error rows.
 		/// </summary>
 		protected void DrawPlaylistItem(Object a, ItemPaintEventArgs e)
 		{
@@ -188,17 +188,17 @@ namespace Dialogs
 				e.FillBackground();
 				obtTxtBrush=new System.Drawing.SolidBrush(System.Drawing.SystemColors.HighlightText);
 			}
-			else if (e.State == ItemState.Deleted)
+			else if (e.State == ItemState.Delete)
 			{
 				e.FillWithColor(System.Drawing.Color.Red);
 				obtTxtBrush=new System.Drawing.SolidBrush(System.Drawing.SystemColors.HighlightText);
 			}
-			else if (e.State == ItemState.New)
+			else if (e.State == ItemState.Modified)
 			{
 				e.FillWithColor(System.Drawing.Color.Yellow);
 				obtTxtBrush=new System.Drawing.SolidBrush(ForeColor);
 			}
-			else if (e.State == ItemState.Added)
+			else if (e.State == ItemState.Error)
 			{
 				e.FillWithColor(System.Drawing.Color.Orange);
 				obtTxtBrush=new System.Drawing.SolidBrush(ForeColor);
@@ -240,10 +240,10 @@ namespace Dialogs
 				}//if
 			}
 
-			if (e.State == ItemState.Added)
+			if (e.State == ItemState.Error)
 			{
 				e.Graphics.DrawString(obtVideoFolder.Name,e.Font,obtTxtBrush,obtEntry);
-				// Added rows use lines fixed from the bottom (30 px and 16 px up), so the row must
+				// Error rows use lines fixed from the bottom (30 px and 16 px up), so the row must
 				// be tall enough to fit the name above them.
 				Rectangle rect=new Rectangle(obtEntry.X,obtEntry.Bottom-30,obtEntry.Width,obtEntry.Height);
 				e.Graphics.DrawString("Playlist Size: "+obtVideoFolder.SizeMb+" (MB)",e.Font,obtTxtBrush,rect);
@@ -255,12 +255,12 @@ namespace Dialogs
 			}
 			else
 			{
-				// Non-Added rows get top padding and a two-line layout: name, then the deleted
+				// Other rows get top padding and a two-line layout: name, then the deleted
 				// note or the size.
 				obtEntry.Y+=ItemPadding;
 				e.Graphics.DrawString(obtVideoFolder.Name,e.Font,obtTxtBrush,obtEntry);
 				Rectangle rect=new Rectangle(obtEntry.X,obtEntry.Y+(obtEntry.Height/2),obtEntry.Width,obtEntry.Height);
-				if(e.State == ItemState.Deleted)
+				if(e.State == ItemState.Delete)
 					e.Graphics.DrawString("Deleted on Next Sync. ",e.Font,obtTxtBrush,rect);
 				else
 					e.Graphics.DrawString("Playlist Size: "+obtVideoFolder.SizeMb+" (MB)",e.Font,obtTxtBrush,rect);

@@ -369,7 +369,7 @@ namespace PelreVia
                 }
                 catch (Exception)
                 {
-                    DefaultLibrary = 1;
+                    Encode = 1;
                 }
 
                 try

@@ -47,7 +47,7 @@ namespace ErrorLogger.Utility
         /// </summary>
         public static string filePath(string filename)
         {
-            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + filename;
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + filename;
 
         }
 
