@@ -955,6 +955,8 @@ namespace TalvaTia
 				where_was_i +="cust 3";
 
 
+				// The Pocket PC's combo box is a drop-down list, the only style it has.
+				comboBoxIP.DropDownStyle = ComboBoxStyle.DropDownList;
 				comboBoxIP.Location = new System.Drawing.Point(94, 98);
 				comboBoxIP.Size = new System.Drawing.Size(110, 22);
 				where_was_i +="cust 4";
