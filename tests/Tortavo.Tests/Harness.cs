@@ -179,7 +179,7 @@ namespace Tortavo.Tests
 		{
 			xml.AppendFormat("<media url=\"{0}\" duration=\"{1}\"><attr name=\"Title\" value=\"{2}\"/><attr name=\"Author\" value=\"{3}\"/>" +
 				"<attr name=\"Album\" value=\"{4}\"/><attr name=\"Genre\" value=\"{5}\"/><attr name=\"MediaType\" value=\"audio\"/>" +
-				"<attr name=\"BitRate\" value=\"128000\"/><attr name=\"WM/TrackNumber\" value=\"{6}\"/>{7}</media>",
+				"<attr name=\"BitRate\" value=\"128000\"/>{7}<attr name=\"WM/TrackNumber\" value=\"{6}\"/></media>",
 				url, duration, title, author, album, genre, track, lyrics == null ? "" : "<attr name=\"WM/Lyrics\" value=\"" + lyrics + "\"/>");
 		}
 	}

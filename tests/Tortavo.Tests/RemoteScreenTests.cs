@@ -1,0 +1,299 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tortavo.Tests
+{
+	/// <summary>The remote's screens and dialogs, against the running SyvoZo.</summary>
+	[Collection("remote")]
+	public class RemoteScreenTests
+	{
+		readonly RemoteSession remote;
+		readonly UiThread ui;
+		static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
+		public RemoteScreenTests(RemoteFixture fixture)
+		{
+			remote = fixture.Remote;
+			ui = remote.Ui;
+		}
+
+		T Control<T>(string name) { return remote.Control<T>(name); }
+
+		void OpenMenu(string item) { ui.Post(() => Control<MenuItem>(item).PerformClick()); }
+
+		ListBox NowPlaying { get { return Control<ListBox>("listBox1"); } }
+
+		void RoadTrip()
+		{
+			remote.Send("pl_select@Road trip");
+			remote.ClearMessages();
+			ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());
+			Assert.NotNull(remote.WaitForMessage("add@Bravo"));
+			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 2));
+		}
+
+		void EnsureLibrary()
+		{
+			if (File.Exists(remote.Server.PathOf("xml/music.xml")) && File.Exists(Path.Combine(Bin, "xml", "music.xml")))
+				return;
+			remote.ClearMessages();
+			OpenMenu("menuItemLibrary");
+			Assert.NotNull(remote.WaitForMessage("librarycomplete", 120000));
+			Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(Bin, "xml", "playlist.xml")) && File.Exists(Path.Combine(Bin, "xml", "music.xml")), 20000));
+			Thread.Sleep(500);
+		}
+
+		[Fact]
+		public void CheckingAnUnopenedArtistAppendsItsSongs()
+		{
+			EnsureLibrary();
+			remote.Send("pl_add@Browsed");
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Browsed"));
+			remote.ClearMessages();
+			OpenMenu("menuItemAddMusic");
+			TalvaTia.FormLibrary library = ui.OpenForm<TalvaTia.FormLibrary>();
+			TreeView tree = Reflect.Get<TreeView>(library, "treeMusic");
+			ui.Run(() => Control(library, "p_Load"));
+			// The view's root holds the artists, each with its albums and songs still unbuilt.
+			Assert.True(ui.WaitFor(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Text == "Xavier")));
+			ui.Run(() =>
+			{
+				TreeNode xavier = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Xavier");
+				tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Yvonne");
+				xavier.Checked = true;
+				Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(xavier, TreeViewAction.ByMouse));
+				Reflect.Get<MenuItem>(library, "menuItemAppend").PerformClick();
+			});
+			Assert.NotNull(remote.WaitForMessage("add@Alpha"));
+			Assert.NotNull(remote.WaitForMessage("add@Charlie"));
+			Assert.DoesNotContain(remote.Messages, m => m.StartsWith("add@") && !m.StartsWith("add@Alpha") && !m.StartsWith("add@Charlie"));
+		}
+
+		static void Control(Form form, string pictureBox) { Reflect.Click(Reflect.Get<Control>(form, pictureBox)); }
+
+		[Fact]
+		public void ThePlaylistManagerCreatesRenamesDeletesAndSelects()
+		{
+			EnsureLibrary();
+			OpenMenu("menuItemManagePL");
+			TalvaTia.FormPlaylist manager = ui.OpenForm<TalvaTia.FormPlaylist>();
+			TreeView tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+			Assert.True(ui.WaitFor(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == "Road trip")));
+			remote.ClearMessages();
+			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "newButton")));
+			Assert.Equal("Tortavo 0", ui.Run(() => Reflect.Get<TextBox>(manager, "nameTextBox").Text));
+			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "newButton")));
+			// The server makes it the current playlist, and the library opens to fill it.
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Tortavo 0"));
+			ui.Run(() => ui.OpenForm<TalvaTia.FormLibrary>().Close());
+
+			OpenMenu("menuItemManagePL");
+			manager = ui.OpenForm<TalvaTia.FormPlaylist>();
+			tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+			remote.ClearMessages();
+			ui.Run(() =>
+			{
+				tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Road trip");
+				Reflect.Click(Reflect.Get<Button>(manager, "okButton"));
+			});
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Road trip"));
+			Assert.True(ui.WaitFor(() => Control<Control>("lbPlaylist").Text == "Road trip"));
+		}
+
+		[Fact]
+		public void TheManagersRenameAndDeleteReachTheServer()
+		{
+			remote.Send("pl_add@Old name");
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Old name"));
+			string file = Path.Combine(Bin, "xml", "playlist.xml");
+			Directory.CreateDirectory(Path.Combine(Bin, "xml"));
+			string kept = File.Exists(file) ? File.ReadAllText(file) : null;
+			File.WriteAllText(file, "<playlists><playlist name=\"Old name\"/></playlists>");
+			TalvaTia.FormPlaylist manager = ui.Run(() => { var form = new TalvaTia.FormPlaylist(""); form.Show(); return form; });
+			string sent = null;
+			manager.OnSendText += (sender, e) => sent = manager.msg;
+			TreeView tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+			ui.Run(() =>
+			{
+				tree.SelectedNode = tree.Nodes[0];
+				Reflect.Get<TextBox>(manager, "nameTextBox").Text = "New name";
+				Reflect.Click(Reflect.Get<Button>(manager, "renameButton"));
+			});
+			Assert.Equal("pl_rename@Old name@New name", sent);
+			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "deleteButton")));
+			Assert.Equal("pl_delete@New name", sent);
+			Assert.Equal(0, ui.Run(() => tree.Nodes.Count));
+			ui.Run(() => manager.Close());
+			if (kept != null)
+				File.WriteAllText(file, kept);
+		}
+
+		[Fact]
+		public void LibraryOptionsAreSaved()
+		{
+			Tortavo.FormLibraryConfig options = ui.Run(() => { var form = new Tortavo.FormLibraryConfig(); form.Show(); return form; });
+			ui.Run(() =>
+			{
+				CheckBox[] views = Reflect.Get<CheckBox[]>(options, "viewCheckBoxes");
+				RadioButton[] defaults = Reflect.Get<RadioButton[]>(options, "defaultRadioButtons");
+				foreach (CheckBox view in views)
+					view.Checked = false;
+				defaults[3].Checked = true;
+				Reflect.Click(defaults[3]);
+				Reflect.Get<CheckBox>(options, "autoLoadCheckBox").Checked = true;
+				Reflect.Click(Reflect.Get<Button>(options, "saveButton"));
+			});
+			Assert.True(Tortavo.AppConfig.Current.Video);
+			Assert.False(Tortavo.AppConfig.Current.ArtistAlbum);
+			Assert.Equal((int)Tortavo.AUTOLOAD.VIDEO, Tortavo.AppConfig.Current.DefaultLibrary);
+			Assert.True(Tortavo.AppConfig.Current.AutoLoad);
+			Assert.Contains("<DefaultLibrary>4</DefaultLibrary>", File.ReadAllText(Path.Combine(Bin, "Tortavo.xml"), System.Text.Encoding.Unicode));
+			Tortavo.AppConfig.Current.ArtistAlbum = true;
+			Tortavo.AppConfig.Current.Video = false;
+			Tortavo.AppConfig.Current.AutoLoad = false;
+			Tortavo.AppConfig.Current.DefaultLibrary = 1;
+			Tortavo.AppConfig.Current.Save();
+		}
+
+		[Fact]
+		public void RegistrationAndAboutStayUnregistered()
+		{
+			string before = Tortavo.AppConfig.Current.RegCode;
+			OpenMenu("menuItemReg");
+			InTheHand.Windows.Forms.RegistrationForm registration = ui.OpenForm<InTheHand.Windows.Forms.RegistrationForm>();
+			ui.Run(() => { registration.Key = "ANY-KEY-1234"; registration.DialogResult = DialogResult.OK; });
+			Assert.True(ui.WaitFor(() => !registration.Visible));
+			Assert.Equal(before, Tortavo.AppConfig.Current.RegCode);
+			Assert.DoesNotContain(ui.TakeMessageBoxes(), t => t.StartsWith("Thank you"));
+
+			OpenMenu("menuItemAbout");
+			TalvaTia.FormAbout about = ui.OpenForm<TalvaTia.FormAbout>();
+			Assert.Equal("Demo Version", ui.Run(() => Reflect.Get<Label>(about, "labelReg").Text));
+			bool debugger = Tortavo.AppConfig.Current.Debugger;
+			ui.Run(() => Reflect.Click(Reflect.Get<CheckBox>(about, "checkBox1")));
+			Assert.Equal(!debugger, Tortavo.AppConfig.Current.Debugger);
+			ui.Run(() => { Reflect.Click(Reflect.Get<CheckBox>(about, "checkBox1")); about.Close(); });
+		}
+
+		[Fact]
+		public void MarqueeOnAndOffSetTheirState()
+		{
+			MenuItem on = Control<MenuItem>("menuItemMarqueeOn"), off = Control<MenuItem>("menuItemMarqueeOff");
+			ui.Run(() => { off.PerformClick(); off.PerformClick(); });
+			Assert.False(ui.Run(() => on.Checked));
+			Assert.True(ui.Run(() => off.Checked));
+			Assert.False(Tortavo.AppConfig.Current.Marquee);
+			ui.Run(() => { on.PerformClick(); on.PerformClick(); });
+			Assert.True(ui.Run(() => on.Checked && !off.Checked));
+			Assert.True(Tortavo.AppConfig.Current.Marquee);
+		}
+
+		[Fact]
+		public void ShuffleAndLoopToggleAndAreKept()
+		{
+			MenuItem shuffle = Control<MenuItem>("menuItemShuffle"), loop = Control<MenuItem>("menuItemLoop");
+			bool wasShuffle = ui.Run(() => shuffle.Checked), wasLoop = ui.Run(() => loop.Checked);
+			ui.Run(() => { shuffle.PerformClick(); loop.PerformClick(); });
+			Assert.Equal(!wasShuffle, ui.Run(() => shuffle.Checked));
+			Assert.Equal(!wasLoop, ui.Run(() => loop.Checked));
+			Assert.Equal(!wasShuffle, Tortavo.AppConfig.Current.Shuffle);
+			ui.Run(() => { shuffle.PerformClick(); loop.PerformClick(); });
+			Assert.Equal(wasShuffle, ui.Run(() => shuffle.Checked));
+		}
+
+		[Fact]
+		public void TrackInfoShowsTheTagsLyricsAndArt()
+		{
+			RoadTrip();
+			ui.Run(() => NowPlaying.SelectedIndex = 0);
+			remote.ClearMessages();
+			remote.Send("sendInfoPos@0");
+			TalvaTia.FormInfo info = ui.OpenForm<TalvaTia.FormInfo>();
+			Assert.True(ui.WaitFor(() => info.Visible && info.p_AlbumArt.Image != null));
+			Assert.Equal("la la", ui.Run(() => info.textBoxLyrics.Text));
+			Assert.Equal("Xavier", ui.Run(() => info.labelArtist.Text));
+			// The tag after the lyrics is listed too.
+			Assert.Contains("WM/TrackNumber", ui.Run(() => info.listBoxInfo.Items.Cast<object>().Select(o => o.ToString()).ToArray()));
+			ui.Run(() => info.Close());
+		}
+
+		[Fact]
+		public void PlayingShowsAlbumArtInfoAndLyricsOnTheMainScreen()
+		{
+			RoadTrip();
+			remote.ClearMessages();
+			remote.Send("playNow@0");
+			Assert.NotNull(remote.WaitForMessage("extendedInfo@"));
+			Assert.True(ui.WaitFor(() => Control<PictureBox>("p_AlbumArt").Image != null || remote.Messages.Any(m => m.StartsWith("playstate@wmppsMediaEnded"))));
+			Assert.True(ui.WaitFor(() => Control<TextBox>("textBoxLyrics").Text == "la la"));
+			Assert.Contains("WM/TrackNumber", ui.Run(() => Control<ListBox>("listBoxInfo").Items.Cast<object>().Select(o => o.ToString()).ToArray()));
+		}
+
+		[Fact]
+		public void TheSliderSeeksAndShowsTheElapsedTime()
+		{
+			RoadTrip();
+			remote.ClearMessages();
+			remote.Send("playNow@1");
+			Assert.NotNull(remote.WaitForMessage("playstate@wmppsPlaying@200@Bravo"));
+			TalvaTia.Slider slider = Control<TalvaTia.Slider>("mySlider");
+			PictureBox grabber = Reflect.Get<PictureBox>(slider, "_Grabber");
+			remote.ClearMessages();
+			ui.Run(() =>
+			{
+				Reflect.Call(slider, "_Grabber_MouseDown", grabber, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+				Reflect.Call(slider, "_Grabber_MouseMove", grabber, new MouseEventArgs(MouseButtons.Left, 0, 60, 0, 0));
+				Reflect.Call(slider, "_Grabber_MouseUp", grabber, new MouseEventArgs(MouseButtons.Left, 1, 60, 0, 0));
+			});
+			string state = remote.WaitForMessage("playstate@wmppsPlaying@200@Bravo");
+			Assert.NotNull(state);
+			Assert.True(double.Parse(state.Split('@')[4]) > 10);
+			Assert.True(ui.WaitFor(() => Control<Control>("lbTime").Text != "mm:ss"));
+			remote.Send("stop");
+		}
+
+		[Fact]
+		public void UpDownRemoveAndClearKeepBothListsInStep()
+		{
+			EnsureLibrary();
+			remote.Send("pl_add@Edit");
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Edit"));
+			remote.ClearMessages();
+			foreach (int id in new[] { 0, 1, 2 })
+				remote.Send("add@" + id);
+			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 3));
+			string[] order = ui.Run(() => NowPlaying.Items.Cast<string>().ToArray());
+			ui.Run(() => { NowPlaying.SelectedIndex = 0; Reflect.Call(remote.Form, "downMe"); Reflect.Call(remote.Form, "upMe"); Reflect.Call(remote.Form, "downMe"); });
+			string[] moved = ui.Run(() => NowPlaying.Items.Cast<string>().ToArray());
+			Assert.Equal(new[] { order[1], order[0], order[2] }, moved);
+			ui.Run(() => { NowPlaying.SelectedIndex = 2; Reflect.Call(remote.Form, "deleteMe"); });
+			// Refresh brings the server's list, which must match the remote's.
+			remote.ClearMessages();
+			ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());
+			Assert.NotNull(remote.WaitForMessage("add@" + order[0]));
+			Assert.True(ui.WaitFor(() => NowPlaying.Items.Cast<string>().SequenceEqual(new[] { order[1], order[0] })));
+			ui.Run(() => Reflect.Call(remote.Form, "newMe"));
+			remote.ClearMessages();
+			ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Edit"));
+			Thread.Sleep(500);
+			Assert.Equal(0, ui.Run(() => NowPlaying.Items.Count));
+		}
+
+		[Fact]
+		public void ReconnectingUploadsTheErrorLog()
+		{
+			ui.Run(() => Reflect.Click(Control<Control>("p_Disconnect")));
+			Thread.Sleep(500);
+			File.AppendAllText(Path.Combine(Bin, "TortavoLog.log"), "remote error line for upload\r\n");
+			remote.ClearMessages();
+			ui.Run(() => Reflect.Click(Control<Control>("p_Connect")));
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@"));
+			Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(remote.Server.PathOf("TortavoServer.log")).Contains("remote error line for upload"), 10000));
+		}
+	}
+}
