@@ -21,6 +21,7 @@ namespace Dialogs
 		/// <summary>
 		/// Field order matches the native process-information layout that CreateProcess fills.
 		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
 		private class ProcessInfo
 		{
 			public IntPtr ProcessHandle;

@@ -95,19 +95,6 @@ namespace Tortavo.Tests
 		}
 
 		[Fact]
-		public void AbortStopsTheLibraryBuildBeforeItSaves()
-		{
-			File.Delete(server.PathOf("xml/music.xml"));
-			remote.ClearMessages();
-			remote.Send("createlibrary@False@False@False@False");
-			Assert.NotNull(remote.WaitForMessage("percent@"));
-			remote.Send("abort");
-			Thread.Sleep(3000);
-			Assert.Null(remote.Messages.FirstOrDefault(m => m.StartsWith("librarycomplete")));
-			Assert.False(File.Exists(server.PathOf("xml/music.xml")));
-		}
-
-		[Fact]
 		public void PlayPauseAndStopDriveTheServer()
 		{
 			SelectRoadTrip();

@@ -91,6 +91,30 @@ namespace Tortavo.Tests
 		}
 	}
 
+	public class LibraryAbortTests
+	{
+		[Fact]
+		public void AbortStopsTheLibraryBuildBeforeItSaves()
+		{
+			// A large library, so that the build is still running when the abort arrives.
+			using (ServerProcess server = new ServerProcess(30000))
+			{
+				System.Collections.Generic.List<string> received = new System.Collections.Generic.List<string>();
+				LanleVo.Sockets.SocketManager client = new LanleVo.Sockets.SocketManager();
+				client.MessageReceived += (sender, e) => { lock (received) received.Add(e.SocketMsg); };
+				client.Connect(1, "localhost", server.Port.ToString());
+				client.SendText("createlibrary@False@False@False@False");
+				Assert.True(SpinWait.SpinUntil(() => { lock (received) return received.Exists(m => m.StartsWith("percent@")); }, 60000));
+				client.SendText("abort");
+				Thread.Sleep(5000);
+				lock (received)
+					Assert.DoesNotContain(received, m => m.StartsWith("librarycomplete"));
+				Assert.False(File.Exists(server.PathOf("xml/music.xml")));
+				client.Disconnect();
+			}
+		}
+	}
+
 	[Collection("server window")]
 	public class ServerDialogTests
 	{

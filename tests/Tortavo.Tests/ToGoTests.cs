@@ -1,0 +1,276 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace Tortavo.Tests
+{
+	/// <summary>
+	/// Tortavo ToGo (Dialogs.MainForm) started on the UI thread with its settings, playlists and
+	/// library views in its app folder, and a storage card in a folder of this machine.
+	/// </summary>
+	public sealed class ToGoFixture : IDisposable
+	{
+		public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+		public readonly UiThread Ui = UiThread.Current;
+		public readonly string Card = Path.Combine(Path.GetTempPath(), "card-" + Guid.NewGuid().ToString("N"));
+		public Dialogs.MainForm Form;
+
+		public ToGoFixture()
+		{
+			Directory.CreateDirectory(Path.Combine(Card, "Tortavo Music", "Music"));
+			File.WriteAllBytes(Path.Combine(Card, "Tortavo Music", "Music", "song.mp3"), new byte[2 * 1048576]);
+			Directory.CreateDirectory(Path.Combine(Bin, "Config"));
+			File.WriteAllText(Path.Combine(Bin, "Config", "config.xml"),
+				"<Config><Tortavo><StorageLocation>" + Card + "</StorageLocation><DefaultLibrary>1</DefaultLibrary><Encode>0</Encode><AutoLoad>False</AutoLoad></Tortavo></Config>");
+			string inFolder = Path.Combine(Bin, "In");
+			if (Directory.Exists(inFolder))
+				Directory.Delete(inFolder, true);
+			Directory.CreateDirectory(inFolder);
+			// Trip is listed second (o=1) although its file comes first; Old is marked for deletion.
+			WritePlaylist("Trip", 1, 2, Media(1, "Alpha", 240, 128) + Media(2, "Bravo", 600, 128), "");
+			WritePlaylist("Old", 0, 8, Media(3, "Charlie", 60, 128), "<e item=\"Charlie\" reason=\" did not copy\"/>");
+			WritePlaylist("Fresh", 2, 2, "", "");
+			File.WriteAllText(Path.Combine(Card, "Tortavo Music", "Trip.asx"),
+				"<asx version=\"3.0\"><entry><ref href=\"Music\\a.wma\"/></entry><entry><ref href=\"Music\\b.wma\"/></entry></asx>");
+			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists></playlists>");
+			// The library views have the format SyvoZo's Library writes, one element a line.
+			File.WriteAllText(Path.Combine(Bin, "music.xml"),
+				"<music count=\"2\">\n<a n=\"Xavier\">\n<c n=\"First\">\n<s n=\"Alpha\" sz=\"11@240@128@1\"/>\n<s n=\"Delta\" sz=\"14@100@128@4\"/>\n</c>\n</a>\n" +
+				"<a n=\"Yvonne\">\n<c n=\"Second\">\n<s n=\"Bravo\" sz=\"12@120@128@2\"/>\n</c>\n</a>\n</music>");
+			File.WriteAllText(Path.Combine(Bin, "Album.xml"),
+				"<music count=\"1\"><c n=\"First\" id=\"0\"><s n=\"Alpha\" id=\"11\" sz=\"11@240@128@1\"/></c></music>");
+			Form = Ui.Run(() => { var form = new Dialogs.MainForm(); form.Show(); return form; });
+		}
+
+		static string Media(int id, string name, int seconds, int kbps)
+		{
+			return "<media id=\"" + id + "\" n=\"" + name + "\" a=\"Artist\" c=\"Album\" t=\"1\" sz=\"" + seconds + "@" + kbps + "\"/>";
+		}
+
+		static void WritePlaylist(string name, int order, int action, string media, string errors)
+		{
+			File.WriteAllText(Path.Combine(Bin, "In", name + ".xml"),
+				"<playlist n=\"" + name + "\" o=\"" + order + "\" action=\"" + action + "\"><seq>" + media + "</seq><errors>" + errors + "</errors></playlist>");
+		}
+
+		public T Get<T>(string name) { return Reflect.Get<T>(Form, name); }
+
+		public void Dispose()
+		{
+			Ui.Run(() => Form.Close());
+		}
+	}
+
+	[CollectionDefinition("togo")]
+	public class ToGoCollection : ICollectionFixture<ToGoFixture> { }
+
+	[Collection("togo")]
+	public class ToGoTests
+	{
+		readonly ToGoFixture togo;
+		readonly UiThread ui;
+		static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
+		public ToGoTests(ToGoFixture fixture)
+		{
+			togo = fixture;
+			ui = fixture.Ui;
+		}
+
+		Dialogs.PlaylistView Playlists { get { return togo.Get<Dialogs.PlaylistView>("playlistView"); } }
+		ListView Songs { get { return togo.Get<ListView>("mediaListView"); } }
+
+		void Select(string playlist)
+		{
+			ui.Run(() =>
+			{
+				Dialogs.PlaylistView view = Playlists;
+				view.SelectedIndex = view.Items.Cast<Dialogs.PlaylistEntry>().ToList().FindIndex(p => p.Name == playlist);
+			});
+		}
+
+		void Menu(string item) { ui.Post(() => togo.Get<MenuItem>(item).PerformClick()); }
+
+		[Fact]
+		public void StartUpReadsTheCardTheLimitAndThePlaylistsInOrder()
+		{
+			PelreVia.AppConfig storage = togo.Get<PelreVia.AppConfig>("storage");
+			Assert.True(storage.StorageLocationTotalSpace > 0);
+			Assert.Equal(2.0, storage.TortavoBytes, 1);
+			Assert.Equal(10.0, togo.Get<double>("maxCopyMb"));
+			Assert.True(Directory.Exists(Path.Combine(Bin, "Logs")));
+			Assert.Equal(new[] { "Old", "Trip", "Fresh" }, ui.Run(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Select(p => p.Name).ToArray()));
+			Assert.Equal(Dialogs.ItemState.Delete, ui.Run(() => ((Dialogs.PlaylistEntry)Playlists.Items[0]).Flags));
+		}
+
+		[Fact]
+		public void APlaylistShowsItsSongsWithTheirSizes()
+		{
+			Select("Trip");
+			Assert.Equal(new[] { "Alpha", "Bravo" }, ui.Run(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray()));
+			// 240 s at 128 kbps is 3.66 MB.
+			Assert.Equal("3.66 MB", ui.Run(() => Songs.Items[0].SubItems[8].Text));
+			Assert.Equal(12.82, ui.Run(() => Playlists.SelectedItem.SizeMb), 2);
+		}
+
+		[Fact]
+		public void APlaylistOverTheUnregisteredLimitIsFlagged()
+		{
+			ui.Run(() => Reflect.Call(togo.Form, "MarkOverflowItems"));
+			Dialogs.PlaylistEntry trip = ui.Run(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().First(p => p.Name == "Trip"));
+			Assert.Equal("UnRegistered Max Copy: 10 Megs!", trip.InfoText);
+			Assert.Equal(Dialogs.ItemState.Error, trip.Flags);
+		}
+
+		[Fact]
+		public void SyncErrorsAreShown()
+		{
+			Select("Old");
+			Menu("errorInfoMenuItem");
+			Dialogs.ErrorForm errors = ui.OpenForm<Dialogs.ErrorForm>();
+			Assert.Contains("Charlie did not copy", ui.Run(() => string.Join(" ", errors.Controls.Cast<Control>().Select(c => c.Text))));
+			ui.Run(() => errors.Close());
+		}
+
+		[Fact]
+		public void MarkingForDeletionIsSavedInThePlaylistFile()
+		{
+			Select("Trip");
+			ui.Run(() => togo.Get<MenuItem>("deleteOnSyncMenuItem").PerformClick());
+			XmlDocument file = new XmlDocument();
+			file.Load(Path.Combine(Bin, "In", "Trip.xml"));
+			Assert.Equal(((int)Dialogs.ItemState.Delete).ToString(), file.DocumentElement.GetAttribute("action"));
+			Assert.Equal(Dialogs.ItemState.Delete, ui.Run(() => Playlists.SelectedItem.Flags));
+		}
+
+		[Fact]
+		public void PlayHandsThePlaylistToTheDevicePlayer()
+		{
+			string log = Path.Combine(Bin, "player.log");
+			File.Delete(log);
+			Select("Trip");
+			ui.Run(() => togo.Get<MenuItem>("playMenuItem").PerformClick());
+			Assert.True(SpinWait.SpinUntil(() => File.Exists(log) && File.ReadAllText(log).Contains("2 entries"), 20000));
+			Assert.Contains("would play Music\\b.wma", File.ReadAllText(log));
+		}
+
+		[Fact]
+		public void MovingRemovingAndClearingSongs()
+		{
+			Select("Trip");
+			ui.Run(() =>
+			{
+				Songs.Items[0].Selected = true;
+				Songs.Items[0].Focused = true;
+				togo.Get<MenuItem>("downMenuItem").PerformClick();
+			});
+			Assert.Equal("Bravo", ui.Run(() => Songs.Items[0].SubItems[2].Text));
+			ui.Run(() => { Songs.Items[1].Selected = true; togo.Get<MenuItem>("upMenuItem").PerformClick(); });
+			Assert.Equal("Alpha", ui.Run(() => Songs.Items[0].SubItems[2].Text));
+			ui.Run(() => { Songs.Items[0].Selected = true; togo.Get<MenuItem>("deleteMenuItem").PerformClick(); });
+			Assert.Equal(1, ui.Run(() => Songs.Items.Count));
+			ui.Run(() => togo.Get<MenuItem>("clearAllMenuItem").PerformClick());
+			Assert.Equal(0, ui.Run(() => Songs.Items.Count));
+			XmlDocument file = new XmlDocument();
+			file.Load(Path.Combine(Bin, "In", "Trip.xml"));
+			Assert.Equal(0, file.DocumentElement.FirstChild.ChildNodes.Count);
+		}
+
+		[Fact]
+		public void CheckingAnUnopenedArtistAddsItsSongs()
+		{
+			Select("Fresh");
+			Menu("addMusicMenuItem");
+			Dialogs.LibraryForm library = ui.OpenForm<Dialogs.LibraryForm>();
+			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
+			ui.Run(() => Reflect.Call(library, "mniReadMusic_Click", null, EventArgs.Empty));
+			Assert.True(ui.WaitFor(() => tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>().Concat(new[] { n })).Any(n => n.Text == "Xavier")));
+			ui.Run(() =>
+			{
+				TreeNode[] all = tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>().Concat(new[] { n })).ToArray();
+				TreeNode xavier = all.First(n => n.Text == "Xavier");
+				tree.SelectedNode = all.First(n => n.Text == "Yvonne");
+				xavier.Checked = true;
+				Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(xavier, TreeViewAction.ByMouse));
+				library.Close();
+			});
+			Assert.True(ui.WaitFor(() => Songs.Items.Cast<ListViewItem>().Any(i => i.SubItems[2].Text == "Delta")));
+			Assert.Contains("Alpha", ui.Run(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray()));
+		}
+
+		[Fact]
+		public void ThePlaylistManagerCreatesAPlaylist()
+		{
+			ToolBar toolBar = togo.Get<ToolBar>("toolBar");
+			ui.Post(() => Reflect.ClickToolBar(toolBar, toolBar.Buttons[0]));
+			Dialogs.PlaylistManagerForm manager = ui.OpenForm<Dialogs.PlaylistManagerForm>();
+			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "newButton")));
+			Assert.Equal("Tortavo 0", ui.Run(() => Reflect.Get<TextBox>(manager, "nameTextBox").Text));
+			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "newButton")));
+			Assert.True(ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == "Tortavo 0")));
+			Assert.Contains("Tortavo 0", File.ReadAllText(Path.Combine(Bin, "playlist.xml")));
+		}
+
+		[Fact]
+		public void EncodingOptionsChangeTheDownloadSizes()
+		{
+			Select("Trip");
+			Menu("encodingMenuItem");
+			Dialogs.EncodingOptionsForm encoding = ui.OpenForm<Dialogs.EncodingOptionsForm>();
+			ui.Run(() =>
+			{
+				Reflect.Get<TrackBar>(encoding, "qualityTrackBar").Value = 3;
+				Reflect.Call(encoding, "saveButton_Click", null, EventArgs.Empty);
+			});
+			Assert.True(ui.WaitFor(() => togo.Get<PelreVia.AppConfig>("storage").Encode == 3));
+			Select("Old");
+			Select("Trip");
+			// 64 kbps: 240 s make 1.83 MB.
+			Assert.True(ui.WaitFor(() => Songs.Items.Count > 0 && Songs.Items[0].SubItems[5].Text == "1.83 MB"));
+		}
+
+		[Fact]
+		public void LibraryOptionsAreSaved()
+		{
+			Menu("libraryConfigureMenuItem");
+			Dialogs.LibraryConfigForm options = ui.OpenForm<Dialogs.LibraryConfigForm>();
+			ui.Run(() =>
+			{
+				Reflect.Get<CheckBox>(options, "albumSongCheckBox").Checked = true;
+				Reflect.Get<RadioButton>(options, "albumSongRadioButton").Checked = true;
+				Reflect.Call(options, "saveButton_Click", null, EventArgs.Empty);
+			});
+			PelreVia.AppConfig saved = new PelreVia.AppConfig();
+			Assert.True(saved.Album);
+			Assert.Equal(2, saved.DefaultLibrary);
+		}
+
+		[Fact]
+		public void RegistrationAndAboutStayUnregistered()
+		{
+			Menu("registrationMenuItem");
+			InTheHand.Windows.Forms.RegistrationForm registration = ui.OpenForm<InTheHand.Windows.Forms.RegistrationForm>();
+			ui.Run(() => { registration.Key = "ANY-KEY"; registration.DialogResult = DialogResult.OK; });
+			Assert.True(ui.WaitFor(() => !registration.Visible));
+			Assert.True(ui.Run(() => togo.Form.Visible));
+			Assert.Equal("", new PelreVia.AppConfig().regCode);
+			Menu("aboutMenuItem");
+			Dialogs.AboutForm about = ui.OpenForm<Dialogs.AboutForm>();
+			Assert.Contains("Demo", ui.Run(() => string.Join(" ", about.Controls.Cast<Control>().Select(c => c.Text))));
+			ui.Run(() => about.Close());
+		}
+
+		[Fact]
+		public void TheStoragePanelShowsTheCard()
+		{
+			ui.Run(() => togo.Get<MenuItem>("storageMenuItem").PerformClick());
+			Assert.True(ui.Run(() => togo.Get<Panel>("storagePanel").Visible));
+			Assert.Equal("2.00", ui.Run(() => togo.Get<Label>("downloadedLabel").Text));
+			ui.Run(() => Reflect.Click(togo.Get<Button>("closeButton")));
+		}
+	}
+}
