@@ -161,7 +161,7 @@ namespace Tortavo.Tests
 				Reflect.Get<TextBox>(options, "textPort").Text = "none";
 				Reflect.Click(Reflect.Get<Button>(options, "buttonOK"));
 			});
-			Assert.Contains("The port must be", ui.TakeMessageBoxes()[0]);
+			Assert.True(ui.WaitFor(() => { lock (ui.MessageBoxes) return ui.MessageBoxes.Exists(t => t.StartsWith("The port must be")); }));
 			Assert.Equal(port, ServerData.Current.Port);
 			options = ui.Run(() => { var form = new server::SyvoZo.FormConfig(false); form.Show(); return form; });
 			ui.Run(() => { Reflect.Get<CheckBox>(options, "checkVideo").Checked = true; Reflect.Click(Reflect.Get<Button>(options, "buttonOK")); });

@@ -205,6 +205,8 @@ namespace Tortavo.Tests
 			Assert.True(ui.WaitFor(() => server.Get<StatusBarPanel>("statusBarPanel3").Text == "Stopped listening"));
 			ui.Run(() => { toolBar.Buttons[0].Pushed = true; Reflect.ClickToolBar(toolBar, toolBar.Buttons[0]); });
 			Assert.True(ui.WaitFor(() => Net.Listening(server.Port)));
+			// The client notices the dropped connection before it connects again.
+			System.Threading.Thread.Sleep(2000);
 			server.Client.Connect(1, "localhost", server.Port.ToString());
 		}
 
