@@ -203,7 +203,7 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 			config.Encode = qualityTrackBar.Value;
 		}
 		/// <summary>
-		/// The settings object already holds the edits. Save only calls sq and reports OK, and
+		/// The settings object already holds the edits. Save only calls save and reports OK, and
 		/// Close leaves the in-memory edits in place.
 		/// </summary>
 		private void saveButton_Click(object sender, EventArgs e)

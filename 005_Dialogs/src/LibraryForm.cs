@@ -21,7 +21,7 @@ namespace Dialogs
             // the images that the toolbar buttons and tree nodes refer to by index.
             LoadBitmaps();
 
-            // appconfig must be set before LibraryMode is read below.
+            // appconfig must be set before DefaultLibrary is read below.
             appconfig = _appconfig;
 
             tbLibraries.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(tb_ButtonClick);

@@ -54,6 +54,8 @@ namespace Tortavo.Tests
 			remote.Send("pl_add@Browsed");
 			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Browsed"));
 			remote.ClearMessages();
+			ui.WaitFor(() => !Application.OpenForms.OfType<TalvaTia.FormLibrary>().Any(f => f.Visible));
+			Thread.Sleep(300);
 			OpenMenu("menuItemAddMusic");
 			TalvaTia.FormLibrary library = ui.OpenForm<TalvaTia.FormLibrary>();
 			TreeView tree = Reflect.Get<TreeView>(library, "treeMusic");
@@ -71,6 +73,63 @@ namespace Tortavo.Tests
 			Assert.NotNull(remote.WaitForMessage("add@Alpha"));
 			Assert.NotNull(remote.WaitForMessage("add@Charlie"));
 			Assert.DoesNotContain(remote.Messages, m => m.StartsWith("add@") && !m.StartsWith("add@Alpha") && !m.StartsWith("add@Charlie"));
+		}
+
+		/// <summary>Opens the library on its default view and checks an artist as a person would.</summary>
+		TalvaTia.FormLibrary CheckInLibrary(string artist, string selected)
+		{
+			// A library closed by the last step has left its modal loop first.
+			ui.WaitFor(() => !Application.OpenForms.OfType<TalvaTia.FormLibrary>().Any(f => f.Visible));
+			Thread.Sleep(300);
+			OpenMenu("menuItemAddMusic");
+			TalvaTia.FormLibrary library = ui.OpenForm<TalvaTia.FormLibrary>();
+			TreeView tree = Reflect.Get<TreeView>(library, "treeMusic");
+			ui.Run(() => Control(library, "p_Load"));
+			Assert.True(ui.WaitFor(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count > 0));
+			ui.Run(() =>
+			{
+				TreeNode node = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == artist);
+				tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == selected);
+				node.Checked = true;
+				Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(node, TreeViewAction.ByMouse));
+			});
+			return library;
+		}
+
+		[Fact]
+		public void TheLibraryReplacesThePlaylistOrMakesANewOne()
+		{
+			EnsureLibrary();
+			remote.Send("pl_add@Replaced");
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Replaced"));
+			remote.Send("add@1");
+			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 1));
+			TalvaTia.FormLibrary library = CheckInLibrary("Xavier", "Yvonne");
+			remote.ClearMessages();
+			ui.Run(() => Reflect.Get<MenuItem>(library, "menuItemReplace").PerformClick());
+			Assert.NotNull(remote.WaitForMessage("add@Charlie"));
+			Assert.True(ui.WaitFor(() => NowPlaying.Items.Cast<string>().SequenceEqual(new[] { "Alpha", "Charlie" })));
+
+			library = CheckInLibrary("Yvonne", "Yvonne");
+			remote.ClearMessages();
+			ui.Run(() => Reflect.Get<MenuItem>(library, "menuItemMakeNewRoot1").PerformClick());
+			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Yvonne"));
+			Assert.True(ui.WaitFor(() => NowPlaying.Items.Cast<string>().SequenceEqual(new[] { "Bravo", "Delta" })));
+		}
+
+		[Fact]
+		public void AServerIsRemovedFromTheList()
+		{
+			ComboBox servers = Control<ComboBox>("comboBoxIP");
+			ui.Run(() => servers.Items.Insert(0, "otherhost"));
+			ui.Run(() =>
+			{
+				servers.SelectedIndex = servers.Items.IndexOf("<remove server>");
+				servers.SelectedIndex = servers.Items.IndexOf("otherhost");
+				Reflect.Click(Control<Button>("buttonRemove"));
+			});
+			Assert.DoesNotContain("otherhost", ui.Run(() => servers.Items.Cast<object>().Select(o => o.ToString()).ToArray()));
+			Assert.Equal("localhost", ui.Run(() => servers.Text));
 		}
 
 		static void Control(Form form, string pictureBox) { Reflect.Click(Reflect.Get<Control>(form, pictureBox)); }

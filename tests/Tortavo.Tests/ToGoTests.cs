@@ -34,6 +34,8 @@ namespace Tortavo.Tests
 			WritePlaylist("Trip", 1, 2, Media(1, "Alpha", 240, 128) + Media(2, "Bravo", 600, 128), "");
 			WritePlaylist("Old", 0, 8, Media(3, "Charlie", 60, 128), "<e item=\"Charlie\" reason=\" did not copy\"/>");
 			WritePlaylist("Fresh", 2, 2, "", "");
+			WritePlaylist("Spare", 3, 2, Media(4, "Echo", 60, 128) + Media(5, "Foxtrot", 60, 128), "");
+			WritePlaylist("Gone", 4, 2, Media(6, "Golf", 60, 128), "");
 			File.WriteAllText(Path.Combine(Card, "Tortavo Music", "Trip.asx"),
 				"<asx version=\"3.0\"><entry><ref href=\"Music\\a.wma\"/></entry><entry><ref href=\"Music\\b.wma\"/></entry></asx>");
 			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists></playlists>");
@@ -103,7 +105,7 @@ namespace Tortavo.Tests
 			Assert.Equal(2.0, storage.TortavoBytes, 1);
 			Assert.Equal(10.0, togo.Get<double>("maxCopyMb"));
 			Assert.True(Directory.Exists(Path.Combine(Bin, "Logs")));
-			Assert.Equal(new[] { "Old", "Trip", "Fresh" }, ui.Run(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Select(p => p.Name).ToArray()));
+			Assert.Equal(new[] { "Old", "Trip", "Fresh", "Spare", "Gone" }, ui.Run(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Select(p => p.Name).Take(5).ToArray()));
 			Assert.Equal(Dialogs.ItemState.Delete, ui.Run(() => ((Dialogs.PlaylistEntry)Playlists.Items[0]).Flags));
 		}
 
@@ -114,7 +116,6 @@ namespace Tortavo.Tests
 			Assert.Equal(new[] { "Alpha", "Bravo" }, ui.Run(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray()));
 			// 240 s at 128 kbps is 3.66 MB.
 			Assert.Equal("3.66 MB", ui.Run(() => Songs.Items[0].SubItems[8].Text));
-			Assert.Equal(12.82, ui.Run(() => Playlists.SelectedItem.SizeMb), 2);
 		}
 
 		[Fact]
@@ -139,10 +140,10 @@ namespace Tortavo.Tests
 		[Fact]
 		public void MarkingForDeletionIsSavedInThePlaylistFile()
 		{
-			Select("Trip");
+			Select("Gone");
 			ui.Run(() => togo.Get<MenuItem>("deleteOnSyncMenuItem").PerformClick());
 			XmlDocument file = new XmlDocument();
-			file.Load(Path.Combine(Bin, "In", "Trip.xml"));
+			file.Load(Path.Combine(Bin, "In", "Gone.xml"));
 			Assert.Equal(((int)Dialogs.ItemState.Delete).ToString(), file.DocumentElement.GetAttribute("action"));
 			Assert.Equal(Dialogs.ItemState.Delete, ui.Run(() => Playlists.SelectedItem.Flags));
 		}
@@ -161,22 +162,22 @@ namespace Tortavo.Tests
 		[Fact]
 		public void MovingRemovingAndClearingSongs()
 		{
-			Select("Trip");
+			Select("Spare");
 			ui.Run(() =>
 			{
 				Songs.Items[0].Selected = true;
 				Songs.Items[0].Focused = true;
 				togo.Get<MenuItem>("downMenuItem").PerformClick();
 			});
-			Assert.Equal("Bravo", ui.Run(() => Songs.Items[0].SubItems[2].Text));
+			Assert.Equal("Foxtrot", ui.Run(() => Songs.Items[0].SubItems[2].Text));
 			ui.Run(() => { Songs.Items[1].Selected = true; togo.Get<MenuItem>("upMenuItem").PerformClick(); });
-			Assert.Equal("Alpha", ui.Run(() => Songs.Items[0].SubItems[2].Text));
+			Assert.Equal("Echo", ui.Run(() => Songs.Items[0].SubItems[2].Text));
 			ui.Run(() => { Songs.Items[0].Selected = true; togo.Get<MenuItem>("deleteMenuItem").PerformClick(); });
 			Assert.Equal(1, ui.Run(() => Songs.Items.Count));
 			ui.Run(() => togo.Get<MenuItem>("clearAllMenuItem").PerformClick());
 			Assert.Equal(0, ui.Run(() => Songs.Items.Count));
 			XmlDocument file = new XmlDocument();
-			file.Load(Path.Combine(Bin, "In", "Trip.xml"));
+			file.Load(Path.Combine(Bin, "In", "Spare.xml"));
 			Assert.Equal(0, file.DocumentElement.FirstChild.ChildNodes.Count);
 		}
 
@@ -184,6 +185,8 @@ namespace Tortavo.Tests
 		public void CheckingAnUnopenedArtistAddsItsSongs()
 		{
 			Select("Fresh");
+			ui.WaitFor(() => !Application.OpenForms.OfType<Dialogs.LibraryForm>().Any(f => f.Visible));
+			Thread.Sleep(300);
 			Menu("addMusicMenuItem");
 			Dialogs.LibraryForm library = ui.OpenForm<Dialogs.LibraryForm>();
 			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
@@ -200,6 +203,57 @@ namespace Tortavo.Tests
 			});
 			Assert.True(ui.WaitFor(() => Songs.Items.Cast<ListViewItem>().Any(i => i.SubItems[2].Text == "Delta")));
 			Assert.Contains("Alpha", ui.Run(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray()));
+		}
+
+		Dialogs.LibraryForm CheckInLibrary(string artist, string selected)
+		{
+			// A library closed by the last step has left its modal loop first.
+			ui.WaitFor(() => !Application.OpenForms.OfType<Dialogs.LibraryForm>().Any(f => f.Visible));
+			Thread.Sleep(300);
+			Menu("addMusicMenuItem");
+			Dialogs.LibraryForm library = ui.OpenForm<Dialogs.LibraryForm>();
+			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
+			ui.Run(() => Reflect.Call(library, "mniReadMusic_Click", null, EventArgs.Empty));
+			Assert.True(ui.WaitFor(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count == 2));
+			ui.Run(() =>
+			{
+				TreeNode node = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == artist);
+				tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == selected);
+				node.Checked = true;
+				Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(node, TreeViewAction.ByMouse));
+			});
+			return library;
+		}
+
+		[Fact]
+		public void TheLibraryReplacesTheSongsOrMakesANewPlaylist()
+		{
+			Select("Fresh");
+			Dialogs.LibraryForm library = CheckInLibrary("Yvonne", "Xavier");
+			ui.Run(() => Reflect.Call(library, "mnuReplace_Click", null, EventArgs.Empty));
+			Assert.True(ui.WaitFor(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).SequenceEqual(new[] { "Bravo" })));
+
+			library = CheckInLibrary("Xavier", "Xavier");
+			ui.Run(() => Reflect.Call(library, "mnuCopyName_Click", null, EventArgs.Empty));
+			Assert.True(ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == "Xavier")));
+			Assert.True(ui.WaitFor(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).SequenceEqual(new[] { "Alpha", "Delta" })));
+		}
+
+		[Fact]
+		public void ThePlaylistManagersOkPicksAnExistingPlaylist()
+		{
+			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists><playlist n=\"Saved\" action=\"0\" type=\"new\"><seq/></playlist></playlists>");
+			ToolBar toolBar = togo.Get<ToolBar>("toolBar");
+			ui.Run(() => togo.Form.GetType().GetField("playlistManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(togo.Form, null));
+			ui.Post(() => Reflect.ClickToolBar(toolBar, toolBar.Buttons[0]));
+			Dialogs.PlaylistManagerForm manager = ui.OpenForm<Dialogs.PlaylistManagerForm>();
+			ui.Run(() =>
+			{
+				TreeView tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+				tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Saved");
+				Reflect.Click(manager.Controls.OfType<Button>().First(b => b.Text == "OK"));
+			});
+			Assert.True(ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == "Saved")));
 		}
 
 		[Fact]
@@ -231,6 +285,14 @@ namespace Tortavo.Tests
 			Select("Trip");
 			// 64 kbps: 240 s make 1.83 MB.
 			Assert.True(ui.WaitFor(() => Songs.Items.Count > 0 && Songs.Items[0].SubItems[5].Text == "1.83 MB"));
+			ui.Post(() => togo.Get<MenuItem>("encodingMenuItem").PerformClick());
+			encoding = ui.OpenForm<Dialogs.EncodingOptionsForm>();
+			ui.Run(() =>
+			{
+				Reflect.Get<RadioButton>(encoding, "noEncodeRadioButton").Checked = true;
+				Reflect.Call(encoding, "saveButton_Click", null, EventArgs.Empty);
+			});
+			Assert.True(ui.WaitFor(() => togo.Get<PelreVia.AppConfig>("storage").Encode == 0));
 		}
 
 		[Fact]

@@ -3643,6 +3643,8 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 
 		private void comboBoxIP_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			// Removing the selected server leaves nothing selected for a moment.
+			if (comboBoxIP.SelectedItem == null) return;
 			// Choosing "<new server>" shows the entry box over the combo box. p_Connect_Click
 			// takes the text from there.
 			if (comboBoxIP.SelectedItem.ToString().Equals("<new server>"))
