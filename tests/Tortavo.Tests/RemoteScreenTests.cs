@@ -118,6 +118,22 @@ namespace Tortavo.Tests
 		}
 
 		[Fact]
+		public void ConnectOnStartupConnectsTheNextStartByItself()
+		{
+			CheckBox onStartup = Control<CheckBox>("checkBoxConnect");
+			if (!ui.Run(() => onStartup.Checked))
+				ui.Run(() => Reflect.Click(onStartup));
+			Assert.True(Tortavo.AppConfig.Current.Connect);
+			using (RemoteSession second = new RemoteSession(remote.Server))
+			{
+				second.Send("syncplaylist@");
+				Assert.NotNull(second.WaitForMessage("syncPlaylist@"));
+			}
+			ui.Run(() => Reflect.Click(onStartup));
+			Assert.False(Tortavo.AppConfig.Current.Connect);
+		}
+
+		[Fact]
 		public void AServerIsRemovedFromTheList()
 		{
 			ComboBox servers = Control<ComboBox>("comboBoxIP");
