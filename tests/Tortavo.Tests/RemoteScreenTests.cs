@@ -363,7 +363,8 @@ namespace Tortavo.Tests
 		public void ReconnectingUploadsTheErrorLog()
 		{
 			ui.Run(() => Reflect.Click(Control<Control>("p_Disconnect")));
-			Thread.Sleep(500);
+			// The client notices the closed connection before it connects again.
+			Thread.Sleep(2000);
 			File.AppendAllText(Path.Combine(Bin, "TortavoLog.log"), "remote error line for upload\r\n");
 			remote.ClearMessages();
 			ui.Run(() => Reflect.Click(Control<Control>("p_Connect")));
