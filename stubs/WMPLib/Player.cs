@@ -26,7 +26,6 @@ namespace WRAPWMPLib
 	{
 		private readonly Player _player = new Player();
 		private Label _screen;
-		private string _taskPane = "";
 
 		public string applicationName { get; set; }
 		public IWMPPlayer4 player { get { return _player; } }
@@ -46,7 +45,7 @@ namespace WRAPWMPLib
 			_player.Attach(_screen);
 		}
 
-		public void setTaskPane(string bstrTaskPane) { _taskPane = bstrTaskPane; _player.TaskPane = bstrTaskPane; }
+		public void setTaskPane(string bstrTaskPane) { _player.TaskPane = bstrTaskPane; }
 		public void OnResize() { if (_screen != null) _screen.Invalidate(); }
 		public void OnDestroy() { _player.Detach(); }
 	}

@@ -183,15 +183,15 @@ namespace Tortavo
                 catch (Exception ) {Marquee = true;}
                 try {Connect = System.Convert.ToBoolean((string) MyDataSet.Tables["Tortavo"].Rows[0]["Connect"]);}
                 catch (Exception ) {Connect = false;}
-                try {Debugger = ReadFlag(MyDataSet, "Debugger", false);
-                    ArtistAlbum = ReadFlag(MyDataSet, "ArtistAlbum", true);
-                    Album = ReadFlag(MyDataSet, "Album", false);
-                    Genre = ReadFlag(MyDataSet, "Genre", false);
-                    Video = ReadFlag(MyDataSet, "Video", false);
-                    Radio = ReadFlag(MyDataSet, "Radio", false);
-                    AutoLoad = ReadFlag(MyDataSet, "AutoLoad", false);
-                    DefaultLibrary = System.Convert.ToInt32((string) MyDataSet.Tables["Tortavo"].Rows[0]["DefaultLibrary"]);}
-                catch (Exception ) {}
+                Debugger = ReadFlag(MyDataSet, "Debugger", false);
+                ArtistAlbum = ReadFlag(MyDataSet, "ArtistAlbum", true);
+                Album = ReadFlag(MyDataSet, "Album", false);
+                Genre = ReadFlag(MyDataSet, "Genre", false);
+                Video = ReadFlag(MyDataSet, "Video", false);
+                Radio = ReadFlag(MyDataSet, "Radio", false);
+                AutoLoad = ReadFlag(MyDataSet, "AutoLoad", false);
+                try {DefaultLibrary = System.Convert.ToInt32((string) MyDataSet.Tables["Tortavo"].Rows[0]["DefaultLibrary"]);}
+                catch (Exception ) {DefaultLibrary = (int)AUTOLOAD.ARTISTALBUM;}
             } 
             catch (System.IO.FileNotFoundException) 
 				{
@@ -218,13 +218,11 @@ namespace Tortavo
             return true;
         }
 
-        /// <summary>A flag stored as text; a missing column gives the default.</summary>
+        /// <summary>A flag stored as text; a missing or malformed value gives the default.</summary>
         private static bool ReadFlag(DataSet set, string name, bool fallback)
         {
-            DataTable table = set.Tables["Tortavo"];
-            if (!table.Columns.Contains(name))
-                return fallback;
-            return System.Convert.ToBoolean((string) table.Rows[0][name]);
+            try {return System.Convert.ToBoolean((string) set.Tables["Tortavo"].Rows[0][name]);}
+            catch (Exception ) {return fallback;}
         }
 
         /// <summary>

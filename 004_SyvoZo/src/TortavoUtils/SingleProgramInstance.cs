@@ -17,11 +17,13 @@ namespace TortavoUtils.SpecialServices
 	{
 		private readonly string portFile;
 		private TcpListener listener;
+		private readonly int otherPort;
 
 		public SingleProgramInstance(string name)
 		{
 			portFile = Path.Combine(Path.GetTempPath(), name + "." + Environment.UserName + ".instance");
-			if (OtherInstancePort() > 0)
+			otherPort = OtherInstancePort();
+			if (otherPort > 0)
 				return;
 			listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -59,14 +61,20 @@ namespace TortavoUtils.SpecialServices
 
 		public void RaiseOtherProcess()
 		{
-			int port = OtherInstancePort();
-			if (port == 0)
+			if (otherPort == 0)
 				return;
-			using (TcpClient client = new TcpClient())
+			try
 			{
-				client.Connect(IPAddress.Loopback, port);
-				byte[] show = Encoding.ASCII.GetBytes("show");
-				client.GetStream().Write(show, 0, show.Length);
+				using (TcpClient client = new TcpClient())
+				{
+					client.Connect(IPAddress.Loopback, otherPort);
+					byte[] show = Encoding.ASCII.GetBytes("show");
+					client.GetStream().Write(show, 0, show.Length);
+				}
+			}
+			catch (Exception)
+			{
+				// The first instance has just ended.
 			}
 		}
 

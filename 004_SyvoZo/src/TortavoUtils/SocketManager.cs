@@ -181,14 +181,13 @@ namespace TortavoUtils.Sockets
 			{
 				Logger.Log("Receive " + remote + " " + ex.Message);
 			}
-			if (clients.Contains(client))
+			bool control = clients.Contains(client);
+			Close(client);
+			if (control)
 			{
-				Close(client);
 				Raise(statusMsg, "Disconnected from " + remote);
 				Raise(connectImage, listener != null ? ImageListening : ImageStopped);
 			}
-			else
-				Close(client);
 		}
 
 		/// <summary>Answers the header of a library file; returns its path, or null when it is missing.</summary>
