@@ -837,6 +837,7 @@ namespace Dialogs {
                     storage.StorageLocationAvailableSpace = Convert.ToDouble(storageInfo.FreeBytes) / 1048576.0;
                     storage.TortavoBytes = Convert.ToDouble(storageInfo.UsedBytes) / 1048576.0;
                     storage.save();
+                    LoadStorageInfo();
                 }
 
                 // A registered copy may fill the card's free space plus the space already used by
