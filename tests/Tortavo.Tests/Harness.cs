@@ -166,8 +166,9 @@ namespace Tortavo.Tests
 			Song(xml, folder + "/b.mp3", 200, "Bravo", "Yvonne", "Second", "Pop", "2", null);
 			Song(xml, folder + "/c.mp3", 150, "Charlie", "Xavier", "Third", "Rock", "3", null);
 			Song(xml, folder + "/d.mp3", 120, "Delta", "Yvonne", "Third", "Pop", "4", null);
+			// Each filler artist has a song in Jazz, then one in Blues: not in genre order.
 			for (int i = 0; i < filler; i++)
-				Song(xml, folder + "/f" + i + ".mp3", 100, "Filler " + i, "Zed " + (i % 50), "Z" + (i % 7), "Jazz", "1", null);
+				Song(xml, folder + "/f" + i + ".mp3", 100, "Filler " + i, "Zed " + (i / 2 % 50), "Z" + (i % 7), i % 2 == 0 ? "Jazz" : "Blues", "1", null);
 			xml.Append("<playlist name=\"Road trip\"><item url=\"" + folder + "/a.mp3\"/><item url=\"" + folder + "/b.mp3\"/></playlist>");
 			xml.Append("</catalogue>");
 			string path = Path.Combine(folder, "catalogue.xml");

@@ -89,6 +89,17 @@ namespace Tortavo.Tests
 			// An album that follows another artist's album of the same name stays with its own artist.
 			Assert.Equal("Charlie", music.SelectSingleNode("/music/a[@n='Xavier']/c[@n='Third']/s").Attributes["n"].Value);
 			Assert.Equal("Delta", music.SelectSingleNode("/music/a[@n='Yvonne']/c[@n='Third']/s").Attributes["n"].Value);
+			// Every song is filed under its own genre and artist, whatever the catalogue's order.
+			XmlDocument genres = new XmlDocument();
+			genres.Load(Path.Combine(Bin, "xml", "Genre.xml"));
+			XmlNode[] fillers = genres.SelectNodes("/music/g/a/s[starts-with(@n,'Filler ')]").Cast<XmlNode>().ToArray();
+			Assert.Equal(3000, fillers.Length);
+			Assert.All(fillers, s =>
+			{
+				int i = int.Parse(s.Attributes["n"].Value.Substring(7));
+				Assert.Equal("Zed " + (i / 2 % 50), s.ParentNode.Attributes["n"].Value);
+				Assert.Equal(i % 2 == 0 ? "Jazz" : "Blues", s.ParentNode.ParentNode.Attributes["n"].Value);
+			});
 			XmlDocument playlists = new XmlDocument();
 			playlists.Load(Path.Combine(Bin, "xml", "playlist.xml"));
 			Assert.NotNull(playlists.SelectSingleNode("/playlists/playlist[@name='Road trip']"));

@@ -221,6 +221,28 @@ namespace Tortavo.Tests
 		}
 
 		[Fact]
+		public void HelpHandsTheGuideToTheSystemsOpener()
+		{
+			string opener = Path.Combine(server.Folder, "opener");
+			Directory.CreateDirectory(opener);
+			string log = Path.Combine(opener, "opened.log");
+			File.WriteAllText(Path.Combine(opener, "xdg-open"), "#!/bin/sh\necho \"$@\" >> '" + log + "'\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(opener, "xdg-open")).WaitForExit();
+			string path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", opener + ":" + path);
+			try
+			{
+				ui.Run(() => server.Get<MenuItem>("menuItemContents").PerformClick());
+				Assert.True(ui.WaitFor(() => File.Exists(log)));
+				Assert.Equal("http://www.vendor.example/RemoteUserGuide.aspx", File.ReadAllText(log).Trim());
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
+		}
+
+		[Fact]
 		public void TheTrayMenuHidesAndShowsTheWindow()
 		{
 			MenuItem restore = server.Get<MenuItem>("menuItemRestore");
@@ -238,6 +260,31 @@ namespace Tortavo.Tests
 			Form options = ui.OpenForm<server::SyvoZo.FormConfig>();
 			Assert.Equal(server.Port.ToString(), ui.Run(() => Reflect.Get<TextBox>(options, "textPort").Text));
 			ui.Run(() => options.Close());
+
+			// A first start (no library yet) opens the options before the window; a port changed
+			// later in that session moves the listener too.
+			string library = Path.Combine(ServerWindowFixture.Bin, "xml", "servermusic.xml");
+			string kept = File.ReadAllText(library);
+			File.Delete(library);
+			ServerForm firstRun = null;
+			Action<int> choosePort = port =>
+			{
+				Form dialog = ui.OpenForm<server::SyvoZo.FormConfig>();
+				ui.Run(() => { Reflect.Get<TextBox>(dialog, "textPort").Text = port.ToString(); Reflect.Click(Reflect.Get<Button>(dialog, "buttonOK")); });
+				Assert.True(ui.WaitFor(() => Net.Listening(port)));
+			};
+			try
+			{
+				ui.Post(() => { firstRun = new ServerForm(); firstRun.Show(); });
+				choosePort(Net.FreePort());
+				ui.Post(() => Reflect.Get<MenuItem>(firstRun, "menuItemOptions").PerformClick());
+				choosePort(Net.FreePort());
+			}
+			finally
+			{
+				File.WriteAllText(library, kept);
+				ui.Run(() => { firstRun.Close(); ServerData.Current.Port = server.Port; ServerData.Current.save(); });
+			}
 		}
 	}
 }

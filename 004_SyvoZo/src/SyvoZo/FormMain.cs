@@ -1230,6 +1230,7 @@ namespace SyvoZo
 			// Provide "callback functions" to the SocketManager that It will use for updates.
 			// Refer to handlers OnConnectImageChange, OnSockMessage and OnMessageReceived...
 			socketMgr.connect(true);
+			bFirstLoad = false;
 			this.Activate();
 			Process myprocess=Process.GetCurrentProcess();  
 			Const.SetProcessWorkingSetSize(myprocess.Handle, -1, -1); 
@@ -1490,7 +1491,23 @@ namespace SyvoZo
 
 		private void menuItemContents_Click(object sender, System.EventArgs e)
 		{
-			Process.Start("http://www.vendor.example/RemoteUserGuide.aspx");
+			string url = "http://www.vendor.example/RemoteUserGuide.aspx";
+			try
+			{
+				try
+				{
+					Process.Start(url);
+				}
+				catch (Win32Exception)
+				{
+					// Where the shell can't start a URL itself, the desktop's opener is handed it.
+					Process.Start("xdg-open", url);
+				}
+			}
+			catch (Exception Ex)
+			{
+				TortavoUtils.Log.Logger.Log(Ex.Source.ToString()+((System.Reflection.MemberInfo)System.Reflection.MethodBase.GetCurrentMethod()).Name+  Ex.Message);
+			}
 		}
 
 

@@ -454,8 +454,12 @@ namespace Tortavo.WMP.Library
 
             AddSong_Genre(e, myTag);
 
+            // The genre cache follows the artist's genre, so the artist cache never pairs with
+            // another genre.
             lastnodeGenreArtist_Genre = e;
             lastArtistID_Genre = myTag.Artist.ToLower();
+            lastnodeGenre_Genre = myNode;
+            lastGenreID_Genre = myTag.Genre.ToLower();
         }
         private void AddGenre_Genre(XmlNode myNode, Media myTag)
         {
