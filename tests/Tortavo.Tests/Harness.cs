@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -118,6 +119,20 @@ namespace Tortavo.Tests
 
 		/// <summary>A mouse click on a control (picture boxes, buttons, labels).</summary>
 		public static void Click(Control control) { Call(control, "OnClick", EventArgs.Empty); }
+
+		/// <summary>Whether the screen shows the picture's own image at its centre, as a person sees it.</summary>
+		public static bool ShowsItsImage(PictureBox picture)
+		{
+			Point centre = new Point(picture.Width / 2, picture.Height / 2);
+			Color expected = ((Bitmap)picture.Image).GetPixel(centre.X, centre.Y), shown;
+			using (Bitmap shot = new Bitmap(1, 1))
+			{
+				using (Graphics graphics = Graphics.FromImage(shot))
+					graphics.CopyFromScreen(picture.PointToScreen(centre), Point.Empty, new Size(1, 1));
+				shown = shot.GetPixel(0, 0);
+			}
+			return Math.Abs(shown.R - expected.R) + Math.Abs(shown.G - expected.G) + Math.Abs(shown.B - expected.B) < 48;
+		}
 
 		public static void ClickToolBar(ToolBar toolBar, ToolBarButton button)
 		{

@@ -137,7 +137,7 @@ namespace Tortavo.Tests
 		public void AServerIsRemovedFromTheList()
 		{
 			ComboBox servers = Control<ComboBox>("comboBoxIP");
-			ui.Run(() => servers.Items.Insert(0, "otherhost"));
+			ui.Run(() => { servers.Items.Insert(0, "otherhost"); Reflect.Call(remote.Form, "saveAppData"); });
 			ui.Run(() =>
 			{
 				servers.SelectedIndex = servers.Items.IndexOf("<remove server>");
@@ -146,6 +146,8 @@ namespace Tortavo.Tests
 			});
 			Assert.DoesNotContain("otherhost", ui.Run(() => servers.Items.Cast<object>().Select(o => o.ToString()).ToArray()));
 			Assert.Equal("localhost", ui.Run(() => servers.Text));
+			// The next start lists the servers as they are now.
+			Assert.DoesNotContain("otherhost", File.ReadAllText(Path.Combine(Bin, "Tortavo.xml"), System.Text.Encoding.Unicode));
 		}
 
 		static void Control(Form form, string pictureBox) { Reflect.Click(Reflect.Get<Control>(form, pictureBox)); }
@@ -169,6 +171,7 @@ namespace Tortavo.Tests
 			OpenMenu("menuItemManagePL");
 			manager = ui.OpenForm<TalvaTia.FormPlaylist>();
 			tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+			Assert.True(ui.WaitFor(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == "Tortavo 0")));
 			remote.ClearMessages();
 			ui.Run(() =>
 			{
@@ -188,10 +191,20 @@ namespace Tortavo.Tests
 			Directory.CreateDirectory(Path.Combine(Bin, "xml"));
 			string kept = File.Exists(file) ? File.ReadAllText(file) : null;
 			File.WriteAllText(file, "<playlists><playlist name=\"Old name\"/></playlists>");
-			TalvaTia.FormPlaylist manager = ui.Run(() => { var form = new TalvaTia.FormPlaylist(""); form.Show(); return form; });
+			TalvaTia.FormPlaylist manager = null;
+			TreeView tree = null;
 			string sent = null;
-			manager.OnSendText += (sender, e) => sent = manager.msg;
-			TreeView tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+			// Each open reads the list again, as the remote's menu does.
+			Action open = () => ui.Run(() =>
+			{
+				if (manager != null)
+					manager.Close();
+				manager = new TalvaTia.FormPlaylist("");
+				manager.OnSendText += (sender, e) => sent = ((TalvaTia.FormPlaylist)sender).msg;
+				manager.Show();
+				tree = Reflect.Get<TreeView>(manager, "playlistTreeView");
+			});
+			open();
 			ui.Run(() =>
 			{
 				tree.SelectedNode = tree.Nodes[0];
@@ -199,8 +212,11 @@ namespace Tortavo.Tests
 				Reflect.Click(Reflect.Get<Button>(manager, "renameButton"));
 			});
 			Assert.Equal("pl_rename@Old name@New name", sent);
-			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "deleteButton")));
+			open();
+			Assert.Equal(new[] { "New name" }, ui.Run(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+			ui.Run(() => { tree.SelectedNode = tree.Nodes[0]; Reflect.Click(Reflect.Get<Button>(manager, "deleteButton")); });
 			Assert.Equal("pl_delete@New name", sent);
+			open();
 			Assert.Equal(0, ui.Run(() => tree.Nodes.Count));
 			ui.Run(() => manager.Close());
 			if (kept != null)
@@ -289,6 +305,7 @@ namespace Tortavo.Tests
 			remote.Send("sendInfoPos@0");
 			TalvaTia.FormInfo info = ui.OpenForm<TalvaTia.FormInfo>();
 			Assert.True(ui.WaitFor(() => info.Visible && info.p_AlbumArt.Image != null));
+			Assert.True(ui.WaitFor(() => Reflect.ShowsItsImage(info.p_AlbumArt)));
 			Assert.Equal("la la", ui.Run(() => info.textBoxLyrics.Text));
 			Assert.Equal("Xavier", ui.Run(() => info.labelArtist.Text));
 			// The tag after the lyrics is listed too.
@@ -303,7 +320,9 @@ namespace Tortavo.Tests
 			remote.ClearMessages();
 			remote.Send("playNow@0");
 			Assert.NotNull(remote.WaitForMessage("extendedInfo@"));
-			Assert.True(ui.WaitFor(() => Control<PictureBox>("p_AlbumArt").Image != null || remote.Messages.Any(m => m.StartsWith("playstate@wmppsMediaEnded"))));
+			ui.Run(() => { Control<Panel>("panelPlaylist").BringToFront(); Control<TabControl>("tabControl1").SelectedTab = Control<TabPage>("TabAlbum"); remote.Form.BringToFront(); });
+			PictureBox art = Control<PictureBox>("p_AlbumArt");
+			Assert.True(ui.WaitFor(() => art.Image != null && Reflect.ShowsItsImage(art)));
 			Assert.True(ui.WaitFor(() => Control<TextBox>("textBoxLyrics").Text == "la la"));
 			Assert.Contains("WM/TrackNumber", ui.Run(() => Control<ListBox>("listBoxInfo").Items.Cast<object>().Select(o => o.ToString()).ToArray()));
 		}
@@ -345,6 +364,11 @@ namespace Tortavo.Tests
 			ui.Run(() => { NowPlaying.SelectedIndex = 0; Reflect.Call(remote.Form, "downMe"); Reflect.Call(remote.Form, "upMe"); Reflect.Call(remote.Form, "downMe"); });
 			string[] moved = ui.Run(() => NowPlaying.Items.Cast<string>().ToArray());
 			Assert.Equal(new[] { order[1], order[0], order[2] }, moved);
+			// With Loop on, Next still wraps from the last song, but Down is off there.
+			MenuItem loop = Control<MenuItem>("menuItemLoop");
+			ui.Run(() => { if (!loop.Checked) loop.PerformClick(); NowPlaying.SelectedIndex = 2; });
+			Assert.True(ui.Run(() => Reflect.Get<bool>(remote.Form, "bNext") && !Control<ToolBarButton>("toolBarButtonDown").Enabled));
+			ui.Run(() => loop.PerformClick());
 			ui.Run(() => { NowPlaying.SelectedIndex = 2; Reflect.Call(remote.Form, "deleteMe"); });
 			// Refresh brings the server's list, which must match the remote's.
 			remote.ClearMessages();

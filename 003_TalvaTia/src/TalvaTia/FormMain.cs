@@ -2489,8 +2489,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 			{
 				object tmp = listBox1.SelectedItem;
 				int selid = listBox1.SelectedIndex;
-				// The Down button is disabled on the last item unless Loop is on. When Loop is on,
-				// selid+1 can equal Count and the insert throws, which the catch below logs.
+				// The Down button is disabled on the last item, which keeps selid+1 in range.
 				if (selid != -1 && SendText("down@"+selid))
 				{
 					listBox1.Items.Remove(tmp);
@@ -2587,8 +2586,8 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 					bPrev = true;
 				}
 
-				// When Loop is checked, Next and Down stay enabled on the last item so that
-				// playback can wrap.
+				// When Loop is checked, Next stays enabled on the last item so that playback can
+				// wrap. Down moves within the list and stays disabled there.
 				if (selid == listBox1.Items.Count-1 && menuItemLoop2.Checked == false)
 				{
 					toolBarButtonDown.Enabled = false;
@@ -2597,7 +2596,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 				}
 				else
 				{
-					toolBarButtonDown.Enabled = true;
+					toolBarButtonDown.Enabled = selid != listBox1.Items.Count-1;
 					pictureBoxNext.Image = imageListButtons.Images[6];
 					bNext = true;
 				}
@@ -2896,7 +2895,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 						if (tmp2[1] != "") 
 						{
 							decodedBytes = System.Convert.FromBase64String(tmp2[1]);
-							myformInfo.p_AlbumArt.Image = new Bitmap(new MemoryStream(decodedBytes));
+							myformInfo.p_AlbumArt.Image = new Bitmap(new Bitmap(new MemoryStream(decodedBytes)));
 						}
 						else
 						{
@@ -2913,7 +2912,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 						if (tmp2[1] != "") 
 						{
 							decodedBytes2 = System.Convert.FromBase64String(tmp2[1]);
-							p_AlbumArt.Image = new Bitmap(new MemoryStream(decodedBytes2));
+							p_AlbumArt.Image = new Bitmap(new Bitmap(new MemoryStream(decodedBytes2)));
 							p_AlbumArt.Refresh();
 						}
 						else
@@ -3637,6 +3636,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 			{
 				comboBoxIP.Items.RemoveAt(comboBoxIP.SelectedIndex);
 				comboBoxIP.SelectedIndex = 0;
+				saveAppData();
 			}
 			buttonRemove.Visible = false;
 		}

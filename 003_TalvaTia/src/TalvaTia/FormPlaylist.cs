@@ -103,6 +103,23 @@ namespace TalvaTia
 			}
 		}
 
+		/// <summary>Keeps \xml\playlist.xml in step with the server after New, Rename and Delete.</summary>
+		private void SavePlaylists()
+		{
+			try
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.LoadXml("<playlists/>");
+				foreach (TreeNode node in playlistTreeView.Nodes)
+					((XmlElement)doc.DocumentElement.AppendChild(doc.CreateElement("playlist"))).SetAttribute("name", node.Text);
+				doc.Save(Logger.filePath("\\xml\\playlist.xml"));
+			}
+			catch (Exception ex)
+			{
+				Logger.Log("FormPlaylist " + ex.Message);
+			}
+		}
+
 		/// <summary>The first name "Tortavo N" that no playlist uses yet.</summary>
 		private string SuggestName()
 		{
@@ -133,6 +150,7 @@ namespace TalvaTia
 			}
 			selectedNode = playlistTreeView.Nodes.Add(nameTextBox.Text.Trim());
 			Send("pl_add@" + selectedNode.Text);
+			SavePlaylists();
 			DialogResult = DialogResult.OK;
 			Close();
 		}
@@ -145,6 +163,7 @@ namespace TalvaTia
 				return;
 			Send("pl_rename@" + node.Text + "@" + newName);
 			node.Text = newName;
+			SavePlaylists();
 			nameTextBox.Text = "";
 		}
 
@@ -155,6 +174,7 @@ namespace TalvaTia
 				return;
 			Send("pl_delete@" + node.Text);
 			node.Remove();
+			SavePlaylists();
 		}
 
 		private void okButton_Click(object sender, EventArgs e)
