@@ -26,6 +26,7 @@ namespace Dialogs
 
             tbLibraries.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(tb_ButtonClick);
             this.Load += new System.EventHandler(formRead_Load);
+            this.Layout += new System.Windows.Forms.LayoutEventHandler(formRead_Layout);
 
             mniShowAlpha.Click += new System.EventHandler(mniAddAlphabet_Click);
             mniHideALpha.Click += new System.EventHandler(mniRemoveAlphabet_Click);
@@ -261,6 +262,8 @@ namespace Dialogs
             this.Controls.Add(this.tbLibraries);
             this.Menu = this.mmMain;
             this.Text = "Tortavo ToGo";
+            this.tbLibraries.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.ClientSize = new System.Drawing.Size(this.ClientSize.Width, this.ClientSize.Height + this.tbLibraries.Height);
         }
 
         void tb_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
@@ -1202,6 +1205,13 @@ namespace Dialogs
             }
 
             return;
+        }
+
+        // On the device the toolbar sits in the command bar below the client area: here it docks
+        // at the bottom, stays in front and the window grows by its height.
+        void formRead_Layout(object sender, System.Windows.Forms.LayoutEventArgs e)
+        {
+            this.tbLibraries.BringToFront();
         }
 
         void formRead_Load(object sender, System.EventArgs e)

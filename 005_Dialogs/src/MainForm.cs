@@ -402,6 +402,9 @@ namespace Dialogs {
             toolBar.Buttons.Add(downButton);
             toolBar.Buttons.Add(deleteButton);
             toolBar.ImageList = toolBarImageList;
+            // On the device the toolbar sits in the command bar below the client area: here it
+            // docks at the bottom, stays in front and the window grows by its height.
+            toolBar.Dock = DockStyle.Bottom;
             //
             //playlistButton
             //
@@ -799,12 +802,13 @@ namespace Dialogs {
             //
             //MainForm
             //
-            ClientSize = new Size(234, 259);
+            ClientSize = new Size(234, 259 + toolBar.Height);
             Controls.Add(storagePanel);
             Controls.Add(mainPanel);
             Controls.Add(toolBar);
             Menu = mainMenu;
             Text = "Tortavo ToGo";
+            Layout += (sender,e) => toolBar.BringToFront();
         }
         private static void RunApplication() {
             Application.Run(new MainForm());

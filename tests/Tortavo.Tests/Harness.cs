@@ -134,8 +134,12 @@ namespace Tortavo.Tests
 			return Math.Abs(shown.R - expected.R) + Math.Abs(shown.G - expected.G) + Math.Abs(shown.B - expected.B) < 48;
 		}
 
+		/// <summary>A click on a toolbar button, which must be what lies at the button's place in its form.</summary>
 		public static void ClickToolBar(ToolBar toolBar, ToolBarButton button)
 		{
+			Rectangle place = button.Rectangle;
+			Point centre = new Point(toolBar.Left + place.X + place.Width / 2, toolBar.Top + place.Y + place.Height / 2);
+			Xunit.Assert.Same(toolBar, toolBar.Parent.GetChildAtPoint(centre));
 			Call(toolBar, "OnButtonClick", new ToolBarButtonClickEventArgs(button));
 		}
 	}

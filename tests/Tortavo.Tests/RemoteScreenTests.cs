@@ -166,7 +166,9 @@ namespace Tortavo.Tests
 			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "newButton")));
 			// The server makes it the current playlist, and the library opens to fill it.
 			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Tortavo 0"));
-			ui.Run(() => ui.OpenForm<TalvaTia.FormLibrary>().Close());
+			TalvaTia.FormLibrary library = ui.OpenForm<TalvaTia.FormLibrary>();
+			ui.Run(() => Reflect.ClickToolBar(Reflect.Get<ToolBar>(library, "toolBar1"), Reflect.Get<ToolBarButton>(library, "toolBarButtonNowPlaying")));
+			Assert.Equal("NowPlaying", library.DialogResultToolbar);
 
 			OpenMenu("menuItemManagePL");
 			manager = ui.OpenForm<TalvaTia.FormPlaylist>();
@@ -361,7 +363,9 @@ namespace Tortavo.Tests
 				remote.Send("add@" + id);
 			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 3));
 			string[] order = ui.Run(() => NowPlaying.Items.Cast<string>().ToArray());
-			ui.Run(() => { NowPlaying.SelectedIndex = 0; Reflect.Call(remote.Form, "downMe"); Reflect.Call(remote.Form, "upMe"); Reflect.Call(remote.Form, "downMe"); });
+			ToolBar toolBar = Control<ToolBar>("toolBar1");
+			Action<string> click = button => Reflect.ClickToolBar(toolBar, Control<ToolBarButton>(button));
+			ui.Run(() => { click("toolBarButtonPlaylist"); NowPlaying.SelectedIndex = 0; click("toolBarButtonDown"); click("toolBarButtonUp"); click("toolBarButtonDown"); });
 			string[] moved = ui.Run(() => NowPlaying.Items.Cast<string>().ToArray());
 			Assert.Equal(new[] { order[1], order[0], order[2] }, moved);
 			// With Loop on, Next still wraps from the last song, but Down is off there.
@@ -369,7 +373,7 @@ namespace Tortavo.Tests
 			ui.Run(() => { if (!loop.Checked) loop.PerformClick(); NowPlaying.SelectedIndex = 2; });
 			Assert.True(ui.Run(() => Reflect.Get<bool>(remote.Form, "bNext") && !Control<ToolBarButton>("toolBarButtonDown").Enabled));
 			ui.Run(() => loop.PerformClick());
-			ui.Run(() => { NowPlaying.SelectedIndex = 2; Reflect.Call(remote.Form, "deleteMe"); });
+			ui.Run(() => { NowPlaying.SelectedIndex = 2; click("toolBarButtonRemove"); });
 			// Refresh brings the server's list, which must match the remote's.
 			remote.ClearMessages();
 			ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());

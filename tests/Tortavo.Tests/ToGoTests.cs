@@ -168,16 +168,17 @@ namespace Tortavo.Tests
 		public void MovingRemovingAndClearingSongs()
 		{
 			Select("Spare");
+			ToolBar toolBar = togo.Get<ToolBar>("toolBar");
 			ui.Run(() =>
 			{
 				Songs.Items[0].Selected = true;
 				Songs.Items[0].Focused = true;
-				togo.Get<MenuItem>("downMenuItem").PerformClick();
+				Reflect.ClickToolBar(toolBar, togo.Get<ToolBarButton>("downButton"));
 			});
 			Assert.Equal("Foxtrot", ui.Run(() => Songs.Items[0].SubItems[2].Text));
-			ui.Run(() => { Songs.Items[1].Selected = true; togo.Get<MenuItem>("upMenuItem").PerformClick(); });
+			ui.Run(() => { Songs.Items[1].Selected = true; Reflect.ClickToolBar(toolBar, togo.Get<ToolBarButton>("upButton")); });
 			Assert.Equal("Echo", ui.Run(() => Songs.Items[0].SubItems[2].Text));
-			ui.Run(() => { Songs.Items[0].Selected = true; togo.Get<MenuItem>("deleteMenuItem").PerformClick(); });
+			ui.Run(() => { Songs.Items[0].Selected = true; Reflect.ClickToolBar(toolBar, togo.Get<ToolBarButton>("deleteButton")); });
 			Assert.Equal(1, ui.Run(() => Songs.Items.Count));
 			ui.Run(() => togo.Get<MenuItem>("clearAllMenuItem").PerformClick());
 			Assert.Equal(0, ui.Run(() => Songs.Items.Count));
@@ -197,6 +198,11 @@ namespace Tortavo.Tests
 			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
 			ui.Run(() => Reflect.Call(library, "mniReadMusic_Click", null, EventArgs.Empty));
 			Assert.True(ui.WaitFor(() => tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>().Concat(new[] { n })).Any(n => n.Text == "Xavier")));
+			// The alphabet button of the library's toolbar shows and hides the alphabet.
+			Panel alphabet = Reflect.Get<Panel>(library, "pnlAlphaBet");
+			bool shown = ui.Run(() => alphabet.Visible);
+			ui.Run(() => Reflect.ClickToolBar(Reflect.Get<ToolBar>(library, "tbLibraries"), Reflect.Get<ToolBarButton>(library, "btnAlphaSwitchControl")));
+			Assert.NotEqual(shown, ui.Run(() => alphabet.Visible));
 			ui.Run(() =>
 			{
 				TreeNode[] all = tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>().Concat(new[] { n })).ToArray();

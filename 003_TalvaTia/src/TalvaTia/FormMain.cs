@@ -910,6 +910,8 @@ namespace TalvaTia
 				panelPlaylist.Parent = this;
 				panelDebug.Parent = this;
 				toolBar1.Parent = this;
+				toolBar1.Dock = DockStyle.Bottom;
+				this.Layout += new LayoutEventHandler(FormMain_Layout);
 				panelSync2.Parent = this;
 				panelReconnect.Parent = this;
 				buttonRemove.Parent = panelSync2;
@@ -1273,7 +1275,7 @@ namespace TalvaTia
 				menuItemPlayList.Text="Now Playing...";
 				menuItemPlayList.Click += new System.EventHandler(this.menuItemPlayList_Click);
 				// Sets the size of the main form 
-				this.ClientSize = new System.Drawing.Size(234, 265);
+				this.ClientSize = new System.Drawing.Size(234, 265 + toolBar1.Height);
 				
 				// progressBarIP
 				progressBarIP.Bounds = new System.Drawing.Rectangle(13, 216, 207, 10);
@@ -3754,6 +3756,13 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 			// Seconds under 10 are padded to two digits, for example "5" becomes "05".
 			if (sSec.Length == 1) sSec = "0" +sSec; 
 			return timeToConvert = days.ToString().TrimStart('0') + " " + hours.ToString() + ":" + sSec;
+		}
+
+		// On the device the toolbar sits in the command bar below the client area: here it docks
+		// at the bottom, stays in front and the window grows by its height.
+		private void FormMain_Layout(object sender, LayoutEventArgs e)
+		{
+			toolBar1.BringToFront();
 		}
 
 		private void Form1_Resize(object sender, System.EventArgs e)

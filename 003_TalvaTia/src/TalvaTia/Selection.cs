@@ -92,6 +92,7 @@ namespace TalvaTia
 			this.plaformSpec();
 			this.toolBar1.ButtonClick += new ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
 			this.Load +=new EventHandler(FormLibrary_Load);
+			this.Layout +=new LayoutEventHandler(FormLibrary_Layout);
 			
 			this.menuItemAlpha_Show.Click +=new EventHandler(menuItemAlpha_Show_Click);
 			this.menuItemAlpha_Hide.Click +=new EventHandler(menuItemAlpha_Hide_Click);
@@ -547,6 +548,8 @@ namespace TalvaTia
 			this.Controls.Add(this.toolBar1);
 			this.Menu = this.mainMenu1;
 			this.Text = "TalvaTia";
+			this.toolBar1.Dock = DockStyle.Bottom;
+			this.ClientSize = new System.Drawing.Size(this.ClientSize.Width, this.ClientSize.Height + this.toolBar1.Height);
 
 		}
 		#endregion
@@ -1382,6 +1385,13 @@ namespace TalvaTia
 		}
 		#endregion Set Alpha
 		#region Form Events
+		// On the device the toolbar sits in the command bar below the client area: here it docks
+		// at the bottom, stays in front and the window grows by its height.
+		private void FormLibrary_Layout(object sender, LayoutEventArgs e)
+		{
+			toolBar1.BringToFront();
+		}
+
 		#region FormLibrary_Load
 		private void FormLibrary_Load(object sender, System.EventArgs e)
 		{
