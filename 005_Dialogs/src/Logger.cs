@@ -22,7 +22,7 @@ namespace Dialogs
 			{
 				// The year, month and day are joined without zero padding, so month 3 and day 5
 				// give "35".
-				string _file = "\\Logs\\TortavoLog" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + "_PPC.txt";
+				string _file = "\\Logs\\TortavoLog" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + "_PPC.txt";
 				
 				_stwriter = File.AppendText (ResolveAppPath (_file));
 				WriteLog (_toAdd, _stwriter );

@@ -5,8 +5,8 @@ namespace Dialogs
 	/// </summary>
 	public class StorageInfo
 	{
-		public int TotalBytes;
-		public int FreeBytes;
+		public long TotalBytes;
+		public long FreeBytes;
 		public double UsedBytes;
 
 		public StorageInfo()

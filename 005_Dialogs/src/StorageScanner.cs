@@ -14,7 +14,7 @@ namespace Dialogs
         public string MusicPath = "\\Storage card2\\Tortavo Music\\Music";
 
         [DllImport("coredll")]
-        public static extern bool GetDiskFreeSpaceEx(string lpszPath, ref int lpFreeBytesAvailableToCaller, ref int lpTotalNumberOfBytes, ref int lpTotalNumberOfFreeBytes);
+        public static extern bool GetDiskFreeSpaceEx(string lpszPath, ref long lpFreeBytesAvailableToCaller, ref long lpTotalNumberOfBytes, ref long lpTotalNumberOfFreeBytes);
 
         /// <summary>
         /// Returns null when the space query fails or throws; if a later step throws, the error is
@@ -23,15 +23,13 @@ namespace Dialogs
         public StorageInfo GetStorageInfo()
         {
             string str1 = "ss ";
-            int lpFreeBytesAvailableToCaller = 0;
-            int lpTotalNumberOfBytes = 0;
-            int lpTotalNumberOfFreeBytes = 0;
+            long lpFreeBytesAvailableToCaller = 0;
+            long lpTotalNumberOfBytes = 0;
+            long lpTotalNumberOfFreeBytes = 0;
             bool flag = false;
             StorageInfo drive = new StorageInfo();
             try
             {
-                // The sizes are passed as 32-bit ints, so they can only hold values up to about 2
-                // GB.
                 flag = StorageScanner.GetDiskFreeSpaceEx(this.RootPath, ref lpFreeBytesAvailableToCaller, ref lpTotalNumberOfBytes, ref lpTotalNumberOfFreeBytes);
             }
             catch (Exception)
@@ -42,8 +40,8 @@ namespace Dialogs
             {
                 if (flag)
                 {
-                    drive.TotalBytes = Convert.ToInt32(lpTotalNumberOfBytes);
-                    drive.FreeBytes = Convert.ToInt32(lpTotalNumberOfFreeBytes);
+                    drive.TotalBytes = Convert.ToInt64(lpTotalNumberOfBytes);
+                    drive.FreeBytes = Convert.ToInt64(lpTotalNumberOfFreeBytes);
                     DirectoryInfo directoryInfo = new DirectoryInfo(this.RootPath);
                     // Only files directly inside each folder are counted; subfolders are not
                     // walked.
@@ -55,7 +53,6 @@ namespace Dialogs
                     FileSystemInfo[] fileSystemInfos = directoryInfo.GetFiles("*.*");
                     foreach (FileInfo fileInfo in fileSystemInfos)
                         num += (double)fileInfo.Length;
-                    // Summed as a double so the total does not wrap the way the int fields would.
                     drive.UsedBytes = num;
                 }
                 else

@@ -12,12 +12,11 @@
 #include <sys/wait.h>
 #include <unistd.h>
 
-static int clamp(unsigned long long v) { return v > INT_MAX ? INT_MAX : (int)v; }
-
 static void slashes(char *s) { for (; *s; s++) if (*s == '\\') *s = '/'; }
 
 /* Free and total bytes of the file system that holds the folder; 0 when it does not exist. */
-int GetDiskFreeSpaceEx(const char *path, int *freeToCaller, int *total, int *totalFree)
+int GetDiskFreeSpaceEx(const char *path, unsigned long long *freeToCaller, unsigned long long *total,
+                       unsigned long long *totalFree)
 {
     char *p = strdup(path ? path : "");
     struct statvfs st;
@@ -25,9 +24,9 @@ int GetDiskFreeSpaceEx(const char *path, int *freeToCaller, int *total, int *tot
     int ok = statvfs(p, &st) == 0;
     free(p);
     if (!ok) return 0;
-    *freeToCaller = clamp((unsigned long long)st.f_bavail * st.f_frsize);
-    *total = clamp((unsigned long long)st.f_blocks * st.f_frsize);
-    *totalFree = clamp((unsigned long long)st.f_bfree * st.f_frsize);
+    *freeToCaller = (unsigned long long)st.f_bavail * st.f_frsize;
+    *total = (unsigned long long)st.f_blocks * st.f_frsize;
+    *totalFree = (unsigned long long)st.f_bfree * st.f_frsize;
     return 1;
 }
 

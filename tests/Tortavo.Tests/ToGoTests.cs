@@ -104,10 +104,10 @@ namespace Tortavo.Tests
 			PelreVia.AppConfig storage = togo.Get<PelreVia.AppConfig>("storage");
 			Assert.True(storage.StorageLocationTotalSpace > 0);
 			Assert.Equal(2.0, storage.TortavoBytes, 1);
-			// The card's file system as df measures it, capped like the device call's 32-bit sizes.
+			// The card's file system as df measures it, beyond 2 GB too.
 			Process df = Process.Start(new ProcessStartInfo("df", "-B1 --output=size " + togo.Card) { RedirectStandardOutput = true, UseShellExecute = false });
 			long total = long.Parse(df.StandardOutput.ReadToEnd().Split('\n')[1].Trim());
-			Assert.Equal((Math.Min(total, int.MaxValue) / 1048576.0).ToString("N"), ui.Run(() => togo.Get<Label>("totalMbLabel").Text));
+			Assert.Equal((total / 1048576.0).ToString("N"), ui.Run(() => togo.Get<Label>("totalMbLabel").Text));
 			Assert.Equal(10.0, togo.Get<double>("maxCopyMb"));
 			Assert.True(Directory.Exists(Path.Combine(Bin, "Logs")));
 			Assert.Equal(new[] { "Old", "Trip", "Fresh", "Spare", "Gone" }, ui.Run(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Select(p => p.Name).Take(5).ToArray()));
@@ -320,6 +320,23 @@ namespace Tortavo.Tests
 			PelreVia.AppConfig saved = new PelreVia.AppConfig();
 			Assert.True(saved.Album);
 			Assert.Equal(2, saved.DefaultLibrary);
+		}
+
+		[Fact]
+		public void ASettingsFileWithoutAnEncodingKeepsItsLibrary()
+		{
+			string file = Path.Combine(Bin, "Config", "config.xml"), saved = File.ReadAllText(file);
+			try
+			{
+				File.WriteAllText(file, "<Config><Tortavo><DefaultLibrary>3</DefaultLibrary></Tortavo></Config>");
+				PelreVia.AppConfig settings = new PelreVia.AppConfig();
+				Assert.Equal(3, settings.DefaultLibrary);
+				Assert.Equal(1, settings.Encode);
+			}
+			finally
+			{
+				File.WriteAllText(file, saved);
+			}
 		}
 
 		[Fact]

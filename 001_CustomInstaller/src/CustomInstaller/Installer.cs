@@ -70,6 +70,8 @@ namespace CustomInstaller
 			// The unnamed default value of the App Paths key holds the manager's full path; a
 			// missing key or value shows a message instead of throwing.
 			string ceappmgr = regkey == null ? null : regkey.GetValue("") as string;
+			if (regkey != null)
+				regkey.Close();
 			if (ceappmgr != null)
 				System.Diagnostics.Process.Start(
 					// The file name is passed as it is: quotes would become part of the name.

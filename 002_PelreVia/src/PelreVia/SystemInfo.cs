@@ -4,23 +4,17 @@ using System.IO;
 
 namespace PelreVia
 {
-    /// <summary>
-    /// int holds byte counts only up to about 2 GB.
-    /// </summary>
     public class STORAGE_STATUS
     {
-        public int TotalBytes;
-        public int AvailBytes;
+        public long TotalBytes;
+        public long AvailBytes;
         public double TortavoTotalBytes;
     }
 
     public class StatusInfo
     {
-        /// <summary>
-        /// The native counts are 64-bit values but are passed as ref int here.
-        /// </summary>
         [DllImport("coredll", EntryPoint = "GetDiskFreeSpaceEx")]
-        extern public static bool GetDiskFreeSpaceEx(string lpszPath, ref int lpFreeBytesAvailableToCaller, ref int lpTotalNumberOfBytes, ref int lpTotalNumberOfFreeBytes);
+        extern public static bool GetDiskFreeSpaceEx(string lpszPath, ref long lpFreeBytesAvailableToCaller, ref long lpTotalNumberOfBytes, ref long lpTotalNumberOfFreeBytes);
 
         public String ToGo = @"\Storage card2\Tortavo Music";
         public String ToGoMusic = @"\Storage card2\Tortavo Music\Music";
@@ -32,9 +26,9 @@ namespace PelreVia
 
         public STORAGE_STATUS getStatusInfo()
         {
-            int FreeBytesCaller = 0;
-            int TotalBytes = 0;
-            int FreeBytes = 0;
+            long FreeBytesCaller = 0;
+            long TotalBytes = 0;
+            long FreeBytes = 0;
             bool boolean = false;
             STORAGE_STATUS store_status = new STORAGE_STATUS();
 
@@ -52,8 +46,8 @@ namespace PelreVia
             // subfolders are skipped.
             if (boolean)
             {
-                store_status.TotalBytes = Convert.ToInt32(TotalBytes);
-                store_status.AvailBytes = Convert.ToInt32(FreeBytes);
+                store_status.TotalBytes = Convert.ToInt64(TotalBytes);
+                store_status.AvailBytes = Convert.ToInt64(FreeBytes);
 
                 // If a folder is missing, DirectoryInfo.GetFiles throws. That exception is not
                 // caught here and reaches the caller.

@@ -18,9 +18,7 @@ namespace ErrorLogger.Utility
             // throws to the caller.
             try
             {
-                // Month and day are not zero padded. For example, 1 December and 11 January both
-                // give a name ending in 2024112 for 2024.
-                w = File.AppendText(filePath(@"\Logs\TortavoLog" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + @".txt"));
+                w = File.AppendText(filePath(@"\Logs\TortavoLog" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + @".txt"));
                 Log(logMessage, w);
             }
            catch(Exception)
