@@ -230,7 +230,11 @@ public class EncodingOptionsForm : System.Windows.Forms.Form
 			selectQualityRadioButton.CheckedChanged +=new EventHandler(selectQualityRadioButton_CheckedChanged);
 			closeButton.Click +=new EventHandler(closeButton_Click);
 			this.saveButton.Click += new EventHandler(saveButton_Click);
-			qualityTrackBar.Value = qualityTrackBar.Value;
+			// Loading may leave the value as it was, so the size label is filled here; no encoding
+			// keeps its 0.
+			qualityTrackBar_ValueChanged(qualityTrackBar, EventArgs.Empty);
+			if (noEncodeRadioButton.Checked)
+				config.Encode = 0;
 			twoPassCheckBox.CheckStateChanged +=new EventHandler(twoPassCheckBox_CheckStateChanged);
 			
 		}

@@ -76,6 +76,7 @@ namespace Dialogs
             Rectangle rectangle1 = new Rectangle(rect.X + 1, rect.Y, rect.Width, rect.Height - 1);
             rectangle1.Y = rectangle1.Y + 1;
             graphics.FillRectangle(brush1, rectangle1);
+            brush1.Dispose();
         }
 
         /// <summary>
@@ -88,6 +89,7 @@ namespace Dialogs
             Rectangle rectangle1 = new Rectangle(rect.X + 1, rect.Y, rect.Width, rect.Height - 1);
             rectangle1.Y = rectangle1.Y + 1;
             graphics.FillRectangle(brush1, rectangle1);
+            brush1.Dispose();
         }
 
         /// <summary>
@@ -99,7 +101,8 @@ namespace Dialogs
             Rectangle rectangle1 = rect;
             rectangle1.Width = rectangle1.Width - 1;
             rectangle1.Inflate(-1, 0);
-            graphics.DrawRectangle(new Pen(SystemColors.Highlight), rectangle1);
+            using (Pen pen1 = new Pen(SystemColors.Highlight))
+                graphics.DrawRectangle(pen1, rectangle1);
         }
 
         public ItemState State

@@ -342,6 +342,7 @@ namespace Dialogs
             }
             catch (Exception ex)
             {
+                tvList.EndUpdate();
                 MessageBox.Show("LoadDataExpand: " + ex.Message);
                 Logger.WriteLog(errStr + ex.Message);
             }
@@ -401,6 +402,7 @@ namespace Dialogs
             }
             catch (Exception ex)
             {
+                tvList.EndUpdate();
                 MessageBox.Show("LoadDataExpand: " + ex.Message);
                 Logger.WriteLog(errStr + ex.Message);
             }
@@ -562,9 +564,11 @@ namespace Dialogs
                 //for the progress bar.
 
                 double total = 0;
+                bool onNextNode = false;
 
-                while (reader.Read())
+                while ((onNextNode && !reader.EOF) || reader.Read())
                 {
+                    onNextNode = false;
                     //this is just for our information now used to display a progress bar.
                     if (reader.Depth == 0 && reader.HasAttributes)
                     {
@@ -579,9 +583,11 @@ namespace Dialogs
                         newNode.Nodes.Add(new TreeNode(test));
                         SetIndex(test, "Music", TreeNodeIndex);
                         // ReadInnerXml consumes the element's whole content, so this loop never
-                        // sees depth 2 or below. That content is kept in the Tag under a single
-                        // <albums> root so LoadXml can parse it on first selection.
+                        // sees depth 2 or below, and leaves the reader on the node after it. That
+                        // content is kept in the Tag under a single <albums> root so LoadXml can
+                        // parse it on first selection.
                         newNode.Nodes[TreeNodeIndex].Tag = "<albums>" + reader.ReadInnerXml() + "</albums>";
+                        onNextNode = true;
                         newNode.Nodes[TreeNodeIndex].ImageIndex = newImageIndex;
                         newNode.Nodes[TreeNodeIndex].SelectedImageIndex = newImageIndex;
                         TreeNodeIndex++;
@@ -618,6 +624,9 @@ namespace Dialogs
             }
             catch (Exception errextra)
             {
+                // The nodes read so far stay, and expand as after a full load.
+                this.tvList.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(LoadTreeData_AfterSelect);
+                SetProgressVisible("endloadData");
                 Logger.WriteLog(errStr + errextra.Message);
                 MessageBox.Show("LoadData:" + errextra.Message);
             }
@@ -1256,6 +1265,10 @@ namespace Dialogs
         {
             foreach (TreeNode tn in e.Nodes)
             {
+                // A node not yet expanded builds its children from its Tag first, so a check of
+                // the library root reaches every song.
+                if (tn.Tag != null && tn.Tag.ToString().StartsWith("<"))
+                    tvList_AfterCheck(tn);
                 //check to see if a Treenode has children
                 tn.Checked = check;
                 if (tn.Nodes.Count > 0)
@@ -1281,7 +1294,7 @@ namespace Dialogs
                 {
                     foreach (TreeNode tn in this.tvList.Nodes)
                     {
-                        if (tn.Checked && ((object)tn.Tag).ToString() != "")
+                        if (tn.Checked && Convert.ToString(tn.Tag) != "")
                         {
                             nodesArray.Add(tn);
                         }
@@ -1311,7 +1324,7 @@ namespace Dialogs
                 {
                     foreach (TreeNode tn in this.tvList.Nodes)
                     {
-                        if (tn.Checked && ((object)tn.Tag).ToString() != "")
+                        if (tn.Checked && Convert.ToString(tn.Tag) != "")
                         {
                             hasChecked = true;
                             if (CheckedNodesSubmitted != null)
@@ -1380,7 +1393,7 @@ namespace Dialogs
                     foreach (TreeNode tn in this.tvList.Nodes)
                     {
                         //is top node checked, or has a checked child node
-                        if ((tn.Checked && ((object)tn.Tag).ToString() != ""))
+                        if ((tn.Checked && Convert.ToString(tn.Tag) != ""))
                         {
                             hasChecked = true;
                             break;
@@ -1484,9 +1497,10 @@ namespace Dialogs
         void mnuCopyName_Click(object sender, System.EventArgs e)
         {
             //a new playlist named after the selected node
-            string bufferMessage = "1" + "|" + whitespaceRegex.Replace(tvList.SelectedNode.Text, " ");
+            string bufferMessage = "";
             if (isChecked())
             {
+                bufferMessage = "1" + "|" + whitespaceRegex.Replace(tvList.SelectedNode.Text, " ");
                 if (PlaylistRequested != null)
                     PlaylistRequested(bufferMessage, new EventArgs());
                 this.Close();

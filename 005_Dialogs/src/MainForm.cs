@@ -1640,9 +1640,9 @@ namespace Dialogs {
                         '@');
                 }
 
-                // If the attribute is malformed, placeholder values are used (1 s at 1000 kbps) so
-                // the row still shows and the totals stay numeric.
-                if(sizeParts.Length == 2) {
+                // If the attribute is missing or malformed, placeholder values are used (1 s at 1000
+                // kbps) so the row still shows and the totals stay numeric.
+                if(sizeParts != null && sizeParts.Length == 2) {
                     duration = Convert.ToDouble(sizeParts[0]);
                     bitRate = Convert.ToDouble(sizeParts[1]);
                 }

@@ -240,16 +240,19 @@ namespace Dialogs
 				this.playlistTreeView.Nodes.Clear();
 				this.playlistTreeView.BeginUpdate();
 				_xmlreader = new XmlTextReader (Logger.ResolveAppPath (playlistFolder + "\\playlist.xml"));
-				while (_xmlreader.Read())
+				bool _onNextNode = false;
+				while ((_onNextNode && !_xmlreader.EOF) || _xmlreader.Read())
 				{
+					_onNextNode = false;
 					
 					if (_xmlreader.Depth == 1 && _xmlreader.HasAttributes)
 					{
 						_name = _xmlreader [0];
 						this.playlistTreeView.Nodes.Add(new TreeNode(_name));
 						// _counter tracks the index of the node just added. ReadOuterXml also
-						// moves the reader past that element.
+						// moves the reader past that element, onto the node after it.
 						this.playlistTreeView.Nodes[_counter].Tag= _xmlreader.ReadOuterXml();
+						_onNextNode = true;
 						_counter ++;
 						
 					}  
@@ -275,8 +278,8 @@ namespace Dialogs
 		}
 
 		/// <summary>
-		/// Appends the XML stored on the last tree node under the document's first child node, then
-		/// writes the file back.
+		/// Appends the XML stored on the last tree node under the document's root element, then
+		/// writes the file back when it was read.
 		/// </summary>
 		private void SavePlaylist()
 		{
@@ -287,7 +290,7 @@ namespace Dialogs
 				_xmlnode = new XmlDocument ();
 				_xmlnode.Load (Logger.ResolveAppPath (playlistFolder + "\\playlist.xml"));
 				
-				XmlNode _n = _xmlnode.ChildNodes [0];
+				XmlNode _n = _xmlnode.DocumentElement;
 				if (_n != null)
 				{
 					string _outerxml = this.playlistTreeView.Nodes[this.playlistTreeView.Nodes.Count - 1].Tag.ToString ();
@@ -304,7 +307,8 @@ namespace Dialogs
 			}
 			finally
 			{
-				_xmlnode.Save (Logger.ResolveAppPath (playlistFolder + "\\playlist.xml"));
+				if (_xmlnode.DocumentElement != null)
+					_xmlnode.Save (Logger.ResolveAppPath (playlistFolder + "\\playlist.xml"));
 			}
 		}
 	
@@ -322,7 +326,7 @@ namespace Dialogs
 					{
 						this.playlistTreeView.Nodes.Add (this.nameTextBox.Text);
 						SelectedNode = this.playlistTreeView.Nodes [this.playlistTreeView.Nodes.Count - 1];
-						SelectedNode.Tag = string.Format("<playlist n=\"{0}\" action=\"0\" type=\"new\" ><seq/></playlist>", SelectedNode.Text);
+						SelectedNode.Tag = string.Format("<playlist n=\"{0}\" action=\"0\" type=\"new\" ><seq/></playlist>", System.Security.SecurityElement.Escape(SelectedNode.Text));
 						SavePlaylist();
 						break;
 					}

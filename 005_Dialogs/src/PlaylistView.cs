@@ -141,6 +141,7 @@ namespace Dialogs
 				obtImage=icons.Images[obtVideo.ImageIndex];
 				if(obtImage!=null)	
 				{	
+					this.imageAttributes.Dispose();
 					this.imageAttributes=new System.Drawing.Imaging.ImageAttributes();
 					// The icon is drawn at a fixed x of 2, ignoring ItemPadding. Only the text is
 					// shifted right by the icon.
@@ -167,7 +168,9 @@ namespace Dialogs
                 e.Graphics.DrawString("Deleted on Next Sync. ", e.Font, obtTxtBrush, sizedesc);
 
 			// A navy separator is drawn along the bottom edge of every row.
-			e.Graphics.DrawLine(new Pen(Color.Navy),0,e.Bounds.Bottom,e.Bounds.Width,e.Bounds.Bottom);
+			using (Pen obtLinePen=new Pen(Color.Navy))
+				e.Graphics.DrawLine(obtLinePen,0,e.Bounds.Bottom,e.Bounds.Width,e.Bounds.Bottom);
+			obtTxtBrush.Dispose();
 
 			base.dd(a,e);
 		}//EntryPainted
@@ -218,6 +221,7 @@ namespace Dialogs
 
 				if(obtImage!=null)	
 				{	
+					this.imageAttributes.Dispose();
 					this.imageAttributes=new System.Drawing.Imaging.ImageAttributes();
 					
 					Rectangle destRect=new Rectangle((int)0+2,obtEntry.Y+1,obtImage.Width,obtImage.Height);
@@ -252,6 +256,8 @@ namespace Dialogs
 				SolidBrush obtDescBrush=new SolidBrush(System.Drawing.SystemColors.HighlightText);
 				Font obtFont=new Font("Arial",8,FontStyle.Bold);
 				e.Graphics.DrawString(obtVideoFolder.InfoText,obtFont,obtDescBrush,rect2);					
+				obtFont.Dispose();
+				obtDescBrush.Dispose();
 			}
 			else
 			{
@@ -266,19 +272,22 @@ namespace Dialogs
 					e.Graphics.DrawString("Playlist Size: "+obtVideoFolder.SizeMb+" (MB)",e.Font,obtTxtBrush,rect);
 			}
 				
-			e.Graphics.DrawLine(new Pen(Color.Navy),0,e.Bounds.Bottom,e.Bounds.Width,e.Bounds.Bottom);
+			using (Pen obtLinePen=new Pen(Color.Navy))
+				e.Graphics.DrawLine(obtLinePen,0,e.Bounds.Bottom,e.Bounds.Width,e.Bounds.Bottom);
+			obtTxtBrush.Dispose();
 
 			base.dd(a,e);
 		}//EntryPainted
 		
 		/// <summary>
 		/// Returns the colour of pixel (0,0), used as the transparency key. It copies the image
-		/// into a new Bitmap on every call.
+		/// into a new Bitmap on every call and releases the copy.
 		/// </summary>
 		private Color GetPixelColor(Image myImg)
 		{
 			Bitmap b=new Bitmap(myImg);
 			System.Drawing.Color color1=b.GetPixel(0,0);
+			b.Dispose();
 			return color1;
 
 		}

@@ -45,7 +45,8 @@ namespace Tortavo.Tests
 				"<music count=\"2\">\n<a n=\"Xavier\">\n<c n=\"First\">\n<s n=\"Alpha\" sz=\"11@240@128@1\"/>\n<s n=\"Delta\" sz=\"14@100@128@4\"/>\n</c>\n</a>\n" +
 				"<a n=\"Yvonne\">\n<c n=\"Second\">\n<s n=\"Bravo\" sz=\"12@120@128@2\"/>\n</c>\n</a>\n</music>");
 			File.WriteAllText(Path.Combine(Bin, "Album.xml"),
-				"<music count=\"1\"><c n=\"First\" id=\"0\"><s n=\"Alpha\" id=\"11\" sz=\"11@240@128@1\"/></c></music>");
+				"<music count=\"2\"><c n=\"First\" id=\"0\"><s n=\"Alpha\" id=\"11\" sz=\"11@240@128@1\"/></c>" +
+				"<c n=\"Second\" id=\"1\"><s n=\"Bravo\" id=\"12\" sz=\"12@120@128@2\"/></c></music>");
 			Form = Ui.Run(() => { var form = new Dialogs.MainForm(); form.Show(); return form; });
 		}
 
@@ -228,7 +229,8 @@ namespace Tortavo.Tests
 			Assert.True(ui.WaitFor(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count == 2));
 			ui.Run(() =>
 			{
-				TreeNode node = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == artist);
+				// No artist: the library's root node.
+				TreeNode node = artist == null ? tree.Nodes[0] : tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == artist);
 				tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == selected);
 				node.Checked = true;
 				Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(node, TreeViewAction.ByMouse));
@@ -251,9 +253,31 @@ namespace Tortavo.Tests
 		}
 
 		[Fact]
+		public void TheLibraryReadsBackToBackItemsWarnsWithoutASelectionAndTakesItsRoot()
+		{
+			Select("Fresh");
+			Dialogs.LibraryForm library = CheckInLibrary(null, "Xavier");
+			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
+			ui.Run(() => Reflect.Call(library, "mnuReplace_Click", null, EventArgs.Empty));
+			Assert.True(ui.WaitFor(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).SequenceEqual(new[] { "Alpha", "Delta", "Bravo" })));
+
+			library = CheckInLibrary("Xavier", "Xavier");
+			tree = Reflect.Get<TreeView>(library, "tvList");
+			ui.TakeMessageBoxes();
+			ui.Run(() => { tree.SelectedNode = null; Reflect.Get<MenuItem>(library, "mnuCopyName").PerformClick(); });
+			Assert.True(ui.WaitFor(() => ui.MessageBoxes.Any(m => m.StartsWith("You forgot to select any songs"))));
+			// The album view's file has no whitespace between its albums.
+			ui.Run(() => Reflect.Call(library, "mniReadAlbum_Click", null, EventArgs.Empty));
+			Assert.Equal(new[] { "First", "Second" }, ui.Run(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+			ui.Run(() => library.Close());
+		}
+
+		[Fact]
 		public void ThePlaylistManagersOkPicksAnExistingPlaylist()
 		{
-			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists><playlist n=\"Saved\" action=\"0\" type=\"new\"><seq/></playlist></playlists>");
+			// Back to back, with no whitespace between them.
+			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists><playlist n=\"Other\" action=\"0\" type=\"new\"><seq/></playlist>" +
+				"<playlist n=\"Saved\" action=\"0\" type=\"new\"><seq/></playlist></playlists>");
 			ToolBar toolBar = togo.Get<ToolBar>("toolBar");
 			ui.Run(() => togo.Form.GetType().GetField("playlistManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(togo.Form, null));
 			ui.Post(() => Reflect.ClickToolBar(toolBar, toolBar.Buttons[0]));
@@ -278,6 +302,40 @@ namespace Tortavo.Tests
 			ui.Run(() => Reflect.Click(Reflect.Get<Button>(manager, "newButton")));
 			Assert.True(ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == "Tortavo 0")));
 			Assert.Contains("Tortavo 0", File.ReadAllText(Path.Combine(Bin, "playlist.xml")));
+		}
+
+		void CreateInManager(string name)
+		{
+			ToolBar toolBar = togo.Get<ToolBar>("toolBar");
+			ui.Run(() => togo.Form.GetType().GetField("playlistManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(togo.Form, null));
+			ui.Post(() => Reflect.ClickToolBar(toolBar, toolBar.Buttons[0]));
+			Dialogs.PlaylistManagerForm manager = ui.OpenForm<Dialogs.PlaylistManagerForm>();
+			ui.Run(() =>
+			{
+				Reflect.Get<TextBox>(manager, "nameTextBox").Text = name;
+				Reflect.Click(Reflect.Get<Button>(manager, "newButton"));
+			});
+			Assert.True(ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == name)));
+		}
+
+		[Fact]
+		public void ThePlaylistManagerStoresAnyNameInItsFileOrWithoutIt()
+		{
+			string file = Path.Combine(Bin, "playlist.xml");
+			try
+			{
+				File.WriteAllText(file, "<?xml version=\"1.0\"?>\n<playlists></playlists>");
+				CreateInManager("Rock & Roll");
+				XmlDocument saved = new XmlDocument();
+				saved.Load(file);
+				Assert.Equal("Rock & Roll", ((XmlElement)saved.DocumentElement.FirstChild).GetAttribute("n"));
+				File.Delete(file);
+				CreateInManager("Solo");
+			}
+			finally
+			{
+				File.WriteAllText(file, "<playlists></playlists>");
+			}
 		}
 
 		[Fact]
