@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 namespace Tortavo.Tests
@@ -115,6 +116,52 @@ namespace Tortavo.Tests
 			ui.Run(() => Reflect.Get<MenuItem>(library, "menuItemMakeNewRoot1").PerformClick());
 			Assert.NotNull(remote.WaitForMessage("syncPlaylist@Yvonne"));
 			Assert.True(ui.WaitFor(() => NowPlaying.Items.Cast<string>().SequenceEqual(new[] { "Bravo", "Delta" })));
+		}
+
+		[Fact]
+		public void TheLibraryJumpsByLetterInEachViewReadsBackToBackItemsAndTakesItsRoot()
+		{
+			EnsureLibrary();
+			XmlDocument music = new XmlDocument();
+			music.Load(Path.Combine(Bin, "xml", "music.xml"));
+			Func<string, string> song = title => music.SelectSingleNode("//s[@n='" + title + "']").OuterXml;
+			string albums = Path.Combine(Bin, "xml", "Album.xml"), videos = Path.Combine(Bin, "xml", "video.xml");
+			// Albums back to back, two under C with the first at the top; videos under A and X.
+			File.WriteAllText(albums, "<music count=\"3\"><c n=\"Cherry\">" + song("Alpha") + "</c><c n=\"Coconut\">" + song("Bravo") +
+				"</c><c n=\"Damson\">" + song("Charlie") + "</c></music>");
+			File.WriteAllText(videos, "<video count=\"2\"><v n=\"Apple\" sz=\"900@\"/><v n=\"Xylophone\" sz=\"901@\"/></video>");
+			try
+			{
+				remote.Send("pl_add@Everything");
+				Assert.NotNull(remote.WaitForMessage("syncPlaylist@Everything"));
+				ui.WaitFor(() => !Application.OpenForms.OfType<TalvaTia.FormLibrary>().Any(f => f.Visible));
+				Thread.Sleep(300);
+				OpenMenu("menuItemAddMusic");
+				TalvaTia.FormLibrary library = ui.OpenForm<TalvaTia.FormLibrary>();
+				TreeView tree = Reflect.Get<TreeView>(library, "treeMusic");
+				ui.Run(() => Reflect.Call(library, "menuItemVideo_Click", null, EventArgs.Empty));
+				ui.Run(() => { tree.SelectedNode = tree.Nodes[0].Nodes[0]; Control(library, "p_xyz"); });
+				Assert.Equal("Xylophone", ui.Run(() => tree.SelectedNode.Text));
+				ui.TakeMessageBoxes();
+				ui.Run(() => { tree.SelectedNode = null; Reflect.Get<MenuItem>(library, "menuItemMakeNewRoot1").PerformClick(); });
+				Assert.True(ui.WaitFor(() => ui.MessageBoxes.Any(m => m.StartsWith("You forgot to select any songs"))));
+				ui.Run(() => Reflect.Call(library, "menuItemAlbumSong_Click", null, EventArgs.Empty));
+				Assert.Equal(new[] { "Cherry", "Coconut", "Damson" }, ui.Run(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+				ui.Run(() => { tree.SelectedNode = tree.Nodes[0].Nodes[2]; Control(library, "p_cde"); });
+				Assert.Equal("Cherry", ui.Run(() => tree.SelectedNode.Text));
+				ui.Run(() =>
+				{
+					tree.Nodes[0].Checked = true;
+					Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(tree.Nodes[0], TreeViewAction.ByMouse));
+					Reflect.Get<MenuItem>(library, "menuItemReplace").PerformClick();
+				});
+				Assert.True(ui.WaitFor(() => NowPlaying.Items.Cast<string>().SequenceEqual(new[] { "Alpha", "Bravo", "Charlie" })));
+			}
+			finally
+			{
+				File.Delete(albums);
+				File.Delete(videos);
+			}
 		}
 
 		[Fact]

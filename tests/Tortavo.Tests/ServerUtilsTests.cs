@@ -59,6 +59,27 @@ namespace Tortavo.Tests
 		}
 
 		[Fact]
+		public void ASocketConnectedWithoutWaitingSends()
+		{
+			TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			object socket = Activator.CreateInstance(typeof(LanleVo.Sockets.SocketManager).Assembly.GetType("LanleVo.Sockets.WSocket"),
+				AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			Reflect.Call(socket, "Connect", listener.LocalEndpoint);
+			using (TcpClient peer = listener.AcceptTcpClient())
+			{
+				Assert.True(SpinWait.SpinUntil(() => Reflect.Get<Socket>(socket, "Soc").Connected, 10000));
+				Assert.True((bool)Reflect.Call(socket, "SendData", "Version"));
+				peer.ReceiveTimeout = 10000;
+				byte[] sent = new byte[8];
+				for (int read = 0; read < sent.Length; )
+					read += peer.GetStream().Read(sent, read, sent.Length - read);
+				Assert.Equal("Version\r", Encoding.UTF8.GetString(sent));
+			}
+			listener.Stop();
+		}
+
+		[Fact]
 		public void TheFileServiceSendsALibraryFileByteForByte()
 		{
 			byte[] data = new byte[70000];

@@ -29,7 +29,8 @@ namespace TalvaTia {
     public void Invoke(MethodCallInvoker invoker, params object[] arguments) 
 	{
        
-		argumentInvokeList.Enqueue(new MethodCall(invoker, arguments));
+		lock (argumentInvokeList)
+			argumentInvokeList.Enqueue(new MethodCall(invoker, arguments));
        
 				// this is where we go cross-thread. We call this event inside the container
 		// thread, thus guaranteeing serialization of GUI calls
@@ -38,7 +39,9 @@ namespace TalvaTia {
 	
     void ControlInvoke(object sender, EventArgs e) 
 	{
-		MethodCall call = (MethodCall)argumentInvokeList.Dequeue();
+		MethodCall call;
+		lock (argumentInvokeList)
+			call = (MethodCall)argumentInvokeList.Dequeue();
 		call.invoker(call.arguments);
 	}
     }

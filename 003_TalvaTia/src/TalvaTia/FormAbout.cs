@@ -42,6 +42,7 @@ namespace TalvaTia
 
 			string dotNetVer = Logger.GetDotNetVersion();
 			labelDotNetVer.Text = ".NETcf Version: "  + dotNetVer + " :" + Environment.Version.ToString();
+			checkBox1.Checked = Tortavo.AppConfig.Current.Debugger;
 
 		}
 

@@ -2914,7 +2914,12 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 						if (tmp2[1] != "") 
 						{
 							decodedBytes2 = System.Convert.FromBase64String(tmp2[1]);
-							p_AlbumArt.Image = new Bitmap(new Bitmap(new MemoryStream(decodedBytes2)));
+							// The last track's picture, and the decoded copy of this one, are released.
+							Image previousArt = p_AlbumArt.Image;
+							using (Bitmap decoded = new Bitmap(new MemoryStream(decodedBytes2)))
+								p_AlbumArt.Image = new Bitmap(decoded);
+							if (previousArt != null)
+								previousArt.Dispose();
 							p_AlbumArt.Refresh();
 						}
 						else

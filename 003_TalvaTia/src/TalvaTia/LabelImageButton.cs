@@ -92,11 +92,13 @@ namespace TalvaTia
 				this.Pressed = !this.Pressed;	
 			if (this.mode == ButtonType.Button)
 				this.Pressed = true;											
+			base.OnMouseDown(me);
 		}	
 		protected override void OnMouseUp(MouseEventArgs me)
 		{				
 			if (this.mode == ButtonType.Button)
 				this.Pressed = false;							
+			base.OnMouseUp(me);
 		}
 
 		protected override void OnTextChanged(EventArgs e)
@@ -116,7 +118,7 @@ namespace TalvaTia
 			if (BorderStyle == BorderStyle.FixedSingle)
 				grfx.DrawRectangle(penBlack, 0,0,this.Width - 1, this.Height - 1);
 			else if (BorderStyle == BorderStyle.Fixed3D)
-				grfx.DrawRectangle(penBlack, this.ClientRectangle);
+				grfx.DrawRectangle(penBlack, 0,0,this.Width - 1, this.Height - 1);
 			
 			// ToInt16 rounds the measured width. For example, 40.6 px of text after a 16 px icon
 			// puts the state image at 41+2+16 = 59.

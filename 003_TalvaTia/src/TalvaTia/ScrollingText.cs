@@ -24,6 +24,12 @@ namespace TalvaTia
 			m_Timer.Tick += new EventHandler(Animate);
 			this.BackColor = Color.Black;
 		}
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				m_Timer.Dispose();
+			base.Dispose(disposing);
+		}
 		#region Properties Methods
 		public Color FontColor
 		{

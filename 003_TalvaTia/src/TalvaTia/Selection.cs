@@ -650,6 +650,7 @@ namespace TalvaTia
 			}
 			catch(Exception eX1)
 			{
+				treeMusic.EndUpdate();
 				MessageBox.Show("LoadDataExpand: " + eX1.Message);
 				DraroZa.Logger.Log(isClass + eX1.Message);
 			}
@@ -708,6 +709,7 @@ namespace TalvaTia
 			}
 			catch(Exception eX1)
 			{
+				treeMusic.EndUpdate();
 				MessageBox.Show("LoadDataExpand: " + eX1.Message);
 				DraroZa.Logger.Log(isClass + eX1.Message);
 			}
@@ -843,8 +845,10 @@ namespace TalvaTia
 				prev_percentValue=-1;
 				percentValue = 0;
 				double ItemTotalCount=0;
-				while( xmlTR.Read())
+				bool onNextNode = false;
+				while( (onNextNode && !xmlTR.EOF) || xmlTR.Read())
 				{
+					onNextNode = false;
 					//get header for count
 					if (xmlTR.Depth == 0 && xmlTR.HasAttributes)
 						ItemTotalCount=Convert.ToDouble(xmlTR["count"]);
@@ -852,13 +856,17 @@ namespace TalvaTia
 					{
 						string Item = xmlTR[0].ToString();
 							_theNode.Nodes.Add(new TreeNode(Item));
-						setAlphaPos(Item, "Music", rootStart);
+						setAlphaPos(Item, root == "Video" || root == "Radio" ? root : "Music", rootStart);
 						// Hierarchical libraries keep each item's children as raw XML in the Tag,
 						// wrapped in <albums> to form a single document that treeMusic_AfterSelect
 						// parses on first selection. ReadInnerXml also moves the reader past the
-						// element, so its children are not seen at depth 2 by this loop.
+						// element, onto the node after it, so its children are not seen at depth 2
+						// by this loop.
 						if (root == "Artist/Album/Song" || root == "Album/Song" || root == "Genre/Artist/Song")
+						{
 							_theNode.Nodes[rootStart].Tag = ("<albums>" + xmlTR.ReadInnerXml() + "</albums>");
+							onNextNode = true;
+						}
 						else
 							_theNode.Nodes[rootStart].Tag = xmlTR[1].ToString();
 						_theNode.Nodes[rootStart].ImageIndex = imageIndex;
@@ -1010,10 +1018,12 @@ namespace TalvaTia
 					lblUpdatingPercent.Text="Loading Music: 0 %";
 					doRestUIPanel = false;
 					this.panelReload.Refresh();
-					// The letter table is replaced with a fresh 27-slot array. Slot 0 is unused by
+					// The letter tables are replaced with fresh 27-slot arrays. Slot 0 is unused by
 					// setAlphaPos.
 					pos = new int[27];
 					pos.SetValue(0,0);
+					posVideo = new int[27];
+					posRadio = new int[27];
 					break;
 				case "failloadData":
 					lblUpdatingPercent.Text="Library not found!";
@@ -1093,8 +1103,8 @@ namespace TalvaTia
 			{
 				#region Initialize values
 					int XMLMusic = 0;
-					int XMLVideo = 1;
-					int XMLRadio = 2;
+					int XMLVideo = 0;
+					int XMLRadio = 0;
 					int pos1 = 0;
 				#endregion Initialize values
 				// Repeated taps on the same letter button step through that button's letters. For
@@ -1134,7 +1144,7 @@ namespace TalvaTia
 							{
 								if (!pos[pos1].Equals(0))
 								{
-									treeMusic.SelectedNode = treeMusic.Nodes[XMLMusic].Nodes[pos[pos1]];
+									treeMusic.SelectedNode = treeMusic.Nodes[XMLMusic].Nodes[pos[pos1] - 1];
 									break;
 								}
 							}
@@ -1150,7 +1160,7 @@ namespace TalvaTia
 							{
 								if (!pos[pos1].Equals(0))
 								{
-									treeMusic.SelectedNode = treeMusic.Nodes[XMLMusic].Nodes[pos[pos1]];
+									treeMusic.SelectedNode = treeMusic.Nodes[XMLMusic].Nodes[pos[pos1] - 1];
 									break;
 								}
 							}
@@ -1166,7 +1176,7 @@ namespace TalvaTia
 							{
 								if (!posVideo[pos1].Equals(0))
 								{
-									treeMusic.SelectedNode = treeMusic.Nodes[XMLVideo].Nodes[posVideo[pos1]];
+									treeMusic.SelectedNode = treeMusic.Nodes[XMLVideo].Nodes[posVideo[pos1] - 1];
 									break;
 								}
 							}
@@ -1181,7 +1191,7 @@ namespace TalvaTia
 							{
 								if (!posRadio[pos1].Equals(0))
 								{
-									treeMusic.SelectedNode = treeMusic.Nodes[XMLRadio].Nodes[posRadio[pos1]];
+									treeMusic.SelectedNode = treeMusic.Nodes[XMLRadio].Nodes[posRadio[pos1] - 1];
 									break;
 								}
 							}
@@ -1267,8 +1277,8 @@ namespace TalvaTia
 
 		#region Search Pos
 		/// <summary>
-		/// Stores the first top-level index seen for a letter. 0 counts as unset, so later items
-		/// with the same letter never overwrite it.
+		/// Stores the first top-level index seen for a letter, plus one, since 0 counts as unset;
+		/// later items with the same letter never overwrite it.
 		/// </summary>
 		private void setalphaPosLetter(int index, string type, int posIn)
 		{
@@ -1276,15 +1286,15 @@ namespace TalvaTia
 			{
 				case "Music":
 					if (pos.GetValue(index).Equals(0))
-						pos.SetValue(posIn, index);
+						pos.SetValue(posIn + 1, index);
 					break;
 				case "Video":
 					if (posVideo.GetValue(index).Equals(0))
-						posVideo.SetValue(posIn, index);
+						posVideo.SetValue(posIn + 1, index);
 					break;
 				case "Radio":
 					if (posRadio.GetValue(index).Equals(0))
-						posRadio.SetValue(posIn, index);
+						posRadio.SetValue(posIn + 1, index);
 					break;
 				default:
 					break;
@@ -1461,6 +1471,10 @@ namespace TalvaTia
 		{
 			foreach (TreeNode node in treeNode.Nodes) 
 			{
+				// A node whose children were never built gets them first, so checking the
+				// library's root checks its songs.
+				if (node.Tag != null && node.Tag.ToString().StartsWith("<"))
+					treeMusicExpandeSelected(node);
 				node.Checked = nodeChecked;
 				if (node.Nodes.Count > 0) 
 				{
@@ -1643,10 +1657,9 @@ namespace TalvaTia
 		private void menuItemMakeNewRoot1_Click(object sender, System.EventArgs e)
 		{
 			string msg = "";
-			// SelectedNode is read before the check, so this handler needs a selected node.
-			msg = "1|" +  _Regex.Replace(treeMusic.SelectedNode.Text, " ");
 			if (FindChecked() )
 			{
+				msg = "1|" +  _Regex.Replace(treeMusic.SelectedNode.Text, " ");
 				if (OnPlaylistInfoChange != null)
 					OnPlaylistInfoChange(msg, new System.EventArgs());
 				this.Close();

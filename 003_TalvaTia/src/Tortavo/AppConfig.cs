@@ -157,7 +157,7 @@ namespace Tortavo
             try 
 				{
                 // Create and fill a DataSet.
-                myStream = new FileStream(Logger.filePath(@"\Tortavo.xml"), System.IO.FileMode.OpenOrCreate);
+                myStream = new FileStream(Logger.filePath(@"\Tortavo.xml"), System.IO.FileMode.Open);
                 MyDataSet = new DataSet("Config");
                 objReader = new XmlTextReader(myStream);
                 // External resources such as DTDs are not resolved while reading.

@@ -73,11 +73,11 @@ namespace LanleVo.Sockets
 		private System.Text.StringBuilder sFileMessage = new StringBuilder();
 
 		/// <summary>
-		/// Holds the text of the current incoming line until '\r' arrives. It persists across
-		/// OnReceive calls, so a line split over two reads is joined. One builder is shared by all
-		/// sockets.
+		/// Holds the text of each socket's current incoming line until '\r' arrives. It persists
+		/// across OnReceive calls, so a line split over two reads is joined. Each slot has its own
+		/// builder.
 		/// </summary>
-		private System.Text.StringBuilder myBuilder = new StringBuilder();
+		private System.Text.StringBuilder[] myBuilder = new StringBuilder[MAX_SOCKET];
 
 		public static ManualResetEvent allDone = new ManualResetEvent(false);
 
@@ -145,15 +145,15 @@ namespace LanleVo.Sockets
 					inIP = Dns.GetHostByName(sIP).AddressList[0];
 					pe = new IPEndPoint(inIP, myPort);
 				}
-				catch (SocketException exp)
+				catch (Exception exp)
 				{
 					DraroZa.Logger.Log(strMethodNo + exp.Message);
 					RaiseSockErrEvent(exp.Message);
 					return -1;
 				}
 			}
-			// Returns -1 only when the address cannot be resolved. Otherwise it returns the slot
-			// index, even when connecting failed and the error was raised.
+			// Returns -1 when the address cannot be resolved or no slot is free. Otherwise it
+			// returns the slot index, even when connecting failed and the error was raised.
 			int p = GetAvailbleSocket();
 			try
 			{
@@ -167,6 +167,7 @@ namespace LanleVo.Sockets
 			{
 				DraroZa.Logger.Log(strMethodNo + exp.Message);
 				RaiseSockErrEvent(exp.Message);
+				p = -1;
 			}
 			return p;
 		}
@@ -447,6 +448,8 @@ namespace LanleVo.Sockets
 		{
 			char[] cMessage = null;
 			cMessage = SocClient[e.SocketRef].GetResponse();
+			if (myBuilder[e.SocketRef] == null)
+				myBuilder[e.SocketRef] = new System.Text.StringBuilder();
 
 			for (int i = 0; i < cMessage.Length; i++) 
 			{
@@ -454,12 +457,12 @@ namespace LanleVo.Sockets
 
 				if (cMessage[i] == '\r') // carriage (return);
 				{
-					SocketEventArgs se = new SocketEventArgs( myBuilder.ToString());
+					SocketEventArgs se = new SocketEventArgs( myBuilder[e.SocketRef].ToString());
 					if (MessageReceived != null) MessageReceived(sender, se );
-					myBuilder = new System.Text.StringBuilder();
+					myBuilder[e.SocketRef] = new System.Text.StringBuilder();
 				}
 				else if (cMessage[i] != 0)
-					myBuilder.Append(charBuffer);
+					myBuilder[e.SocketRef].Append(charBuffer);
 			}
 		}
 

@@ -40,6 +40,7 @@ namespace LanleVo.Sockets
 		private SocketEventArgs socketEventArgs = new SocketEventArgs("");
 		private StringBuilder response= new StringBuilder();
 		private object syncLock = new object();	
+		private Decoder decoder = Encoding.UTF8.GetDecoder();
 		private string _IP;
 		private bool bRecvFile = false;
 		private string filename;
@@ -107,6 +108,7 @@ namespace LanleVo.Sockets
 		public void Connect ( EndPoint remoteEP )
 		{
 			this.remoteEP = remoteEP;
+			this.IP = getLocalIP();
 			AsyncCallback callback = new AsyncCallback(ConnectCallBack);
 			Soc.BeginConnect(remoteEP, callback, Soc);
 		}
@@ -188,6 +190,7 @@ namespace LanleVo.Sockets
 			{
 				RaiseSockErrEvent("Send1 : "+ ex.Message.ToString());
 				this.CloseSocket();
+				return false;
 			}
 			return true;
 
@@ -241,7 +244,11 @@ namespace LanleVo.Sockets
 						RecieveFile(state.buffer, receivedBytes);
 					else
 					{
-						response.Append (System.Text.Encoding.UTF8.GetString(state.buffer, 0, receivedBytes));
+						// The decoder keeps a character split between two reads until its last bytes come.
+						char[] received = new char[decoder.GetCharCount(state.buffer, 0, receivedBytes)];
+						decoder.GetChars(state.buffer, 0, receivedBytes, received, 0);
+						lock (syncLock)
+							response.Append (received);
 						if ( !CheckCommand() && OnReceive	!=null ) 
 							OnReceive( this, socketEventArgs );
 					}
@@ -346,10 +353,9 @@ namespace LanleVo.Sockets
 					this.bRecvFile=false;
 				}
 				if (Soc != null && Soc.Connected == true)
-				{
 					Soc.Shutdown(SocketShutdown.Both);
+				if (Soc != null)
 					Soc.Close();
-				}
 			}
 			catch (ObjectDisposedException ex)
 			{
