@@ -49,3 +49,5 @@ uint32_t CeRegOpenKeyEx(uint32_t hkey, const uint16_t *subKey, int options, int 
     fclose(f);
     return status;
 }
+
+int CeRegCloseKey(uint32_t hkey) { return 0; }

@@ -188,6 +188,14 @@ namespace Tortavo.Tests
 			// Each filler artist has a song in Jazz, then one in Blues: not in genre order.
 			for (int i = 0; i < filler; i++)
 				Song(xml, folder + "/f" + i + ".mp3", 100, "Filler " + i, "Zed " + (i / 2 % 50), "Z" + (i % 7), i % 2 == 0 ? "Jazz" : "Blues", "1", null);
+			// A genre in quotes, an accented capital with its songs apart, and a video whose genre has
+			// an apostrophe.
+			Song(xml, folder + "/e.mp3", 100, "Echo", "Kilo", "K", "The &quot;Best&quot;", "2", null);
+			Song(xml, folder + "/g.mp3", 100, "Golf", "Émile", "Été", "Pop", "1", null);
+			Song(xml, folder + "/h.mp3", 100, "Hotel", "Lima", "L", "Pop", "1", null);
+			Song(xml, folder + "/i.mp3", 100, "India", "Émile", "Été", "Pop", "2", null);
+			xml.Append("<media url=\"" + folder + "/j.wmv\" duration=\"60\"><attr name=\"Title\" value=\"Juliet\"/><attr name=\"Genre\" value=\"Rock'n'Roll\"/>" +
+				"<attr name=\"MediaType\" value=\"video\"/></media>");
 			xml.Append("<playlist name=\"Road trip\"><item url=\"" + folder + "/a.mp3\"/><item url=\"" + folder + "/b.mp3\"/></playlist>");
 			xml.Append("</catalogue>");
 			string path = Path.Combine(folder, "catalogue.xml");

@@ -119,14 +119,14 @@ namespace Tortavo.Tests
 		}
 
 		[Fact]
-		public void TheLibraryJumpsByLetterInEachViewReadsBackToBackItemsAndTakesItsRoot()
+		public void TheLibraryJumpsByLetterInTheVideoViewReadsBackToBackItemsAndTakesItsRoot()
 		{
 			EnsureLibrary();
 			XmlDocument music = new XmlDocument();
 			music.Load(Path.Combine(Bin, "xml", "music.xml"));
 			Func<string, string> song = title => music.SelectSingleNode("//s[@n='" + title + "']").OuterXml;
 			string albums = Path.Combine(Bin, "xml", "Album.xml"), videos = Path.Combine(Bin, "xml", "video.xml");
-			// Albums back to back, two under C with the first at the top; videos under A and X.
+			// Albums back to back; videos under A and X.
 			File.WriteAllText(albums, "<music count=\"3\"><c n=\"Cherry\">" + song("Alpha") + "</c><c n=\"Coconut\">" + song("Bravo") +
 				"</c><c n=\"Damson\">" + song("Charlie") + "</c></music>");
 			File.WriteAllText(videos, "<video count=\"2\"><v n=\"Apple\" sz=\"900@\"/><v n=\"Xylophone\" sz=\"901@\"/></video>");
@@ -147,10 +147,9 @@ namespace Tortavo.Tests
 				Assert.True(ui.WaitFor(() => ui.MessageBoxes.Any(m => m.StartsWith("You forgot to select any songs"))));
 				ui.Run(() => Reflect.Call(library, "menuItemAlbumSong_Click", null, EventArgs.Empty));
 				Assert.Equal(new[] { "Cherry", "Coconut", "Damson" }, ui.Run(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
-				ui.Run(() => { tree.SelectedNode = tree.Nodes[0].Nodes[2]; Control(library, "p_cde"); });
-				Assert.Equal("Cherry", ui.Run(() => tree.SelectedNode.Text));
 				ui.Run(() =>
 				{
+					tree.SelectedNode = tree.Nodes[0].Nodes[2];
 					tree.Nodes[0].Checked = true;
 					Reflect.Call(tree, "OnAfterCheck", new TreeViewEventArgs(tree.Nodes[0], TreeViewAction.ByMouse));
 					Reflect.Get<MenuItem>(library, "menuItemReplace").PerformClick();

@@ -75,10 +75,11 @@ namespace Tortavo.Tests
 		{
 			Tortavo.AppConfig.Current.Album = true;
 			Tortavo.AppConfig.Current.Genre = true;
+			Tortavo.AppConfig.Current.Video = true;
 			remote.ClearMessages();
 			Menu("menuItemLibrary");
 			Assert.NotNull(remote.WaitForMessage("librarycomplete", 120000));
-			foreach (string name in new[] { "music.xml", "Album.xml", "Genre.xml" })
+			foreach (string name in new[] { "music.xml", "Album.xml", "Genre.xml", "video.xml" })
 			{
 				string local = Path.Combine(Bin, "xml", name);
 				Assert.True(remote.Ui.WaitFor(() => File.Exists(local) && new FileInfo(local).Length == new FileInfo(server.PathOf("xml/" + name)).Length), name);
@@ -89,9 +90,18 @@ namespace Tortavo.Tests
 			// An album that follows another artist's album of the same name stays with its own artist.
 			Assert.Equal("Charlie", music.SelectSingleNode("/music/a[@n='Xavier']/c[@n='Third']/s").Attributes["n"].Value);
 			Assert.Equal("Delta", music.SelectSingleNode("/music/a[@n='Yvonne']/c[@n='Third']/s").Attributes["n"].Value);
-			// Every song is filed under its own genre and artist, whatever the catalogue's order.
+			// Tags with quotes or accented capitals file each item once, under one artist and album.
+			Assert.Equal(new[] { "Golf", "India" }, music.SelectSingleNode("/music/a[@n='Émile']").SelectNodes("c[@n='Été']/s/@n").Cast<XmlNode>().Select(n => n.Value));
+			XmlDocument albums = new XmlDocument();
+			albums.Load(Path.Combine(Bin, "xml", "Album.xml"));
+			Assert.Equal(1, albums.SelectNodes("/music/c[@n='Été']").Count);
+			XmlDocument videos = new XmlDocument();
+			videos.Load(Path.Combine(Bin, "xml", "video.xml"));
+			Assert.NotNull(videos.SelectSingleNode("/video/v[@n='Juliet']"));
 			XmlDocument genres = new XmlDocument();
 			genres.Load(Path.Combine(Bin, "xml", "Genre.xml"));
+			Assert.NotNull(genres.SelectSingleNode("/music/g[@n='The \"Best\"']/a[@n='Kilo']/s[@n='Echo']"));
+			// Every song is filed under its own genre and artist, whatever the catalogue's order.
 			XmlNode[] fillers = genres.SelectNodes("/music/g/a/s[starts-with(@n,'Filler ')]").Cast<XmlNode>().ToArray();
 			Assert.Equal(3000, fillers.Length);
 			Assert.All(fillers, s =>

@@ -241,10 +241,17 @@ namespace Tortavo.Tests
 			Assert.StartsWith(".Net Compact Framework was not found", ui.Run(() => Reflect.Get<Label>(installer, "lblInstalled").Text));
 			ui.Run(() => installer.Close());
 
+			// Closed while its progress bar still runs, the form leaves no thread reporting to it.
+			Exception unhandled = null;
+			UnhandledExceptionEventHandler watch = (sender, e) => unhandled = (Exception)e.ExceptionObject;
+			AppDomain.CurrentDomain.UnhandledException += watch;
 			Dock(null);
 			installer = OpenInstaller();
 			Assert.True(ui.WaitFor(() => Reflect.Get<Label>(installer, "labelStatus").Text == "Unable to initialize connection to device"));
 			ui.Run(() => installer.Close());
+			Thread.Sleep(4500);
+			AppDomain.CurrentDomain.UnhandledException -= watch;
+			Assert.Null(unhandled);
 		}
 	}
 }

@@ -139,6 +139,17 @@ namespace Tortavo.Tests
 			Assert.NotNull(server.WaitFor("syncPlaylist@Road trip"));
 			Assert.NotNull(server.WaitFor("add@Bravo"));
 			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 2));
+			// Looked up without selecting it, a playlist is found by its name; the box of playlists
+			// marks the current one, wherever it stands.
+			server.Send("pl_add@Later");
+			Assert.True(ui.WaitFor(() => Player.playlistCollection.getByName("Later").count == 1));
+			server.Send("pl_select@Road trip");
+			Assert.True(ui.WaitFor(() => Player.currentPlaylist.name == "Road trip"));
+			Assert.Equal("Later", ui.Run(() => Reflect.Get<server::SyvoZo.Playlist>(server.Form, "playlist").getPlaylistByName("Later").name));
+			ComboBox box = new ComboBox();
+			server::SyvoZo.Playlist playlists = new server::SyvoZo.Playlist(Player, box);
+			ui.Run(() => { playlists.fillCollection(); playlists.fillCollection2(); });
+			Assert.Equal("Road trip", ui.Run(() => (string)box.SelectedItem));
 		}
 
 		[Fact]
@@ -216,8 +227,22 @@ namespace Tortavo.Tests
 			Toolbar(5);
 			Form full = null;
 			Assert.True(ui.WaitFor(() => (full = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.StartsWith("Media Player"))) != null));
-			Assert.Equal(4, ui.Run(() => full.Controls.OfType<ListBox>().Single().Items.Count));
+			Assert.Equal(9, ui.Run(() => full.Controls.OfType<ListBox>().Single().Items.Count));
 			ui.Run(() => full.Close());
+		}
+
+		[Fact]
+		public void TheSplashHidesByItsLink()
+		{
+			server::SyvoZo.SplashForm splash = ui.Run(() => { var form = new server::SyvoZo.SplashForm(new System.Drawing.Bitmap(112, 80)); form.Show(); return form; });
+			ui.Run(() =>
+			{
+				LinkLabel link = splash.Controls.OfType<LinkLabel>().Single();
+				Assert.Same(link, splash.GetChildAtPoint(new System.Drawing.Point(link.Left + 5, link.Top + 5)));
+				Reflect.Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
+			});
+			Assert.False(ui.Run(() => splash.Visible));
+			ui.Run(() => splash.Close());
 		}
 
 		[Fact]

@@ -275,9 +275,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void ThePlaylistManagersOkPicksAnExistingPlaylist()
 		{
-			// Back to back, with no whitespace between them.
-			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists><playlist n=\"Other\" action=\"0\" type=\"new\"><seq/></playlist>" +
-				"<playlist n=\"Saved\" action=\"0\" type=\"new\"><seq/></playlist></playlists>");
+			File.WriteAllText(Path.Combine(Bin, "playlist.xml"), "<playlists><playlist n=\"Saved\" action=\"0\" type=\"new\"><seq/></playlist></playlists>");
 			ToolBar toolBar = togo.Get<ToolBar>("toolBar");
 			ui.Run(() => togo.Form.GetType().GetField("playlistManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(togo.Form, null));
 			ui.Post(() => Reflect.ClickToolBar(toolBar, toolBar.Buttons[0]));

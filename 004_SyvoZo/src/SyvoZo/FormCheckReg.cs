@@ -80,6 +80,8 @@ namespace SyvoZo
 
         [DllImport("rapi.dll", CharSet=CharSet.Unicode)]
         private static extern uint CeRegOpenKeyEx(uint HKEY, string lpSubKey, int ulOptions, int samDesired, out uint phkResult);
+        [DllImport("rapi.dll")]
+        private static extern int CeRegCloseKey(uint hKey);
         [DllImport("rapi.dll", ExactSpelling=true, CharSet=CharSet.Unicode)]
         private static extern uint CeRegQueryValueEx(uint hKey, string lpValueName, uint lpReserved, ref uint lpType, uint pValue, ref uint lpchData);
         [DllImport("rapi.dll", CharSet=CharSet.Unicode, SetLastError=true)]
@@ -120,7 +122,17 @@ namespace SyvoZo
                 {
                     this.components.Dispose();
                 }
-                // RAPI is only uninitialized here when the last attempt connected. Failed attempts
+                // A form closed while connecting ends both threads, so neither reports to it.
+                if ((this.progressThread != null) && this.progressThread.IsAlive)
+                {
+                    this.progressThread.Abort();
+                }
+                if ((this.connectThread != null) && this.connectThread.IsAlive)
+                {
+                    this.connectThread.Abort();
+                    CeRapiUninit();
+                }
+                // RAPI is also uninitialized here when the last attempt connected. Failed attempts
                 // already called CeRapiUninit.
                 if (this._isConnected)
                 {
@@ -300,7 +312,8 @@ namespace SyvoZo
             {
                 uint num2 = WaitForSingleObject(rapiinit.heRapiInit, millisecondsToWait);
                 // 0xffffffff is WAIT_FAILED and 0x102 is WAIT_TIMEOUT (258). Each failure branch
-                // calls CeRapiUninit itself, so Dispose only uninitializes after a success.
+                // calls CeRapiUninit itself, so Dispose only uninitializes after a success or during
+                // an attempt.
                 if (num2 == 0xffffffff)
                 {
                     this._errorDescription = "Unable to wait for device: ";
@@ -313,7 +326,7 @@ namespace SyvoZo
                     base.Invoke(this.connectHandler, new object[] { false, this._errorDescription });
                     CeRapiUninit();
                 }
-                else if (rapiinit.hrRapiInit == 0x80004005)
+                else if ((int)rapiinit.hrRapiInit < 0)
                 {
                     this._errorDescription = "Failed to connect to device";
                     base.Invoke(this.connectHandler, new object[] { false, this._errorDescription });
@@ -331,7 +344,10 @@ namespace SyvoZo
             uint lpchData = 0;
             // 0x80000002 is HKEY_LOCAL_MACHINE, as in RegistryHive. The return is the open status,
             // and 0 (S_OK) means the key exists. The out value is the key handle.
-            return CeRegOpenKeyEx(0x80000002, regKey, 0, 0, out lpchData);
+            uint status = CeRegOpenKeyEx(0x80000002, regKey, 0, 0, out lpchData);
+            if (status == 0)
+                CeRegCloseKey(lpchData);
+            return status;
         }
 
         private void FormCheckReg_Load(object sender, EventArgs e)
@@ -381,6 +397,8 @@ namespace SyvoZo
             // The App Paths key's default value holds the full path of CEAppMgr.exe. A missing key
             // or value shows a message instead of launching.
             string fileName = key == null ? null : key.GetValue("") as string;
+            if (key != null)
+                key.Close();
             if (fileName != null)
             {
                 // The .ini path is quoted, since it can contain spaces, for example
@@ -434,6 +452,8 @@ namespace SyvoZo
                 if ((this.connectThread != null) && this.connectThread.IsAlive)
                 {
                     this.connectThread.Abort();
+                    // The aborted attempt never reaches its own CeRapiUninit.
+                    CeRapiUninit();
                 }
                 if ((this.progressThread != null) && this.progressThread.IsAlive)
                 {
@@ -441,10 +461,11 @@ namespace SyvoZo
                 }
                 // The install buttons stay disabled until OnConnect reports success.
                 this.setButtons(false);
-                this.connectThread = new Thread(new ThreadStart(this.startConnect));
-                this.connectThread.Start();
+                // The status is set before the attempt starts, so a quick answer isn't overwritten.
                 this.labelStatus.Text = "Attempting to Connect...";
                 this.progressBar1.Value = 0;
+                this.connectThread = new Thread(new ThreadStart(this.startConnect));
+                this.connectThread.Start();
                 this.progressThread = new Thread(new ThreadStart(this.startProgress));
                 this.progressThread.Start();
             }

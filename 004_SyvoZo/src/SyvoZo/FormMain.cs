@@ -913,6 +913,8 @@ namespace SyvoZo
 			catch (Exception Ex)
 			{
 				TortavoUtils.Log.Logger.Log("lib"+Ex.Source.ToString()+((System.Reflection.MemberInfo)System.Reflection.MethodBase.GetCurrentMethod()).Name+  Ex.Message);
+				// A library that failed is not reported as created.
+				abort = true;
 			}
 			
 		}
@@ -1044,7 +1046,7 @@ namespace SyvoZo
 				wrapper.player.currentPlaylist.clear();
 			}
 			
-			if (direction == "up")
+			if (direction == "up" && pos > 0)
 			{
 				object temp = CurrentPlayList.Items[pos];
 				CurrentPlayList.Items.RemoveAt(pos);
@@ -1052,7 +1054,7 @@ namespace SyvoZo
 				wrapper.player.currentPlaylist.moveItem(pos,pos-1);
 			}
 
-			if (direction == "down")
+			if (direction == "down" && pos < CurrentPlayList.Items.Count - 1)
 			{
 				object temp = CurrentPlayList.Items[pos];
 				CurrentPlayList.Items.RemoveAt(pos);
@@ -1319,8 +1321,11 @@ namespace SyvoZo
 		public static void ResizeImageFile(string path, int width, int height)
 		{
 			System.Drawing.Image oldimage = System.Drawing.Image.FromFile(path);
+			System.Drawing.Imaging.ImageFormat format = oldimage.RawFormat;
 			System.Drawing.Image newImage = ResizeImage(oldimage, width, height);
 			oldimage.Dispose();
+			newImage.Save(path, format);
+			newImage.Dispose();
 		}
 
 		/// <summary>
@@ -1332,7 +1337,7 @@ namespace SyvoZo
 		public static System.Drawing.Image ResizeImage(System.Drawing.Image img, int width, int height)
 		{
 			Bitmap HasilBitmap = new Bitmap(width, height);
-			System.Drawing.Image NewImage = System.Drawing.Image.FromHbitmap(HasilBitmap.GetHbitmap());
+			System.Drawing.Image NewImage = HasilBitmap;
 			Graphics Graph = Graphics.FromImage(NewImage);
 			Graph.DrawImage(img, 0, 0, width, height);
 			Graph.Dispose();
@@ -1417,7 +1422,7 @@ namespace SyvoZo
 			int height = 200;
 			int width =200;
 			Bitmap HasilBitmap = new Bitmap(width, height);
-			System.Drawing.Image NewImage = System.Drawing.Image.FromHbitmap(HasilBitmap.GetHbitmap());
+			System.Drawing.Image NewImage = HasilBitmap;
 			Graphics Graph = Graphics.FromImage(NewImage);
 			Graph.DrawImage(newimage, 0, 0, width, height);
 			Graph.Dispose();
@@ -1449,6 +1454,8 @@ namespace SyvoZo
 			//for cell cost controll
 			//showing little or no song information may help performance, from 140kb to 30kb
 			string attribInfo = System.Convert.ToBase64String(myData,0,myData.Length);
+			NewImage.Dispose();
+			stream.Close();
 
 			return attribInfo;
 		}

@@ -162,8 +162,8 @@ namespace SyvoZo
 
         /// <summary>
         /// Looks up by name first, then falls back to a linear scan with exact name comparison.
-        /// With select true and a match, the found playlist becomes current; otherwise the player's
-        /// current playlist is returned instead of the match, even when one was found.
+        /// With select true and a match, the found playlist becomes current. Without a match the
+        /// player's current playlist is returned.
         /// </summary>
         public WRAPWMPLib.IWMPPlaylist getPlaylistByName(string name, bool select)
         {
@@ -196,7 +196,7 @@ namespace SyvoZo
 
                 if (pl != null && select == true)
                     player.currentPlaylist = pl;
-                else
+                else if (pl == null)
                     pl = player.currentPlaylist;
 
 
@@ -285,12 +285,11 @@ namespace SyvoZo
         }
 
         /// <summary>
-        /// The stored name is updated even if the rename then fails.
+        /// The stored name is updated once the playlist is renamed.
         /// </summary>
         public void rename(string oldname, string newname)
         {
 		    WRAPWMPLib.IWMPPlaylist pl = null;
-            name = newname;
 
 		    try
 		    {			
@@ -300,6 +299,7 @@ namespace SyvoZo
 
 			    // Throws when no playlist has oldname; the catch only logs it.
 			    pl.name = newname;		    
+                name = newname;
 
                 pl = null;
 		    }
@@ -467,7 +467,7 @@ namespace SyvoZo
                             //restore last position
                             if (name.Equals(player.currentPlaylist.name))
                             {
-                                playlistCollection.SelectedIndex = playlistCollection.Items.Count - 1;
+                                playlistCollection.SelectedIndex = playlistCollection.Items.IndexOf(name);
                                 trouve = true;
                             }
 

@@ -182,7 +182,7 @@ namespace SyvoZo
 				// The relative name resolves against the process's current directory, not the
 				// executable's folder. If the file is missing, this throws and every field keeps
 				// its default.
-				fs = new FileStream("Tortavo.xml", FileMode.Open);
+				fs = new FileStream("Tortavo.xml", FileMode.Open, FileAccess.Read);
 				reader = new XmlTextReader(fs);
 				// With no resolver, external DTDs and entities referenced by the file are not
 				// fetched.
@@ -472,6 +472,7 @@ namespace SyvoZo
 				doc.AppendChild(root);
 				 
 				XmlElement ele = doc.CreateElement("AppFolderName");
+				root.AppendChild(ele);
 				ele = doc.CreateElement("AppExeName");
 				root.AppendChild(ele);
 				ele = doc.CreateElement("AppLaunchMode");

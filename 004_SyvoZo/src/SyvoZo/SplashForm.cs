@@ -35,7 +35,7 @@ namespace SyvoZo
         //
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(true); // Always want to dispose...
+            base.Dispose(disposing);
         }
 
 		#region Windows Form Designer generated code
@@ -82,6 +82,7 @@ namespace SyvoZo
 		    this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 		    this.ClientSize = new System.Drawing.Size(538, 318);
 		    this.ControlBox = false;
+		    this.Controls.Add(this.linkLabelSite);
 		    this.Controls.Add(this.m_SplashPictureBox);
 		    this.Cursor = System.Windows.Forms.Cursors.Cross;
 		    this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;

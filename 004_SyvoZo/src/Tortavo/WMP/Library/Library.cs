@@ -84,15 +84,41 @@ namespace Tortavo.WMP.Library
 
         BackgroundWorker _libraryBackGroundWorker;
 
+        /// <summary>
+        /// The value as an XPath string literal: in double quotes, in single quotes when it holds a
+        /// double quote, or joined by concat() when it holds both.
+        /// </summary>
+        static string XPathLiteral(string value)
+        {
+            if (value.IndexOf('"') < 0)
+                return "\"" + value + "\"";
+            if (value.IndexOf('\'') < 0)
+                return "'" + value + "'";
+            return "concat(\"" + value.Replace("\"", "\",'\"',\"") + "\")";
+        }
+
+        /// <summary>
+        /// The value lowercased as xCaseSensative lowercases @n, A to Z only, as an XPath literal.
+        /// </summary>
+        static string FoldedLiteral(string value)
+        {
+            char[] folded = value.ToCharArray();
+            for (int i = 0; i < folded.Length; i++)
+                if (folded[i] >= 'A' && folded[i] <= 'Z')
+                    folded[i] = (char)(folded[i] + ('a' - 'A'));
+            return XPathLiteral(new string(folded));
+        }
+
 		public Library(IWMPPlayer4 aXwmp, BackgroundWorker libraryBackGroundWorker)
 		{
 
             _libraryBackGroundWorker = libraryBackGroundWorker;
 			
             // XPath predicate that lowercases the stored n attribute (A to Z only) so that it can
-            // be compared with a lowercased value. Callers append the value and then \"] to close
-            // it. For example, with artist "ABBA" the predicate ends in ="abba"].
-            xCaseSensative = "[translate(@n,\"ABCDEFGHIJKLMNOPQRSTUVWXYZ\",\"abcdefghijklmnopqrstuvwxyz\")=\"";
+            // be compared with a value folded the same way. Callers append FoldedLiteral of the
+            // value and then ] to close it. For example, with artist "ABBA" the predicate ends in
+            // ="abba"].
+            xCaseSensative = "[translate(@n,\"ABCDEFGHIJKLMNOPQRSTUVWXYZ\",\"abcdefghijklmnopqrstuvwxyz\")=";
 
 			_axWmp = aXwmp;
 			_axMediaCol = _axWmp.mediaCollection;
@@ -334,9 +360,9 @@ namespace Tortavo.WMP.Library
                         myTag.Album = "Unknown";
                 }
              
-                // Unlike the other lookups, this match is case-sensitive and uses single quotes.
+                // Unlike the other lookups, this match is case-sensitive.
                 // An empty genre is grouped under "Unknown". A null genre is left unchanged.
-                XmlNode VideoGenreNode = xmlDoc.SelectSingleNode("music/v/g[@n='" + myTag.Album + "']");
+                XmlNode VideoGenreNode = xmlDoc.SelectSingleNode("music/v/g[@n=" + XPathLiteral(myTag.Album) + "]");
 
                 if (VideoGenreNode == null)
                 {
@@ -397,10 +423,10 @@ namespace Tortavo.WMP.Library
             string _myXpathLast = "";
             try
             {
-                _myXpath = "music/g" + this.xCaseSensative + myTag.Genre.ToLower() + "\"]" + 
-                                       "/a" + this.xCaseSensative + myTag.Artist.ToLower() + "\"]" ;
+                _myXpath = "music/g" + this.xCaseSensative + FoldedLiteral(myTag.Genre) + "]" + 
+                                       "/a" + this.xCaseSensative + FoldedLiteral(myTag.Artist) + "]" ;
 
-                _myXpathLast = "music/g" + this.xCaseSensative + myTag.Genre.ToLower() + "\"]";
+                _myXpathLast = "music/g" + this.xCaseSensative + FoldedLiteral(myTag.Genre) + "]";
 
                 // Uses the cached artist node only when both the genre and the artist match the
                 // previous track.
@@ -483,7 +509,7 @@ namespace Tortavo.WMP.Library
             {
                 // Albums are keyed by case-folded name alone, so tracks by different artists that
                 // share an album name end up under one c element.
-                _myXpath = "music/c" + this.xCaseSensative + myTag.Album.ToLower() + "\"]";
+                _myXpath = "music/c" + this.xCaseSensative + FoldedLiteral(myTag.Album) + "]";
                 // The cache is compared lowercased, the same way the XPath predicate folds case.
                 if(lastAlbumID_Album == myTag.Album.ToLower()) 
                     _nodeAlbum = lastnodeAlbum_Album;
@@ -538,10 +564,10 @@ namespace Tortavo.WMP.Library
             string _myXpathLast = "";
             try
             {
-                _myXpath = "music/a" + this.xCaseSensative + myTag.Artist.ToLower() + "\"]" 
-                                     + "/c" + this.xCaseSensative + myTag.Album.ToLower() + "\"]" ;
+                _myXpath = "music/a" + this.xCaseSensative + FoldedLiteral(myTag.Artist) + "]" 
+                                     + "/c" + this.xCaseSensative + FoldedLiteral(myTag.Album) + "]" ;
 
-                _myXpathLast = "music/a" + this.xCaseSensative + myTag.Artist.ToLower() + "\"]";
+                _myXpathLast = "music/a" + this.xCaseSensative + FoldedLiteral(myTag.Artist) + "]";
 
                 // Consecutive tracks of the same artist and album reuse the cached album node and
                 // skip the XPath search. The lookups fall back in order: artist and album, then
