@@ -87,6 +87,9 @@ intptr_t CreateProcess(const char *imageName, const char *cmdLine, void *pa, voi
     return got == 1 ? 0 : 1;
 }
 
+/* The started program has no handle here to close. */
+int CloseHandle(void *handle) { return 1; }
+
 /* The list view's gradient style and mouse capture have no meaning here. */
 int SendMessage(void *hWnd, unsigned int msg, int wParam, int lParam) { return 0; }
 void *GetCapture(void) { return NULL; }
