@@ -257,12 +257,11 @@ namespace Tortavo.Tests
 		{
 			Select("Fresh");
 			Dialogs.LibraryForm library = CheckInLibrary(null, "Xavier");
-			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
 			ui.Run(() => Reflect.Call(library, "mnuReplace_Click", null, EventArgs.Empty));
 			Assert.True(ui.WaitFor(() => Songs.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).SequenceEqual(new[] { "Alpha", "Delta", "Bravo" })));
 
 			library = CheckInLibrary("Xavier", "Xavier");
-			tree = Reflect.Get<TreeView>(library, "tvList");
+			TreeView tree = Reflect.Get<TreeView>(library, "tvList");
 			ui.TakeMessageBoxes();
 			ui.Run(() => { tree.SelectedNode = null; Reflect.Get<MenuItem>(library, "mnuCopyName").PerformClick(); });
 			Assert.True(ui.WaitFor(() => ui.MessageBoxes.Any(m => m.StartsWith("You forgot to select any songs"))));
