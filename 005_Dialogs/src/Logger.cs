@@ -20,8 +20,7 @@ namespace Dialogs
 			StreamWriter _stwriter = null;
 			try
 			{
-				// The year, month and day are joined without zero padding, so month 3 and day 5
-				// give "35".
+				// The year, then the month and day as two digits each, so each day has its own name.
 				string _file = "\\Logs\\TortavoLog" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + "_PPC.txt";
 				
 				_stwriter = File.AppendText (ResolveAppPath (_file));

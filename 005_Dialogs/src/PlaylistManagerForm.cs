@@ -279,11 +279,12 @@ namespace Dialogs
 
 		/// <summary>
 		/// Appends the XML stored on the last tree node under the document's root element, then
-		/// writes the file back when it was read.
+		/// writes the file back. Returns whether the playlist was saved.
 		/// </summary>
-		private void SavePlaylist()
+		private bool SavePlaylist()
 		{
 			XmlDocument _xmlnode = null;
+			bool _saved = false;
 			
 			try
 			{
@@ -297,7 +298,8 @@ namespace Dialogs
 					XmlDocumentFragment _doc = _xmlnode.CreateDocumentFragment();
 					_doc.InnerXml = _outerxml;
 					_n.AppendChild(_doc);
-					
+					_xmlnode.Save (Logger.ResolveAppPath (playlistFolder + "\\playlist.xml"));
+					_saved = true;
 				}
 
 			}
@@ -305,16 +307,13 @@ namespace Dialogs
 			{
 				Logger.WriteLog ("LoadData:" + _excep.Message );	
 			}
-			finally
-			{
-				if (_xmlnode.DocumentElement != null)
-					_xmlnode.Save (Logger.ResolveAppPath (playlistFolder + "\\playlist.xml"));
-			}
+			return _saved;
 		}
 	
 		/// <summary>
-		/// A cancel skips this block. For "new", a node with an empty sequence is added and saved.
-		/// Otherwise the tree's selection is returned. The reset below runs on every close.
+		/// A cancel skips this block. For "new", a node with an empty sequence is added, saved and
+		/// returned only when saved. Otherwise the tree's selection is returned. The reset below runs
+		/// on every close.
 		/// </summary>
 		private void PlaylistManagerForm_Closing(object sender, CancelEventArgs e)
 		{
@@ -327,7 +326,12 @@ namespace Dialogs
 						this.playlistTreeView.Nodes.Add (this.nameTextBox.Text);
 						SelectedNode = this.playlistTreeView.Nodes [this.playlistTreeView.Nodes.Count - 1];
 						SelectedNode.Tag = string.Format("<playlist n=\"{0}\" action=\"0\" type=\"new\" ><seq/></playlist>", System.Security.SecurityElement.Escape(SelectedNode.Text));
-						SavePlaylist();
+						if (!SavePlaylist())
+						{
+							// An unsaved playlist is not handed back, as it would be lost on restart.
+							this.playlistTreeView.Nodes.Remove (SelectedNode);
+							SelectedNode = null;
+						}
 						break;
 					}
 					

@@ -312,22 +312,31 @@ namespace Tortavo.Tests
 				Reflect.Get<TextBox>(manager, "nameTextBox").Text = name;
 				Reflect.Click(Reflect.Get<Button>(manager, "newButton"));
 			});
-			Assert.True(ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == name)));
 		}
 
+		bool Listed(string name) { return ui.WaitFor(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == name)); }
+
 		[Fact]
-		public void ThePlaylistManagerStoresAnyNameInItsFileOrWithoutIt()
+		public void ThePlaylistManagerStoresAnyNameInItsFileAndHandsBackOnlyWhatItStored()
 		{
 			string file = Path.Combine(Bin, "playlist.xml");
 			try
 			{
 				File.WriteAllText(file, "<?xml version=\"1.0\"?>\n<playlists></playlists>");
 				CreateInManager("Rock & Roll");
+				Assert.True(Listed("Rock & Roll"));
 				XmlDocument saved = new XmlDocument();
 				saved.Load(file);
 				Assert.Equal("Rock & Roll", ((XmlElement)saved.DocumentElement.FirstChild).GetAttribute("n"));
+				// Without its file the new playlist can't be saved, so it isn't handed back.
 				File.Delete(file);
+				CreateInManager("Lost");
+				// The failure is logged in the day's file, named by its two-digit month and day.
+				Assert.True(ui.WaitFor(() => File.ReadAllText(Path.Combine(Bin, "Logs", "TortavoLog" + DateTime.Now.ToString("yyyyMMdd") + "_PPC.txt")).Contains("LoadData:")));
+				File.WriteAllText(file, "<playlists></playlists>");
 				CreateInManager("Solo");
+				Assert.True(Listed("Solo"));
+				Assert.False(ui.Run(() => Playlists.Items.Cast<Dialogs.PlaylistEntry>().Any(p => p.Name == "Lost")));
 			}
 			finally
 			{
