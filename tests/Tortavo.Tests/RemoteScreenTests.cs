@@ -33,7 +33,8 @@ namespace Tortavo.Tests
 			remote.Send("pl_select@Road trip");
 			remote.ClearMessages();
 			ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());
-			Assert.NotNull(remote.WaitForMessage("add@Bravo"));
+			// The refresh ends its answer so; an answer to the selection before it comes first.
+			Assert.NotNull(remote.WaitForMessage("sendPlaylist-syncPlaylist"));
 			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 2));
 		}
 

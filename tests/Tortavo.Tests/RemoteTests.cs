@@ -58,7 +58,8 @@ namespace Tortavo.Tests
 			remote.Send("pl_select@Road trip");
 			remote.ClearMessages();
 			remote.Ui.Run(() => remote.Control<MenuItem>("menuItemRefresh").PerformClick());
-			Assert.NotNull(remote.WaitForMessage("add@Bravo"));
+			// The refresh ends its answer so; an answer to the selection before it comes first.
+			Assert.NotNull(remote.WaitForMessage("sendPlaylist-syncPlaylist"));
 			remote.Ui.WaitFor(() => remote.Control<ListBox>("listBox1").Items.Count == 2);
 		}
 
