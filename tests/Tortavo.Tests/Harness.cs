@@ -310,6 +310,17 @@ namespace Tortavo.Tests
 
 		public void ClearMessages() { lock (received) received.Clear(); }
 
+		/// <summary>Selects a saved playlist on the server, refreshes, and says whether the remote lists its two songs.</summary>
+		public bool SelectRoadTrip()
+		{
+			Send("pl_select@Road trip");
+			ClearMessages();
+			Ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());
+			// The refresh ends its answer so; an answer to the selection before it comes first.
+			Xunit.Assert.NotNull(WaitForMessage("sendPlaylist-syncPlaylist"));
+			return Ui.WaitFor(() => Control<ListBox>("listBox1").Items.Count == 2);
+		}
+
 		public string[] Messages { get { lock (received) return received.ToArray(); } }
 
 		public bool Send(string text) { return Ui.Run(() => (bool)Reflect.Call(Form, "SendText", text)); }

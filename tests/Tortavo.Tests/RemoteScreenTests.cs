@@ -28,16 +28,6 @@ namespace Tortavo.Tests
 
 		ListBox NowPlaying { get { return Control<ListBox>("listBox1"); } }
 
-		void RoadTrip()
-		{
-			remote.Send("pl_select@Road trip");
-			remote.ClearMessages();
-			ui.Run(() => Control<MenuItem>("menuItemRefresh").PerformClick());
-			// The refresh ends its answer so; an answer to the selection before it comes first.
-			Assert.NotNull(remote.WaitForMessage("sendPlaylist-syncPlaylist"));
-			Assert.True(ui.WaitFor(() => NowPlaying.Items.Count == 2));
-		}
-
 		void EnsureLibrary()
 		{
 			if (File.Exists(remote.Server.PathOf("xml/music.xml")) && File.Exists(Path.Combine(Bin, "xml", "music.xml")))
@@ -348,7 +338,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void TrackInfoShowsTheTagsLyricsAndArt()
 		{
-			RoadTrip();
+			Assert.True(remote.SelectRoadTrip());
 			ui.Run(() => NowPlaying.SelectedIndex = 0);
 			remote.ClearMessages();
 			remote.Send("sendInfoPos@0");
@@ -365,7 +355,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void PlayingShowsAlbumArtInfoAndLyricsOnTheMainScreen()
 		{
-			RoadTrip();
+			Assert.True(remote.SelectRoadTrip());
 			remote.ClearMessages();
 			remote.Send("playNow@0");
 			Assert.NotNull(remote.WaitForMessage("extendedInfo@"));
@@ -379,7 +369,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void TheSliderSeeksAndShowsTheElapsedTime()
 		{
-			RoadTrip();
+			Assert.True(remote.SelectRoadTrip());
 			remote.ClearMessages();
 			remote.Send("playNow@1");
 			Assert.NotNull(remote.WaitForMessage("playstate@wmppsPlaying@200@Bravo"));

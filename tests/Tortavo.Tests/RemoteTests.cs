@@ -52,17 +52,6 @@ namespace Tortavo.Tests
 
 		void Menu(string item) { remote.Ui.Post(() => remote.Control<MenuItem>(item).PerformClick()); }
 
-		/// <summary>Selects a saved playlist on the server, refreshes, and waits until the remote lists it.</summary>
-		void SelectRoadTrip()
-		{
-			remote.Send("pl_select@Road trip");
-			remote.ClearMessages();
-			remote.Ui.Run(() => remote.Control<MenuItem>("menuItemRefresh").PerformClick());
-			// The refresh ends its answer so; an answer to the selection before it comes first.
-			Assert.NotNull(remote.WaitForMessage("sendPlaylist-syncPlaylist"));
-			remote.Ui.WaitFor(() => remote.Control<ListBox>("listBox1").Items.Count == 2);
-		}
-
 		[Fact]
 		public void ConnectingKeepsTheServerAndSyncsTheNowPlayingList()
 		{
@@ -119,7 +108,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void PlayPauseAndStopDriveTheServer()
 		{
-			SelectRoadTrip();
+			remote.SelectRoadTrip();
 			remote.Ui.Run(() => remote.Control<ListBox>("listBox1").SelectedIndex = 1);
 			Click("pictureBoxPlay");
 			Assert.NotNull(remote.WaitForMessage("playstate@wmppsPlaying@200@Bravo - Yvonne - Second"));
@@ -135,7 +124,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void NextAndPreviousMoveThroughThePlaylist()
 		{
-			SelectRoadTrip();
+			remote.SelectRoadTrip();
 			remote.Send("playNow@0");
 			Assert.NotNull(remote.WaitForMessage("currentMedia1@0"));
 			remote.ClearMessages();
@@ -150,7 +139,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void AnEndedTrackIsToldToTheRemote()
 		{
-			SelectRoadTrip();
+			remote.SelectRoadTrip();
 			remote.ClearMessages();
 			remote.Send("playNow@0");
 			// Alpha lasts three seconds.
@@ -173,7 +162,7 @@ namespace Tortavo.Tests
 		[Fact]
 		public void TheUnregisteredRemoteIsNaggedEverySecondTrackAndResumes()
 		{
-			SelectRoadTrip();
+			remote.SelectRoadTrip();
 			remote.Ui.TakeMessageBoxes();
 			for (int i = 0; i < 3; i++)
 			{
