@@ -40,6 +40,18 @@ namespace Tortavo.Tests
 			Assert.True(SpinWait.SpinUntil(() => reply != null, 10000));
 			Assert.Equal("Version@" + version, reply);
 			client.Disconnect();
+			// A disconnect asked for is no dropped line (error 10004), which the remote would reconnect.
+			System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+			client.SocketError += (sender, e) => { lock (errors) errors.Add(e.SocketMsg); };
+			for (int i = 0; i < 10; i++)
+			{
+				client.Connect(1, "localhost", server.Port.ToString());
+				Thread.Sleep(20);
+				client.Disconnect();
+			}
+			Thread.Sleep(500);
+			lock (errors)
+				Assert.DoesNotContain("10004", errors);
 
 			// The same request split across two writes.
 			using (TcpClient raw = new TcpClient("localhost", server.Port))

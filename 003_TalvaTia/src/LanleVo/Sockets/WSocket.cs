@@ -43,6 +43,9 @@ namespace LanleVo.Sockets
 		private Decoder decoder = Encoding.UTF8.GetDecoder();
 		private string _IP;
 		private bool bRecvFile = false;
+		// Set by the first CloseSocket. A receive that its own close interrupts then neither
+		// closes the socket again nor reports a dropped connection.
+		private volatile bool closed = false;
 		private string filename;
 		private FileStream myFile;
 		private int intFilelength  = 0;
@@ -275,6 +278,8 @@ namespace LanleVo.Sockets
 			{
 				//occurs when connection is forcibly closed by the wall, thanks to cisco.
 				DraroZa.Logger.Log("SocketException "+ex.Message);
+				if (closed)
+					return;
 				if (ex.ErrorCode == 10054)
 					RaiseSockErrEvent("The Server connection failed, restart the connection to continue.");
 				else
@@ -344,6 +349,9 @@ namespace LanleVo.Sockets
 		
 		public void CloseSocket()
 		{
+			if (closed)
+				return;
+			closed = true;
 			try
 			{
 				if (this.bRecvFile)
