@@ -7,7 +7,7 @@ using InTheHand.WindowsCE;
 
 namespace PelreVia
 {
-    public enum AUTOLOADA
+    public enum AUTOLOAD
     {
         ARTISTALBUM = 1,
         ALBUM, GENRE
