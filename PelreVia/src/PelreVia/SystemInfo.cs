@@ -29,52 +29,48 @@ namespace PelreVia
             long FreeBytesCaller = 0;
             long TotalBytes = 0;
             long FreeBytes = 0;
-            bool boolean = false;
+            bool succeeded = false;
             STORAGE_STATUS store_status = new STORAGE_STATUS();
 
             try
             {
                 // A failed call returns null from this method, and callers must check for it.
-                boolean = GetDiskFreeSpaceEx(ToGo, ref FreeBytesCaller, ref TotalBytes, ref FreeBytes);
+                succeeded = GetDiskFreeSpaceEx(ToGo, ref FreeBytesCaller, ref TotalBytes, ref FreeBytes);
             }
             catch (Exception)
             {
-                boolean = false;
+                succeeded = false;
             }
 
             // GetFiles is not recursive. Only files directly in the two folders are counted; other
             // subfolders are skipped.
-            if (boolean)
+            if (succeeded)
             {
-                store_status.TotalBytes = Convert.ToInt64(TotalBytes);
-                store_status.AvailBytes = Convert.ToInt64(FreeBytes);
+                store_status.TotalBytes = TotalBytes;
+                store_status.AvailBytes = FreeBytes;
 
                 // If a folder is missing, DirectoryInfo.GetFiles throws. That exception is not
                 // caught here and reaches the caller.
-                DirectoryInfo d1 = new DirectoryInfo(ToGo);
-                FileSystemInfo[] fsis1 = d1.GetFiles("*.*");
+                DirectoryInfo folder = new DirectoryInfo(ToGo);
+                FileInfo[] files = folder.GetFiles("*.*");
                 double size = 0;
 
 
-                FileInfo fi1;
-                foreach (FileInfo fsi in fsis1)
+                foreach (FileInfo file in files)
                 {
-                    fi1 = (FileInfo)fsi;
-                    size = size + fi1.Length;
+                    size = size + file.Length;
 
                 }
 
 
 
-                d1 = new DirectoryInfo(ToGoMusic);
-                fsis1 = d1.GetFiles("*.*");
+                folder = new DirectoryInfo(ToGoMusic);
+                files = folder.GetFiles("*.*");
 
 
-                FileInfo fi2;
-                foreach (FileInfo fsi in fsis1)
+                foreach (FileInfo file in files)
                 {
-                    fi2 = (FileInfo)fsi;
-                    size = size + fi2.Length;
+                    size = size + file.Length;
 
                 }
 
