@@ -176,7 +176,7 @@ namespace TalvaTia
 		ControlInvoker controlInvoker;
 		private FormPlaylist formPlaylist;
 		private ToolBarButton toolBarButtonDisconnect;
-		private System.EventHandler ad;
+		private System.EventHandler customInitHandlers;
 		/// <summary>
 		/// Subscriptions go through a lock on the form so that the startup thread and the UI thread
 		/// never change the handler list at the same time.
@@ -187,18 +187,18 @@ namespace TalvaTia
 			{
 				lock(this)
 				{
-					ad += value;
+					customInitHandlers += value;
 				}
 			}
 			remove
 			{
 				lock(this)
 				{
-					ad -= value;
+					customInitHandlers -= value;
 				}
 			}
 		}
-		private System.EventHandler ae;
+		private System.EventHandler autoReconnectHandlers;
 		/// <summary>
 		/// Raised from a worker thread after socket error 10004. StartRefresh marshals it so that
 		/// OnAutoReconnect runs on the UI thread.
@@ -209,14 +209,14 @@ namespace TalvaTia
 			{
 				lock(this)
 				{
-					ae += value;
+					autoReconnectHandlers += value;
 				}
 			}
 			remove
 			{
 				lock(this)
 				{
-					ae -= value;
+					autoReconnectHandlers -= value;
 				}
 			}
 		}
@@ -890,7 +890,7 @@ namespace TalvaTia
 
 			Thread.Sleep(1000);
 			
-			Invoke(ad);
+			Invoke(customInitHandlers);
 		}
 
 		string where_was_i = "";
@@ -1746,7 +1746,7 @@ namespace TalvaTia
 				socketManager.Connected += new ConnectEventHandler(OnConnected);
 				socketManager.Disconnected += new DisconnectEventHandler(OnDisconnected);
 				socketManager.FileComplete +=new FileReceiveEventHandler(OnFileComplete);
-				socketManager.FilePerecntComplete +=new FileReceivedEventHandler(OnFilePerecntComplete);
+				socketManager.FilePercentComplete +=new FileReceivedEventHandler(OnFilePercentComplete);
 				socketManager.MessageReceived += new MessageEventHandler(OnMessageReceived);
 				socketManager.SocketError += new SockErrEventHandler(OnSocketError);
 
@@ -2013,7 +2013,7 @@ namespace TalvaTia
 	/// </summary>
 	private void StartRefresh()
 	{
-		Invoke(ae);
+		Invoke(autoReconnectHandlers);
 	}
 		#region FormLibrary
 
@@ -2033,7 +2033,7 @@ namespace TalvaTia
 					formLibrary.OnselectedNode +=new selectedNodeDelegate(formLibrary_OnselectedNode);
 					formLibrary.OnselectedNodeComplete +=new selectedNodeDelegate(formLibrary_OnselectedNodeComplete);
 					formLibrary.OnPlaylistInfoChange +=new PlaylistInfoChangeDelegate(formLibrary_OnPlaylistInfoChange);
-					formLibrary.OnSendText +=new SendTextEventHanlder(formLibrary_OnSendText);
+					formLibrary.OnSendText +=new SendTextEventHandler(formLibrary_OnSendText);
 					formLibrary.Closed +=new EventHandler(formLibrary_Closed);
 				}
 				formLibrary.BringToFront();
@@ -2761,9 +2761,9 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 			c.Invoke(m, o);
 		}
 
-		private void OnFilePerecntComplete (object sender, SocketEventArgs e) {
+		private void OnFilePercentComplete (object sender, SocketEventArgs e) {
 			ControlInvoker c = controlInvoker;
-			MethodCallInvoker m = new MethodCallInvoker(OnFilePerecntCompleteUI);
+			MethodCallInvoker m = new MethodCallInvoker(OnFilePercentCompleteUI);
 			object [] o = new object [] {e};
 			c.Invoke(m, o);
 		}
@@ -3112,7 +3112,7 @@ const double newValue = 1.1;				double nVol = Math.Round(pictureBoxVolume.Width 
 
 		#region External_SockManMethodAscc
 
-		private void OnFilePerecntCompleteUI (object[] arguments)
+		private void OnFilePercentCompleteUI (object[] arguments)
 		{
 			try
 			{

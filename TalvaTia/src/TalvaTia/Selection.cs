@@ -35,14 +35,14 @@ namespace TalvaTia
 		public event selectedNodeDelegate OnselectedNode;
 		public event selectedNodeDelegate OnselectedNodeComplete;
 		public event PlaylistInfoChangeDelegate OnPlaylistInfoChange;
-		public event SendTextEventHanlder OnSendText;
+		public event SendTextEventHandler OnSendText;
 
 		/// <summary>
 		/// Image indices follow the Add order. The toolbar buttons use 0..5, and the tree uses 0
 		/// for artist, 1 for album and 2 for song nodes. Reordering the Add calls breaks those
 		/// indices.
 		/// </summary>
-		private void plaformSpec()
+		private void platformSpec()
 		{ 
 		 	base.Width = this.Width;
 			
@@ -89,7 +89,7 @@ namespace TalvaTia
 			InitializeComponent();
 			toolBarButtonAddTo.Enabled = false;
 			
-			this.plaformSpec();
+			this.platformSpec();
 			this.toolBar1.ButtonClick += new ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
 			this.Load +=new EventHandler(FormLibrary_Load);
 			this.Layout +=new LayoutEventHandler(FormLibrary_Layout);
@@ -675,7 +675,7 @@ namespace TalvaTia
 		/// Same expansion as treeMusic_AfterSelect, but it treats any Tag longer than 10 characters
 		/// as XML and sets the Tag to null afterwards instead of "".
 		/// </summary>
-		private void treeMusicExpandeSelected(TreeNode myNode)
+		private void treeMusicExpandSelected(TreeNode myNode)
 		{
 			string isClass = "5";
 			XmlDocument xmlDoc = new XmlDocument();
@@ -1454,7 +1454,7 @@ namespace TalvaTia
 				// A node whose children were never built gets them now, so checking it checks its
 				// songs instead of handing on its raw XML.
 				if (e.Node.Tag != null && e.Node.Tag.ToString().StartsWith("<"))
-					treeMusicExpandeSelected(e.Node);
+					treeMusicExpandSelected(e.Node);
 				if (e.Node.Nodes.Count > 0)
 				{
 					/* Calls the CheckAllChildNodes method, passing in the current 
@@ -1474,7 +1474,7 @@ namespace TalvaTia
 				// A node whose children were never built gets them first, so checking the
 				// library's root checks its songs.
 				if (node.Tag != null && node.Tag.ToString().StartsWith("<"))
-					treeMusicExpandeSelected(node);
+					treeMusicExpandSelected(node);
 				node.Checked = nodeChecked;
 				if (node.Nodes.Count > 0) 
 				{

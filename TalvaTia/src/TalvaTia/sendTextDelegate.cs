@@ -3,7 +3,7 @@ using System;
 namespace TalvaTia
 {
     /// <summary>
-    /// Same shape as SendTextEventHanlder, yet the two delegate types do not convert implicitly.
+    /// Same shape as SendTextEventHandler, yet the two delegate types do not convert implicitly.
     /// </summary>
     public delegate void sendTextDelegate(object sender, EventArgs e);
 }

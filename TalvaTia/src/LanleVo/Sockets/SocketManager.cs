@@ -39,7 +39,7 @@ namespace LanleVo.Sockets
 		/// <summary>
 		/// Event handler when file transfer
 		/// </summary>
-		public event FileReceivedEventHandler FilePerecntComplete;
+		public event FileReceivedEventHandler FilePercentComplete;
 
 		/// <summary>
 		/// Event handler when file transfer completed
@@ -154,7 +154,7 @@ namespace LanleVo.Sockets
 			}
 			// Returns -1 when the address cannot be resolved or no slot is free. Otherwise it
 			// returns the slot index, even when connecting failed and the error was raised.
-			int p = GetAvailbleSocket();
+			int p = GetAvailableSocket();
 			try
 			{
 
@@ -183,7 +183,7 @@ namespace LanleVo.Sockets
 			int p = -1;
 
 
-			// Closed slots are set to null so GetAvailbleSocket builds a new socket there. The
+			// Closed slots are set to null so GetAvailableSocket builds a new socket there. The
 			// connections list itself is not cleared here.
 			for (int i = 0; i < connections.Count; i++)
 			{
@@ -266,7 +266,7 @@ namespace LanleVo.Sockets
 
 		#region Socket Methods
 		/// <summary>
-		/// Builds a new TCP socket for the slot and wires its events. RomoveSocEvent must detach
+		/// Builds a new TCP socket for the slot and wires its events. RemoveSocEvent must detach
 		/// this same set.
 		/// </summary>
 		private void InitSocket(ref WSocket Soc, int nSocRef)
@@ -293,7 +293,7 @@ namespace LanleVo.Sockets
 		}
 
 
-		private void RomoveSocEvent(ref WSocket Soc)
+		private void RemoveSocEvent(ref WSocket Soc)
 		{
 			string strMethodNo = "22";
 			try
@@ -319,7 +319,7 @@ namespace LanleVo.Sockets
 		/// Picks the first slot that is empty or not connected, and always builds a new socket
 		/// there. If all ten are connected, i ends as MAX_SOCKET and nothing is built.
 		/// </summary>
-		private int GetAvailbleSocket()
+		private int GetAvailableSocket()
 		{
 			int i = -1;
 			for( i=0;i < MAX_SOCKET;i++)
@@ -434,7 +434,7 @@ namespace LanleVo.Sockets
 		private void OnDisconnected(object sender, SocketEventArgs e)
 		{
 			DraroZa.Logger.Log("OnDisconnected SocketRef:" + e.SocketRef);
-			RomoveSocEvent(ref SocClient[e.SocketRef]);
+			RemoveSocEvent(ref SocClient[e.SocketRef]);
 			if (Disconnected != null)
 				Disconnected(sender, e);
 		}
@@ -473,7 +473,7 @@ namespace LanleVo.Sockets
 			try
 			{
 				DraroZa.Logger.Log("OnCloseConnection SocketRef:" + e.SocketRef);
-				RomoveSocEvent(ref SocClient[e.SocketRef]);
+				RemoveSocEvent(ref SocClient[e.SocketRef]);
 
 				for (int i = 0; i < connections.Count; i++)
 				{
@@ -512,8 +512,8 @@ namespace LanleVo.Sockets
 
 		private void OnFileReceivePercentComplete(object sender, SocketEventArgs e)
 		{
-			if (FilePerecntComplete != null)
-				FilePerecntComplete(sender, e);
+			if (FilePercentComplete != null)
+				FilePercentComplete(sender, e);
 
 		}
 		private void OnFileComplete(object sender, SocketEventArgs e)

@@ -244,7 +244,7 @@ namespace LanleVo.Sockets
 				if ( receivedBytes > 0 ) 
 				{
 					if (bRecvFile)
-						RecieveFile(state.buffer, receivedBytes);
+						ReceiveFile(state.buffer, receivedBytes);
 					else
 					{
 						// The decoder keeps a character split between two reads until its last bytes come.
@@ -387,7 +387,7 @@ namespace LanleVo.Sockets
 			if ( OnSocketError != null )
 				OnSocketError ( this, socketEventArgs );
 		}
-		public void RecieveFile ( byte[] myBytes,int pos )
+		public void ReceiveFile ( byte[] myBytes,int pos )
 		{
 			try
 			{

@@ -5,5 +5,5 @@ namespace TalvaTia
     /// <summary>
     /// A method of this shape fits any EventArgs delegate here; instances cannot be cross-assigned.
     /// </summary>
-    public delegate void SendTextEventHanlder(object sender, EventArgs e);
+    public delegate void SendTextEventHandler(object sender, EventArgs e);
 }
