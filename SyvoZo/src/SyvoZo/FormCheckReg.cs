@@ -298,9 +298,8 @@ namespace SyvoZo
                 cbSize = 12
             };
             uint handle = CeRapiInitEx(ref rapiinit);
-            // 0x80004005 is the same value as E_FAIL. Any other return lets the code go on and
-            // wait on the event in heRapiInit.
-            if (handle == 0x80004005)
+            // Any return other than E_FAIL lets the code go on and wait on the event in heRapiInit.
+            if (handle == E_FAIL)
             {
                 this._errorDescription = "Unable to initialize connection to device";
                 // This runs on connectThread, so the result is marshalled to the UI thread through
@@ -310,17 +309,16 @@ namespace SyvoZo
             }
             else
             {
-                uint num2 = WaitForSingleObject(rapiinit.heRapiInit, millisecondsToWait);
-                // 0xffffffff is WAIT_FAILED and 0x102 is WAIT_TIMEOUT (258). Each failure branch
-                // calls CeRapiUninit itself, so Dispose only uninitializes after a success or during
-                // an attempt.
-                if (num2 == 0xffffffff)
+                uint waitResult = WaitForSingleObject(rapiinit.heRapiInit, millisecondsToWait);
+                // Each failure branch calls CeRapiUninit itself, so Dispose only uninitializes after
+                // a success or during an attempt.
+                if (waitResult == WAIT_FAILED)
                 {
                     this._errorDescription = "Unable to wait for device: ";
                     base.Invoke(this.connectHandler, new object[] { false, this._errorDescription });
                     CeRapiUninit();
                 }
-                else if (num2 == 0x102)
+                else if (waitResult == WAIT_TIMEOUT)
                 {
                     this._errorDescription = "Timed out waiting for device";
                     base.Invoke(this.connectHandler, new object[] { false, this._errorDescription });
@@ -342,10 +340,10 @@ namespace SyvoZo
         public uint GetRegistryKey(string regKey)
         {
             uint lpchData = 0;
-            // 0x80000002 is HKEY_LOCAL_MACHINE, as in RegistryHive. The return is the open status,
-            // and 0 (S_OK) means the key exists. The out value is the key handle.
-            uint status = CeRegOpenKeyEx(0x80000002, regKey, 0, 0, out lpchData);
-            if (status == 0)
+            // The return is the open status, and S_OK means the key exists. The out value is the key
+            // handle.
+            uint status = CeRegOpenKeyEx((uint)RegistryHive.HKEY_LOCAL_MACHINE, regKey, 0, 0, out lpchData);
+            if (status == S_OK)
                 CeRegCloseKey(lpchData);
             return status;
         }
