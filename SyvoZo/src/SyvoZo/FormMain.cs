@@ -637,7 +637,7 @@ namespace SyvoZo
 		}
 
 
-		private void Form2_Resize(object sender, EventArgs e)
+		private void FormMain_Resize(object sender, EventArgs e)
 		{
 			if (this.WindowState == FormWindowState.Minimized && ServerData.Current.MinimizedToTray)
 				form_hide();
@@ -711,7 +711,7 @@ namespace SyvoZo
 		private System.Drawing.Icon icon2;
 		private System.Drawing.Icon icon3;
 		private System.Drawing.Icon icon4;
-		private ProgressBar pb;
+		private ProgressBar progressBarStatus;
 		private Library mp3;
 		public string zvalidateKey;
 		private byte[] rpn = new byte[64]; // registration key placeholder
@@ -761,15 +761,15 @@ namespace SyvoZo
 					Directory.CreateDirectory(Logger.FilePath(@"\xml"));
 
 				//setup Event Handlers for Windows Events
-				this.Load +=new EventHandler(Form2_Load);
+				this.Load +=new EventHandler(FormMain_Load);
 				menuItemSkin.Click += new EventHandler(menuItemSkin_Click);
-				this.Closing +=new CancelEventHandler(Form2_Closing);
+				this.Closing +=new CancelEventHandler(FormMain_Closing);
 				CurrentPlayList.SelectedIndexChanged+=new EventHandler(CurrentPlayList_SelectedIndexChanged);
 				menuItemConnectWaitfor.Enabled = false;
 				toolBarButtonStop.Enabled =false;
 				menuItemStop.Enabled=false;
 				notifyIcon1.DoubleClick += new EventHandler (notifyIcon1_DoubleClick);
-				this.Resize += new EventHandler(this.Form2_Resize);
+				this.Resize += new EventHandler(this.FormMain_Resize);
 				this.StartPosition = FormStartPosition.CenterScreen;
 				icon1 = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("SyvoZo.Images.z1.ico"), 16, 16);
 				icon2 = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("SyvoZo.Images.z2.ico"), 16, 16);
@@ -779,7 +779,7 @@ namespace SyvoZo
 				libraryBackGroundWorker = new TortavoUtils.BackGroundWorker.BackgroundWorker();
 				libraryBackGroundWorker.DoWork += new TortavoUtils.BackGroundWorker.DoWorkEventHandler(OnLibraryCreate);
 				libraryBackGroundWorker.RunWorkerCompleted += new TortavoUtils.BackGroundWorker.RunWorkerCompletedEventHandler(OnLibraryCompleted);
-				libraryBackGroundWorker.ProgressChanged += new TortavoUtils.BackGroundWorker.ProgressChangedEventHandler(OnLibaryProgressChanged);
+				libraryBackGroundWorker.ProgressChanged += new TortavoUtils.BackGroundWorker.ProgressChangedEventHandler(OnLibraryProgressChanged);
 
 				playlistBackGroundWorker = new TortavoUtils.BackGroundWorker.BackgroundWorker();
 				playlistBackGroundWorker.DoWork += new TortavoUtils.BackGroundWorker.DoWorkEventHandler(OnPlaylistLibraryCreate);
@@ -865,7 +865,7 @@ namespace SyvoZo
 		{
 			if (e.Percentage > 1 && e.Percentage < 100)
 			{
-				pb.Value = e.Percentage;
+				progressBarStatus.Value = e.Percentage;
 				Application.DoEvents();
 
 				if (e.Percentage > prev_percentValue)
@@ -884,15 +884,15 @@ namespace SyvoZo
 			abort = false;
 			EnableSyncButtons();
 			
-			pb = new ProgressBar();
-			this.statusBar2.Controls.Add(pb);
-			pb.Minimum = 1;	
-			pb.Maximum = 100;
+			progressBarStatus = new ProgressBar();
+			this.statusBar2.Controls.Add(progressBarStatus);
+			progressBarStatus.Minimum = 1;	
+			progressBarStatus.Maximum = 100;
 			prev_percentValue = -1;
-			pb.Step = 1;
-			pb.Width = 200;
-			pb.Height = statusBar2.Height -2;
-			pb.Location = new Point(2,2);
+			progressBarStatus.Step = 1;
+			progressBarStatus.Width = 200;
+			progressBarStatus.Height = statusBar2.Height -2;
+			progressBarStatus.Location = new Point(2,2);
 
 			//start the xml creation concurrently.. than run the library
 			playlistBackGroundWorker.RunWorkerAsync();
@@ -922,7 +922,7 @@ namespace SyvoZo
 
 		private void OnLibraryCompleted(object sender, TortavoUtils.BackGroundWorker.RunWorkerCompletedEventArgs e)
 		{
-			statusBar2.Controls.Remove(pb);
+			statusBar2.Controls.Remove(progressBarStatus);
 			EnableSyncButtons();
 			if (abort)
 			{
@@ -939,11 +939,11 @@ namespace SyvoZo
 			}
 		}
 		
-		private void OnLibaryProgressChanged(object sender, TortavoUtils.BackGroundWorker.ProgressChangedEventArgs e)
+		private void OnLibraryProgressChanged(object sender, TortavoUtils.BackGroundWorker.ProgressChangedEventArgs e)
 		{
 			if (e.Percentage > 1 && e.Percentage < 100)
 			{
-				pb.Value = e.Percentage;
+				progressBarStatus.Value = e.Percentage;
 				Application.DoEvents();
 				if (e.Percentage > prev_percentValue)
 				{
@@ -1212,7 +1212,7 @@ namespace SyvoZo
 
 		#region FormEvents
 		
-		private void Form2_Closing(object sender, CancelEventArgs e)
+		private void FormMain_Closing(object sender, CancelEventArgs e)
 		{
 			this.Hide();
 			socketMgr.CloseConnection();
@@ -1220,7 +1220,7 @@ namespace SyvoZo
 
 		//update and show any messages ect
 		
-		private void Form2_Load(object sender, System.EventArgs e)
+		private void FormMain_Load(object sender, System.EventArgs e)
 		{
 			splashForm.Close();
 

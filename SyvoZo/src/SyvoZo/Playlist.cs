@@ -30,7 +30,7 @@ namespace SyvoZo
         /// Cached by CreateLibrary and filled lazily by the lookups; create and remove call it
         /// without a null check, so one of those must run first.
         /// </summary>
-        private WRAPWMPLib.IWMPPlaylistCollection plc = null;
+        private WRAPWMPLib.IWMPPlaylistCollection playlists = null;
         private WRAPWMPLib.IWMPPlaylist pl_saved = null;
 
         private System.Windows.Forms.ComboBox playlistCollection;
@@ -70,12 +70,12 @@ namespace SyvoZo
 
                 parentNode = xmlDoc.SelectSingleNode("playlists");
                                                
-                plc = player.playlistCollection;
+                playlists = player.playlistCollection;
 
-                WRAPWMPLib.IWMPPlaylistArray arrayPl = plc.getAll();
+                WRAPWMPLib.IWMPPlaylistArray arrayPl = playlists.getAll();
                 // The count comes from a second getAll call, so the loop assumes both arrays are
                 // the same length.
-                int count = plc.getAll().count;
+                int count = playlists.getAll().count;
 
                 for (int i = 0; i < count; i++)
                 {
@@ -172,16 +172,16 @@ namespace SyvoZo
             
             try
             {
-                if (plc == null)//new medialibrary to test
-                    plc = player.playlistCollection;
+                if (playlists == null)//new medialibrary to test
+                    playlists = player.playlistCollection;
                 
-                parr = plc.getByName(name);
+                parr = playlists.getByName(name);
 
                 // An empty result from getByName triggers the full scan as a second attempt.
                 if (parr.count == 0)
                 {
-                    parr = plc.getAll();
-                    for (int i = 0; i < plc.getAll().count; i++)
+                    parr = playlists.getAll();
+                    for (int i = 0; i < playlists.getAll().count; i++)
                     {
                         if (name == parr.item(i).name)
                         {
@@ -218,15 +218,15 @@ namespace SyvoZo
             WRAPWMPLib.IWMPPlaylist pl = null;
             try
             {
-                if (plc == null)//new medialibrary to test
-                    plc = player.playlistCollection;
+                if (playlists == null)//new medialibrary to test
+                    playlists = player.playlistCollection;
                 
-                parr = plc.getByName(name);
+                parr = playlists.getByName(name);
 
                 if (parr.count == 0)
                 {
-                    parr = plc.getAll();
-                    for (int i = 0; i < plc.getAll().count; i++)
+                    parr = playlists.getAll();
+                    for (int i = 0; i < playlists.getAll().count; i++)
                     {
                         if (name == parr.item(i).name)
                         {
@@ -261,11 +261,11 @@ namespace SyvoZo
 		    {
 
                 this.name = name;
-                if (plc == null)
-                    plc = player.playlistCollection;
+                if (playlists == null)
+                    playlists = player.playlistCollection;
 
 			    if (pl == null)
-				    pl_saved = plc.newPlaylist(name);		
+				    pl_saved = playlists.newPlaylist(name);		
 			    else
 				    pl_saved = pl;
                 
@@ -320,7 +320,7 @@ namespace SyvoZo
 
                 pl = returnPlaylistByName(name);
                 if (pl!=null)
-                    plc.remove(pl);
+                    playlists.remove(pl);
 			    //clear old instances
                 pl = null;
                 // Dropped so a later create cannot make a removed playlist current again.
@@ -364,20 +364,20 @@ namespace SyvoZo
         /// </summary>
         public void fillCollection()
         {
-            WRAPWMPLib.IWMPPlaylistCollection plc = null;
+            WRAPWMPLib.IWMPPlaylistCollection playlists = null;
             WRAPWMPLib.IWMPPlaylistArray arrayPl = null;
             WRAPWMPLib.IWMPPlaylist pl = null;
             string name = "";
 
-            bool trouve = false;
+            bool found = false;
 
             playlistCollection.Items.Clear();
 
             try
             {
-                plc = player.playlistCollection;
-                arrayPl = plc.getAll();
-                int count = plc.getAll().count;
+                playlists = player.playlistCollection;
+                arrayPl = playlists.getAll();
+                int count = playlists.getAll().count;
 
                 for (int i = 0; i < count; i++)
                 {
@@ -396,7 +396,7 @@ namespace SyvoZo
                             {
                                 // The item just added is the last one, so its index is Count - 1.
                                 playlistCollection.SelectedIndex = playlistCollection.Items.Count - 1;
-                                trouve = true;
+                                found = true;
                             }
                         }
                     }
@@ -410,7 +410,7 @@ namespace SyvoZo
 
                 // When the current playlist was not listed, its name is appended and selected so
                 // the box always shows what is playing.
-                if (!trouve)
+                if (!found)
                 //new playlist created on server side or if current is empty
                 {
                     playlistCollection.Items.Add(player.currentPlaylist.name);
@@ -426,8 +426,8 @@ namespace SyvoZo
             }
             finally
             {
-                if (plc != null)
-                    plc = null;
+                if (playlists != null)
+                    playlists = null;
 
                 if (arrayPl != null)
                     arrayPl = null;
@@ -442,18 +442,18 @@ namespace SyvoZo
         //select the corresponding playlist
         public void fillCollection2()
         {
-            WRAPWMPLib.IWMPPlaylistCollection plc = null;
+            WRAPWMPLib.IWMPPlaylistCollection playlists = null;
             WRAPWMPLib.IWMPPlaylistArray arrayPl = null;
             WRAPWMPLib.IWMPPlaylist pl = null;
             string name = "";
 
-            bool trouve = false;
+            bool found = false;
 
             try
             {                
-                plc = player.playlistCollection;
-                arrayPl = plc.getAll();
-                int count = plc.getAll().count;
+                playlists = player.playlistCollection;
+                arrayPl = playlists.getAll();
+                int count = playlists.getAll().count;
 
                 for (int i = 0; i < count; i++)
                 {
@@ -468,7 +468,7 @@ namespace SyvoZo
                             if (name.Equals(player.currentPlaylist.name))
                             {
                                 playlistCollection.SelectedIndex = playlistCollection.Items.IndexOf(name);
-                                trouve = true;
+                                found = true;
                             }
 
                     }
@@ -480,7 +480,7 @@ namespace SyvoZo
                     }
                 }
 
-                if (!trouve)
+                if (!found)
                 //new playlist created on server side or if current is empty
                 {
                     // Runs on every call with no match, so repeated calls can append the same name
@@ -498,8 +498,8 @@ namespace SyvoZo
             }
             finally
             {
-                if (plc != null)
-                    plc = null;
+                if (playlists != null)
+                    playlists = null;
 
                 if (arrayPl != null)
                     arrayPl = null;

@@ -462,7 +462,7 @@ namespace SyvoZo
 			dt.Rows.Add(dr);
 		}
 
-		public void Udpate()
+		public void Update()
 		{
 			  
 			try
