@@ -19,13 +19,13 @@ namespace Dialogs
 		public event SelectionHandler SelectionChanged;
 
 		/// <summary>Rows are drawn by DrawOwnerItem when set, else as plain names.</summary>
-		protected bool rf;
+		protected bool ownerDraw;
 		/// <summary>Row height.</summary>
-		protected int ri = 14 * (int)ListViewMode.Medium;
+		protected int itemHeight = 14 * (int)ListViewMode.Medium;
 		/// <summary>The entries, PlaylistEntry each.</summary>
-		protected ArrayList rh = new ArrayList();
+		protected ArrayList items = new ArrayList();
 		/// <summary>The row that carries the selection marker.</summary>
-		protected int rj = -1;
+		protected int markedIndex = -1;
 
 		private int selectedIndex = -1;
 		private readonly VScrollBar scrollBar = new VScrollBar();
@@ -63,7 +63,7 @@ namespace Dialogs
 
 		public ArrayList Items
 		{
-			get { return rh; }
+			get { return items; }
 		}
 
 		public int SelectedIndex
@@ -72,7 +72,7 @@ namespace Dialogs
 			set
 			{
 				selectedIndex = value;
-				rj = value;
+				markedIndex = value;
 				ScrollTo(value);
 				Invalidate();
 				if (SelectionChanged != null)
@@ -82,10 +82,10 @@ namespace Dialogs
 
 		public PlaylistEntry SelectedItem
 		{
-			get { return selectedIndex >= 0 && selectedIndex < rh.Count ? (PlaylistEntry)rh[selectedIndex] : null; }
+			get { return selectedIndex >= 0 && selectedIndex < items.Count ? (PlaylistEntry)items[selectedIndex] : null; }
 			set
 			{
-				selectedIndex = rj = rh.IndexOf(value);
+				selectedIndex = markedIndex = items.IndexOf(value);
 				Invalidate();
 			}
 		}
@@ -103,8 +103,8 @@ namespace Dialogs
 		/// <summary>Redraws the rows after entries were added, removed or changed.</summary>
 		public void RefreshItems()
 		{
-			if (selectedIndex >= rh.Count)
-				selectedIndex = rh.Count - 1;
+			if (selectedIndex >= items.Count)
+				selectedIndex = items.Count - 1;
 			UpdateScrollBar();
 			Invalidate();
 		}
@@ -115,7 +115,7 @@ namespace Dialogs
 		}
 
 		/// <summary>The common end of a row: the selected row gets a focus rectangle.</summary>
-		protected void dd(object sender, ItemPaintEventArgs e)
+		protected void DrawSelectionFocus(object sender, ItemPaintEventArgs e)
 		{
 			if (e.State == ItemState.Selected)
 				e.DrawFocusRectangle();
@@ -123,15 +123,15 @@ namespace Dialogs
 
 		private int VisibleRows
 		{
-			get { return Math.Max(1, (Height - buttonPanel.Height) / ri); }
+			get { return Math.Max(1, (Height - buttonPanel.Height) / itemHeight); }
 		}
 
 		private void UpdateScrollBar()
 		{
-			scrollBar.Visible = rh.Count > VisibleRows;
+			scrollBar.Visible = items.Count > VisibleRows;
 			scrollBar.Minimum = 0;
 			scrollBar.LargeChange = VisibleRows;
-			scrollBar.Maximum = Math.Max(0, rh.Count - 1);
+			scrollBar.Maximum = Math.Max(0, items.Count - 1);
 		}
 
 		private void ScrollTo(int index)
@@ -157,19 +157,19 @@ namespace Dialogs
 			base.OnPaint(pe);
 			int first = scrollBar.Visible ? scrollBar.Value : 0;
 			int width = Width - (scrollBar.Visible ? scrollBar.Width : 0);
-			for (int i = first; i < rh.Count && (i - first) * ri < Height - buttonPanel.Height; i++)
+			for (int i = first; i < items.Count && (i - first) * itemHeight < Height - buttonPanel.Height; i++)
 			{
-				Rectangle bounds = new Rectangle(0, (i - first) * ri, width, ri);
-				PlaylistEntry entry = (PlaylistEntry)rh[i];
+				Rectangle bounds = new Rectangle(0, (i - first) * itemHeight, width, itemHeight);
+				PlaylistEntry entry = (PlaylistEntry)items[i];
 				ItemState state = i == selectedIndex ? ItemState.Selected : entry.Flags;
 				ItemPaintEventArgs e = new ItemPaintEventArgs(pe.Graphics, Font, bounds, i, state, ForeColor, BackColor);
-				if (rf)
+				if (ownerDraw)
 					DrawOwnerItem(this, e);
 				else
 				{
 					e.FillBackground();
 					pe.Graphics.DrawString(entry.Name, Font, new SolidBrush(ForeColor), bounds);
-					dd(this, e);
+					DrawSelectionFocus(this, e);
 				}
 			}
 		}
@@ -177,8 +177,8 @@ namespace Dialogs
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
-			int index = (scrollBar.Visible ? scrollBar.Value : 0) + e.Y / ri;
-			if (e.Y < Height - buttonPanel.Height && index < rh.Count)
+			int index = (scrollBar.Visible ? scrollBar.Value : 0) + e.Y / itemHeight;
+			if (e.Y < Height - buttonPanel.Height && index < items.Count)
 				SelectedIndex = index;
 		}
 
