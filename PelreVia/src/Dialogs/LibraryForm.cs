@@ -41,17 +41,17 @@ namespace Dialogs
             radioIndex = new int[27];
             radioIndex.SetValue(0, 0);
 
-            // Each button's image names the letters it reaches. For example, g_i shows p_cde and
+            // Each button is named for the letters its image shows and it reaches. For example, p_cde
             // calls the 3..5 handler, whose slots are c, d and e.
-            y_z.Click += new System.EventHandler(recordLocate_Click_a_d);
-            g_i.Click += new System.EventHandler(recordLocate_Click_e_h);
-            m_o.Click += new System.EventHandler(recordLocate_Click_f_i);
-            d_f.Click += new System.EventHandler(recordLocate_Click_j_l);
-            p_r.Click += new System.EventHandler(recordLocate_Click_k_m);
-            a_c.Click += new System.EventHandler(recordLocate_Click_n_q);
-            s_u.Click += new System.EventHandler(recordLocate_Click_r_t);
-            j_l.Click += new System.EventHandler(recordLocate_Click_u_w);
-            r_u.Click += new System.EventHandler(recordLocate_Click_x_z);
+            p_ab.Click += new System.EventHandler(recordLocate_Click_ab);
+            p_cde.Click += new System.EventHandler(recordLocate_Click_cde);
+            p_fgh.Click += new System.EventHandler(recordLocate_Click_fgh);
+            p_ijk.Click += new System.EventHandler(recordLocate_Click_ijk);
+            p_lmn.Click += new System.EventHandler(recordLocate_Click_lmn);
+            p_opq.Click += new System.EventHandler(recordLocate_Click_opq);
+            p_rst.Click += new System.EventHandler(recordLocate_Click_rst);
+            p_uvw.Click += new System.EventHandler(recordLocate_Click_uvw);
+            p_xyz.Click += new System.EventHandler(recordLocate_Click_xyz);
 
             mniLibraryConfigure.Click += new System.EventHandler(mniMyLibraryConfig_Click);
             mniMyLibraryConfig.Click += new System.EventHandler(mniMyLibraryConfig_Click);
@@ -120,15 +120,15 @@ namespace Dialogs
             this.lblMessage = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.pnlAlphaBet = new System.Windows.Forms.Panel();
-            this.r_u = new System.Windows.Forms.PictureBox();
-            this.j_l = new System.Windows.Forms.PictureBox();
-            this.s_u = new System.Windows.Forms.PictureBox();
-            this.a_c = new System.Windows.Forms.PictureBox();
-            this.p_r = new System.Windows.Forms.PictureBox();
-            this.d_f = new System.Windows.Forms.PictureBox();
-            this.m_o = new System.Windows.Forms.PictureBox();
-            this.g_i = new System.Windows.Forms.PictureBox();
-            this.y_z = new System.Windows.Forms.PictureBox();
+            this.p_xyz = new System.Windows.Forms.PictureBox();
+            this.p_uvw = new System.Windows.Forms.PictureBox();
+            this.p_rst = new System.Windows.Forms.PictureBox();
+            this.p_opq = new System.Windows.Forms.PictureBox();
+            this.p_lmn = new System.Windows.Forms.PictureBox();
+            this.p_ijk = new System.Windows.Forms.PictureBox();
+            this.p_fgh = new System.Windows.Forms.PictureBox();
+            this.p_cde = new System.Windows.Forms.PictureBox();
+            this.p_ab = new System.Windows.Forms.PictureBox();
             this.tvList = new System.Windows.Forms.TreeView();
             this.cmpMedia = new System.Windows.Forms.ContextMenu();
             this.mnuAppend = new System.Windows.Forms.MenuItem();
@@ -174,43 +174,43 @@ namespace Dialogs
             this.pictureBox1.Location = new System.Drawing.Point(0, 2);
             this.pictureBox1.Size = new System.Drawing.Size(202, 80);
             this.pnlAlphaBet.BackColor = System.Drawing.Color.Green;
-            this.pnlAlphaBet.Controls.Add(this.r_u);
-            this.pnlAlphaBet.Controls.Add(this.j_l);
-            this.pnlAlphaBet.Controls.Add(this.s_u);
-            this.pnlAlphaBet.Controls.Add(this.a_c);
-            this.pnlAlphaBet.Controls.Add(this.p_r);
-            this.pnlAlphaBet.Controls.Add(this.d_f);
-            this.pnlAlphaBet.Controls.Add(this.m_o);
-            this.pnlAlphaBet.Controls.Add(this.g_i);
-            this.pnlAlphaBet.Controls.Add(this.y_z);
+            this.pnlAlphaBet.Controls.Add(this.p_xyz);
+            this.pnlAlphaBet.Controls.Add(this.p_uvw);
+            this.pnlAlphaBet.Controls.Add(this.p_rst);
+            this.pnlAlphaBet.Controls.Add(this.p_opq);
+            this.pnlAlphaBet.Controls.Add(this.p_lmn);
+            this.pnlAlphaBet.Controls.Add(this.p_ijk);
+            this.pnlAlphaBet.Controls.Add(this.p_fgh);
+            this.pnlAlphaBet.Controls.Add(this.p_cde);
+            this.pnlAlphaBet.Controls.Add(this.p_ab);
             this.pnlAlphaBet.Location = new System.Drawing.Point(1, 0);
             this.pnlAlphaBet.Size = new System.Drawing.Size(240, 20);
-            this.r_u.Image = (System.Drawing.Image)(resources.GetObject("p_xyz.Image"));
-            this.r_u.Location = new System.Drawing.Point(200, 0);
-            this.r_u.Size = new System.Drawing.Size(26, 20);
-            this.j_l.Image = (System.Drawing.Image)(resources.GetObject("p_uvw.Image"));
-            this.j_l.Location = new System.Drawing.Point(174, 0);
-            this.j_l.Size = new System.Drawing.Size(26, 20);
-            this.s_u.Image = (System.Drawing.Image)(resources.GetObject("p_rst.Image"));
-            this.s_u.Location = new System.Drawing.Point(152, 0);
-            this.s_u.Size = new System.Drawing.Size(22, 20);
-            this.a_c.Image = (System.Drawing.Image)(resources.GetObject("p_opq.Image"));
-            this.a_c.Location = new System.Drawing.Point(126, 0);
-            this.a_c.Size = new System.Drawing.Size(26, 20);
-            this.p_r.Image = (System.Drawing.Image)(resources.GetObject("p_lmn.Image"));
-            this.p_r.Location = new System.Drawing.Point(100, 0);
-            this.p_r.Size = new System.Drawing.Size(26, 20);
-            this.d_f.Image = (System.Drawing.Image)(resources.GetObject("p_ijk.Image"));
-            this.d_f.Location = new System.Drawing.Point(78, 0);
-            this.d_f.Size = new System.Drawing.Size(22, 20);
-            this.m_o.Image = (System.Drawing.Image)(resources.GetObject("p_fgh.Image"));
-            this.m_o.Location = new System.Drawing.Point(52, 0);
-            this.m_o.Size = new System.Drawing.Size(26, 20);
-            this.g_i.Image = (System.Drawing.Image)(resources.GetObject("p_cde.Image"));
-            this.g_i.Location = new System.Drawing.Point(26, 0);
-            this.g_i.Size = new System.Drawing.Size(26, 20);
-            this.y_z.Image = (System.Drawing.Image)(resources.GetObject("p_ab.Image"));
-            this.y_z.Size = new System.Drawing.Size(26, 20);
+            this.p_xyz.Image = (System.Drawing.Image)(resources.GetObject("p_xyz.Image"));
+            this.p_xyz.Location = new System.Drawing.Point(200, 0);
+            this.p_xyz.Size = new System.Drawing.Size(26, 20);
+            this.p_uvw.Image = (System.Drawing.Image)(resources.GetObject("p_uvw.Image"));
+            this.p_uvw.Location = new System.Drawing.Point(174, 0);
+            this.p_uvw.Size = new System.Drawing.Size(26, 20);
+            this.p_rst.Image = (System.Drawing.Image)(resources.GetObject("p_rst.Image"));
+            this.p_rst.Location = new System.Drawing.Point(152, 0);
+            this.p_rst.Size = new System.Drawing.Size(22, 20);
+            this.p_opq.Image = (System.Drawing.Image)(resources.GetObject("p_opq.Image"));
+            this.p_opq.Location = new System.Drawing.Point(126, 0);
+            this.p_opq.Size = new System.Drawing.Size(26, 20);
+            this.p_lmn.Image = (System.Drawing.Image)(resources.GetObject("p_lmn.Image"));
+            this.p_lmn.Location = new System.Drawing.Point(100, 0);
+            this.p_lmn.Size = new System.Drawing.Size(26, 20);
+            this.p_ijk.Image = (System.Drawing.Image)(resources.GetObject("p_ijk.Image"));
+            this.p_ijk.Location = new System.Drawing.Point(78, 0);
+            this.p_ijk.Size = new System.Drawing.Size(22, 20);
+            this.p_fgh.Image = (System.Drawing.Image)(resources.GetObject("p_fgh.Image"));
+            this.p_fgh.Location = new System.Drawing.Point(52, 0);
+            this.p_fgh.Size = new System.Drawing.Size(26, 20);
+            this.p_cde.Image = (System.Drawing.Image)(resources.GetObject("p_cde.Image"));
+            this.p_cde.Location = new System.Drawing.Point(26, 0);
+            this.p_cde.Size = new System.Drawing.Size(26, 20);
+            this.p_ab.Image = (System.Drawing.Image)(resources.GetObject("p_ab.Image"));
+            this.p_ab.Size = new System.Drawing.Size(26, 20);
             this.tvList.CheckBoxes = true;
             this.tvList.ContextMenu = this.cmpMedia;
             this.tvList.ImageList = this.lvcLibraryButtons;
@@ -275,7 +275,7 @@ namespace Dialogs
                     this.cmpLibrary.Show(this, new Point(this.cmpxlocationOnScreen, this.cmpylocationOnScreen));
                     break;
                 case 1:
-                    ShowALphabet(!(this.pnlAlphaBet.Visible));
+                    ShowAlphabet(!(this.pnlAlphaBet.Visible));
                     break;
             }
         }
@@ -814,15 +814,15 @@ namespace Dialogs
         
         void mniAddAlphabet_Click(object sender, System.EventArgs e)
         {
-            ShowALphabet(true);
+            ShowAlphabet(true);
         }
 
         void mniRemoveAlphabet_Click(object sender, System.EventArgs e)
         {
-            ShowALphabet(false);
+            ShowAlphabet(false);
         }
 
-        private void ShowALphabet(bool turnON)
+        private void ShowAlphabet(bool turnON)
         {
             pnlMain.BringToFront();
             pnlAlphaBet.Visible = turnON;
@@ -981,72 +981,54 @@ namespace Dialogs
         /// The nine handlers cover slots 0..2, 3..5 and so on up to 24..26. Slot 0 is the top of
         /// the list and slots 1..26 are a to z.
         /// </summary>
-        void recordLocate_Click_a_d(object sender, System.EventArgs e)
+        void recordLocate_Click_ab(object sender, System.EventArgs e)
         {
-            int first = 0;
-            int last = 2;
-            alphabetIndex(first, last);
+            alphabetIndex(0, 2);
         }
 
-        void recordLocate_Click_e_h(object sender, System.EventArgs e)
+        void recordLocate_Click_cde(object sender, System.EventArgs e)
         {
-            int first = 3;
-            int last = 5;
-            alphabetIndex(first, last);
+            alphabetIndex(3, 5);
         }
 
-        void recordLocate_Click_f_i(object sender, System.EventArgs e)
+        void recordLocate_Click_fgh(object sender, System.EventArgs e)
         {
-            int first = 6;
-            int last = 8;
-            alphabetIndex(first, last);
+            alphabetIndex(6, 8);
         }
 
-        void recordLocate_Click_j_l(object sender, System.EventArgs e)
+        void recordLocate_Click_ijk(object sender, System.EventArgs e)
         {
-            int first = 9;
-            int last = 11;
-            alphabetIndex(first, last);
+            alphabetIndex(9, 11);
 
         }
 
-        void recordLocate_Click_k_m(object sender, System.EventArgs e)
+        void recordLocate_Click_lmn(object sender, System.EventArgs e)
         {
-            int first = 12;
-            int last = 14;
-            alphabetIndex(first, last);
+            alphabetIndex(12, 14);
 
         }
 
-        void recordLocate_Click_n_q(object sender, System.EventArgs e)
+        void recordLocate_Click_opq(object sender, System.EventArgs e)
         {
-            int first = 15;
-            int last = 17;
-            alphabetIndex(first, last);
+            alphabetIndex(15, 17);
 
         }
 
-        void recordLocate_Click_r_t(object sender, System.EventArgs e)
+        void recordLocate_Click_rst(object sender, System.EventArgs e)
         {
-            int first = 18;
-            int last = 20;
-            alphabetIndex(first, last);
+            alphabetIndex(18, 20);
 
         }
 
-        void recordLocate_Click_u_w(object sender, System.EventArgs e)
+        void recordLocate_Click_uvw(object sender, System.EventArgs e)
         {
-            int first = 21;
-            int last = 23;
-            alphabetIndex(first, last);
+            alphabetIndex(21, 23);
 
         }
 
-        void recordLocate_Click_x_z(object sender, System.EventArgs e)
+        void recordLocate_Click_xyz(object sender, System.EventArgs e)
         {
-            int first = 24;
-            int last = 26;
-            alphabetIndex(first, last);
+            alphabetIndex(24, 26);
 
         }
 
@@ -1558,15 +1540,15 @@ namespace Dialogs
         PictureBox pcbLoadOption;
         Label lblMessage;
         PictureBox pictureBox1;
-        PictureBox r_u;
-        PictureBox j_l;
-        PictureBox s_u;
-        PictureBox a_c;
-        PictureBox p_r;
-        PictureBox d_f;
-        PictureBox m_o;
-        PictureBox g_i;
-        PictureBox y_z;
+        PictureBox p_xyz;
+        PictureBox p_uvw;
+        PictureBox p_rst;
+        PictureBox p_opq;
+        PictureBox p_lmn;
+        PictureBox p_ijk;
+        PictureBox p_fgh;
+        PictureBox p_cde;
+        PictureBox p_ab;
         ToolBar tbLibraries;
         ToolBarButton btnLibraryConfig;
         ToolBarButton btnAlphaSwitchControl;
