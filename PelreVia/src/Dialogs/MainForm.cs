@@ -1197,10 +1197,10 @@ namespace Dialogs {
             var step = "changeOnSize";
             try {
                 var selected = playlistView.SelectedIndex;
-                var arrayList = playlistView.Items;
+                var entries = playlistView.Items;
                 double total = 0;
-                for(var i = 0; i <= arrayList.Count - 1; i++) {
-                    var entry = (PlaylistEntry)arrayList[i];
+                for(var i = 0; i <= entries.Count - 1; i++) {
+                    var entry = (PlaylistEntry)entries[i];
 
                     if(entry.Flags != ItemState.Delete) {
                         total += entry.SizeMb;
@@ -1251,17 +1251,17 @@ namespace Dialogs {
             var step = "changeOnSize";
             try {
                 var selected = playlistView.SelectedIndex;
-                var arrayList = playlistView.Items;
+                var entries = playlistView.Items;
                 double total = 0;
-                for(var i = 0; i <= arrayList.Count - 1; i++) {
-                    var entry = (PlaylistEntry)arrayList[i];
+                for(var i = 0; i <= entries.Count - 1; i++) {
+                    var entry = (PlaylistEntry)entries[i];
 
                     if(entry.Flags != ItemState.Delete) {
                         total += entry.SizeMb;
                     }
 
                     if(entry.Flags != ItemState.Delete) {
-                        if(i == arrayList.Count - 1 || total >= maxCopyMb || entry.SizeMb >= maxCopyMb) {
+                        if(i == entries.Count - 1 || total >= maxCopyMb || entry.SizeMb >= maxCopyMb) {
                             playlistView.SelectedIndex = i;
 
                             if(!isRegistered) {
@@ -1723,25 +1723,25 @@ namespace Dialogs {
                     // "Artist/Album/Song", level 0 is the artist and level 1 is the album.
                     fullPath = fullPath.Substring(stringToCheckForAA.Length + 1);
 
-                    var array = fullPath.Split('\\');
+                    var levels = fullPath.Split('\\');
 
-                    artist = array[0];
-                    album = array[1];
+                    artist = levels[0];
+                    album = levels[1];
                 }
 
                 else if(fullPath.StartsWith(stringToCheckForA)) {
                     fullPath = fullPath.Substring(stringToCheckForA.Length + 1);
-                    var array2 = fullPath.Split('\\');
-                    album = array2[0];
+                    var levels = fullPath.Split('\\');
+                    album = levels[0];
                 }
 
                 else if(fullPath.StartsWith(stringToCheckForC)) {
                     fullPath = fullPath.Substring(stringToCheckForC.Length + 1);
 
-                    var array3 = fullPath.Split('\\');
+                    var levels = fullPath.Split('\\');
                     // Under "Genre/Artist/Song", level 0 is the genre, so the artist is at index
                     // 1.
-                    artist = array3[1];
+                    artist = levels[1];
                 }
             }
 
@@ -1880,19 +1880,16 @@ namespace Dialogs {
 
                 var directoryInfo = new DirectoryInfo(Logger.ResolveAppPath("\\In"));
                 var files = directoryInfo.GetFiles("*.xml");
-                var array = Array.CreateInstance(
-                    typeof(string), files.Length);
 
                 var xmlDocument = new XmlDocument();
                 progress += "2";
-                var arrayList = new ArrayList();
+                var orderedPaths = new ArrayList();
 
                 foreach(var file in files) {
-                    var fileInfo = (FileInfo)file;
                     try {
                         progress += "3";
                         xmlDocument = new XmlDocument();
-                        xmlDocument.Load(fileInfo.FullName);
+                        xmlDocument.Load(file.FullName);
                         progress += "3a";
                         // A file with no order attribute throws here and is left out of the list.
                         // The error is only logged.
@@ -1901,7 +1898,7 @@ namespace Dialogs {
 
                         // The order is zero-padded to five digits so the string sort puts "00002"
                         // before "00010". The path follows the first space.
-                        arrayList.Add(order.ToString("D5") + " " + fileInfo.FullName);
+                        orderedPaths.Add(order.ToString("D5") + " " + file.FullName);
                         xmlDocument = null;
                     }
 
@@ -1909,11 +1906,11 @@ namespace Dialogs {
                         Logger.WriteLog(step + progress + ex.Message);
                     }
                 }
-                arrayList.Sort();
+                orderedPaths.Sort();
                 progress += "4";
-                for(var i = 0; i < arrayList.Count; i++) {
+                for(var i = 0; i < orderedPaths.Count; i++) {
                     progress += "5";
-                    var line = arrayList[i].ToString();
+                    var line = orderedPaths[i].ToString();
                     // Only the first space is the separator, so paths that contain spaces still
                     // come back whole.
                     LoadPlaylistFile(line.Substring(line.IndexOf(' ') + 1));
@@ -1941,11 +1938,11 @@ namespace Dialogs {
                     // Each bar's width is its share of the card times the bar width. For example,
                     // 250 MB free of 1000 MB on a 218-pixel bar gives 54.5, which Convert rounds
                     // to 54.
-                    freeBarPanel.Width = (int)Convert.ToInt16(storage.StorageLocationAvailableSpace / storage.StorageLocationTotalSpace * barPanel.Width);
+                    freeBarPanel.Width = Convert.ToInt16(storage.StorageLocationAvailableSpace / storage.StorageLocationTotalSpace * barPanel.Width);
                     var freeLeft = (int)Convert.ToInt16((storage.StorageLocationTotalSpace - storage.StorageLocationAvailableSpace) / storage.StorageLocationTotalSpace * barPanel.Width);
                     freeBarPanel.Left = freeLeft;
                     inUseBarPanel.Width =
-                        (int)Convert.ToInt16(Convert.ToDouble(inUseLabel.Text) / storage.StorageLocationTotalSpace * barPanel.Width);
+                        Convert.ToInt16(Convert.ToDouble(inUseLabel.Text) / storage.StorageLocationTotalSpace * barPanel.Width);
                     // The downloaded and download bars start at the right edge of the in-use bar,
                     // so the in-use width must be set first.
                     downloadedBarPanel.Bounds = new Rectangle(inUseBarPanel.Right, downloadedBarPanel.Bounds.Top, barPanel.Width, downloadedBarPanel.Height);
@@ -2096,19 +2093,19 @@ namespace Dialogs {
 
                 var tag = (node.Tag).ToString();
 
-                var array = tag.Split('@');
+                var fields = tag.Split('@');
                 xmlElement = playlistDocument.CreateElement(mediaElement);
                 xmlElement.SetAttribute(attrName, node.Text);
                 xmlElement.SetAttribute(
                     attrId,
-                    array[0]);
+                    fields[0]);
 
                 // Duration and bit rate are rejoined in the "duration@bitrate" form that
                 // AddMediaRow parses.
-                xmlElement.SetAttribute(attrSize, array[1] + "@" + array[2]);
+                xmlElement.SetAttribute(attrSize, fields[1] + "@" + fields[2]);
                 xmlElement.SetAttribute(
                     attrTrack,
-                    array[3]);
+                    fields[3]);
 
                 xmlElement.SetAttribute(
                     attrArtist,
@@ -2170,10 +2167,10 @@ namespace Dialogs {
                 }
 
                 if(playlistView != null) {
-                    var arrayList = playlistView.Items;
+                    var orderedPaths = playlistView.Items;
                     estDownloadLabel.Text = "0";
-                    for(var j = 0; j < arrayList.Count; j++) {
-                        var entry = (PlaylistEntry)arrayList[j];
+                    for(var j = 0; j < orderedPaths.Count; j++) {
+                        var entry = (PlaylistEntry)orderedPaths[j];
                         if(entry.Flags != ItemState.Delete) {
                             estDownloadLabel.Text
                                     =

@@ -22,45 +22,45 @@ namespace Dialogs
         /// </summary>
         public StorageInfo GetStorageInfo()
         {
-            string str1 = "ss ";
+            string step = "ss ";
             long lpFreeBytesAvailableToCaller = 0;
             long lpTotalNumberOfBytes = 0;
             long lpTotalNumberOfFreeBytes = 0;
-            bool flag = false;
+            bool succeeded = false;
             StorageInfo drive = new StorageInfo();
             try
             {
-                flag = StorageScanner.GetDiskFreeSpaceEx(this.RootPath, ref lpFreeBytesAvailableToCaller, ref lpTotalNumberOfBytes, ref lpTotalNumberOfFreeBytes);
+                succeeded = StorageScanner.GetDiskFreeSpaceEx(this.RootPath, ref lpFreeBytesAvailableToCaller, ref lpTotalNumberOfBytes, ref lpTotalNumberOfFreeBytes);
             }
             catch (Exception)
             {
-                flag = false;
+                succeeded = false;
             }
             try
             {
-                if (flag)
+                if (succeeded)
                 {
-                    drive.TotalBytes = Convert.ToInt64(lpTotalNumberOfBytes);
-                    drive.FreeBytes = Convert.ToInt64(lpTotalNumberOfFreeBytes);
+                    drive.TotalBytes = lpTotalNumberOfBytes;
+                    drive.FreeBytes = lpTotalNumberOfFreeBytes;
                     DirectoryInfo directoryInfo = new DirectoryInfo(this.RootPath);
                     // Only files directly inside each folder are counted; subfolders are not
                     // walked.
                     FileSystemInfo[] files = directoryInfo.GetFiles("*.*");
-                    double num = 0.0;
+                    double usedBytes = 0.0;
                     foreach (FileInfo fileInfo in files)
-                        num += (double)fileInfo.Length;
+                        usedBytes += fileInfo.Length;
                     directoryInfo = new DirectoryInfo(this.MusicPath);
                     FileSystemInfo[] fileSystemInfos = directoryInfo.GetFiles("*.*");
                     foreach (FileInfo fileInfo in fileSystemInfos)
-                        num += (double)fileInfo.Length;
-                    drive.UsedBytes = num;
+                        usedBytes += fileInfo.Length;
+                    drive.UsedBytes = usedBytes;
                 }
                 else
                     drive = null;
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(str1 + ex.Message);
+                Logger.WriteLog(step + ex.Message);
             }
             return drive;
         }
