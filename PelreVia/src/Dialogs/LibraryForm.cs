@@ -999,37 +999,31 @@ namespace Dialogs
         void recordLocate_Click_ijk(object sender, System.EventArgs e)
         {
             alphabetIndex(9, 11);
-
         }
 
         void recordLocate_Click_lmn(object sender, System.EventArgs e)
         {
             alphabetIndex(12, 14);
-
         }
 
         void recordLocate_Click_opq(object sender, System.EventArgs e)
         {
             alphabetIndex(15, 17);
-
         }
 
         void recordLocate_Click_rst(object sender, System.EventArgs e)
         {
             alphabetIndex(18, 20);
-
         }
 
         void recordLocate_Click_uvw(object sender, System.EventArgs e)
         {
             alphabetIndex(21, 23);
-
         }
 
         void recordLocate_Click_xyz(object sender, System.EventArgs e)
         {
             alphabetIndex(24, 26);
-
         }
 
         private void SetArchiveIndex(int num, string mode, int i)
