@@ -22,7 +22,7 @@ namespace TalvaTia
 		protected double MAX_WIDTH = 0;
 		public int curX;
 		public int lastX;
-		private double temp = 0;
+		private double grabberOffset = 0;
 		private bool firsttime = true;
 		private double _length = 0;
 	
@@ -63,8 +63,8 @@ namespace TalvaTia
 		{
 			firsttime = true;
 			this.currentTime = value;
-			this.temp = Convert.ToInt16(currentTime/this.length* (MAX_WIDTH - _initLeft));
-			this._Grabber.Location = new Point ( _initLeft + Convert.ToInt16(temp), this._Grabber.Top );
+			this.grabberOffset = Convert.ToInt16(currentTime/this.length* (MAX_WIDTH - _initLeft));
+			this._Grabber.Location = new Point ( _initLeft + Convert.ToInt16(grabberOffset), this._Grabber.Top );
 			this._filler.Width = this._Grabber.Left;
 			this._filler.Invalidate ();
 			this._Grabber.Invalidate ();
@@ -79,11 +79,11 @@ namespace TalvaTia
 			this.currentTime  += this.m_Timer.Interval;
 
 			if (this.length >0 && this._Grabber.Left <= MAX_WIDTH)
-				this.temp = Convert.ToInt16(currentTime/this.length* (MAX_WIDTH - _initLeft));
+				this.grabberOffset = Convert.ToInt16(currentTime/this.length* (MAX_WIDTH - _initLeft));
 			else
 				this.m_Timer.Enabled = false; // stop ticking
 		
-			this._Grabber.Location = new Point ( _initLeft + Convert.ToInt16(temp), this._Grabber.Top );
+			this._Grabber.Location = new Point ( _initLeft + Convert.ToInt16(grabberOffset), this._Grabber.Top );
 			this._filler.Width = this._Grabber.Left;
 			this._filler.Invalidate ();
 			this._Grabber.Invalidate ();
