@@ -123,15 +123,7 @@ namespace SyvoZo
                     this.components.Dispose();
                 }
                 // A form closed while connecting ends both threads, so neither reports to it.
-                if ((this.progressThread != null) && this.progressThread.IsAlive)
-                {
-                    this.progressThread.Abort();
-                }
-                if ((this.connectThread != null) && this.connectThread.IsAlive)
-                {
-                    this.connectThread.Abort();
-                    CeRapiUninit();
-                }
+                this.abortAttempt();
                 // RAPI is also uninitialized here when the last attempt connected. Failed attempts
                 // already called CeRapiUninit.
                 if (this._isConnected)
@@ -439,6 +431,23 @@ namespace SyvoZo
             }
         }
 
+        /// <summary>
+        /// Ends the threads of an attempt still running, so neither drives the bar or reports.
+        /// </summary>
+        private void abortAttempt()
+        {
+            if ((this.connectThread != null) && this.connectThread.IsAlive)
+            {
+                this.connectThread.Abort();
+                // The aborted attempt never reaches its own CeRapiUninit.
+                CeRapiUninit();
+            }
+            if ((this.progressThread != null) && this.progressThread.IsAlive)
+            {
+                this.progressThread.Abort();
+            }
+        }
+
         private void connect()
         {
             // Connecting again after a success does nothing, so a live RAPI session is never
@@ -447,16 +456,7 @@ namespace SyvoZo
             {
                 // Threads left from an earlier attempt are aborted first, so two threads never
                 // drive the bar or report a result together.
-                if ((this.connectThread != null) && this.connectThread.IsAlive)
-                {
-                    this.connectThread.Abort();
-                    // The aborted attempt never reaches its own CeRapiUninit.
-                    CeRapiUninit();
-                }
-                if ((this.progressThread != null) && this.progressThread.IsAlive)
-                {
-                    this.progressThread.Abort();
-                }
+                this.abortAttempt();
                 // The install buttons stay disabled until OnConnect reports success.
                 this.setButtons(false);
                 // The status is set before the attempt starts, so a quick answer isn't overwritten.
