@@ -1336,8 +1336,7 @@ namespace SyvoZo
 		/// <param name="height">height</param>
 		public static System.Drawing.Image ResizeImage(System.Drawing.Image img, int width, int height)
 		{
-			Bitmap HasilBitmap = new Bitmap(width, height);
-			System.Drawing.Image NewImage = HasilBitmap;
+			System.Drawing.Image NewImage = new Bitmap(width, height);
 			Graphics Graph = Graphics.FromImage(NewImage);
 			Graph.DrawImage(img, 0, 0, width, height);
 			Graph.Dispose();
@@ -1419,14 +1418,7 @@ namespace SyvoZo
 			//desired to reduce image big is not convienant
 			MemoryStream stream = new MemoryStream();
 			newimage.SetResolution(20, 20);
-			int height = 200;
-			int width =200;
-			Bitmap HasilBitmap = new Bitmap(width, height);
-			System.Drawing.Image NewImage = HasilBitmap;
-			Graphics Graph = Graphics.FromImage(NewImage);
-			Graph.DrawImage(newimage, 0, 0, width, height);
-			Graph.Dispose();
-			newimage.Dispose();
+			System.Drawing.Image NewImage = ResizeImage(newimage, 200, 200);
 			ImageCodecInfo myImageCodecInfo;
 
 			System.Drawing.Imaging.Encoder myEncoder;
